@@ -1,0 +1,27 @@
+namespace Due.Utils
+{
+    using System.Runtime.InteropServices;
+    using System.Threading;
+
+    [ComVisible(true)]
+    public static class Due_ThreadExecutor
+    {
+        /// <summary>
+        /// The caller waits on are to learn completion. It is set only if originalDelegate returns
+        /// normally. An exception ends the thread without signalling, and the waiter can block
+        /// forever.
+        /// </summary>
+        public static void RunCodeAsSTA(AutoResetEvent are, ThreadStart originalDelegate)
+        {
+            Thread thread = new Thread(delegate()
+            {
+                originalDelegate();
+                are.Set();
+            });
+            // The apartment state must be set before Start, or SetApartmentState throws. STA is
+            // what Windows Forms and COM dialogs require.
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+    }
+}
