@@ -1,4 +1,3 @@
-using FenreTix.Classes.Utils.MessageLog;
 using FenreTix.Classes.Utils;
 using FenreTix_Platform.Properties;
 using System.Runtime.InteropServices;

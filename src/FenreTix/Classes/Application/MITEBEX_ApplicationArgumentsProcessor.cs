@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FenreTix.Classes.Utils.MessageLog;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.Security;

@@ -4,8 +4,6 @@ using System.Web;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.DataSource;
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.Relational;
-using FenreTix.Classes.DataSource.Providers;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Codes;
 namespace FenreTix.Classes.Business

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.DataSource;
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.DataSource.Providers;
 
 namespace FenreTix.Classes.Controls
 {

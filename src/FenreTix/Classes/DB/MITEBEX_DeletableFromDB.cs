@@ -8,7 +8,6 @@ using FenreTix.Classes.Codes;
 using FenreTix.Classes.DataSource;
 using FenreTix.Classes.Security;
 using FenreTix.Classes.Services;
-using FenreTix.Classes.Net;
 using FenreTix.Classes.Reflection;
 using FenreTix.Classes.Utils;
 

@@ -17,7 +17,6 @@ using System.Xml.Schema;
 using FenreTix.Classes.DB;
 using FenreTix.Classes.Xml;
 using FenreTix.Classes.GenericInterfaces;
-using FenreTix.Classes.Collections;
 using System.Runtime.InteropServices;
 using Microsoft.VisualBasic;
 namespace FenreTix.Classes.DB

@@ -11,8 +11,6 @@ using FenreTix.Classes.Security;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.Xml;
-using Delegate=FenreTix.Classes.Utils.Delegate;
-using Security=FenreTix.Classes.Security.Security;
 
 
 namespace FenreTix.Classes.DataSource

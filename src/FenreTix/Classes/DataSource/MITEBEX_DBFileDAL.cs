@@ -12,7 +12,6 @@ using FenreTix.Classes.Xml;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Security;
-using FenreTix.Classes.Validate;
 using FenreTix.Classes.Utils;
 #endregion
 

@@ -10,7 +10,6 @@ using FenreTix.Classes.Security;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.Xml;
-using Security=FenreTix.Classes.Security.Security;
 
 
 namespace FenreTix.Classes.DataSource

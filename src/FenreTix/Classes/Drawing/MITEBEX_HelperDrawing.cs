@@ -60,7 +60,7 @@ namespace FenreTix.Classes.Drawing
             thumbGrp.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
             // Draw image
-            thumbGrp.DrawImage(sourceImg, Math.Abs(newSize.Width - sizeAdapted.Width) / 2, Math.Abs(newSize.Height - sizeAdapted.Height) / 2,
+            thumbGrp.DrawImage(sourceImg, System.Math.Abs(newSize.Width - sizeAdapted.Width) / 2, System.Math.Abs(newSize.Height - sizeAdapted.Height) / 2,
                 sizeAdapted.Width, sizeAdapted.Height);
 
             // The fitted image is centred, and the remaining border is filled with backColor.

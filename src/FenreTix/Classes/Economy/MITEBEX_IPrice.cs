@@ -4,7 +4,6 @@ using FenreTix.Classes.DesignPatterns.Adapter;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.Xml.Adapter;
 
 namespace FenreTix.Classes.Economy
 {

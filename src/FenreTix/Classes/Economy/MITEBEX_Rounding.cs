@@ -151,7 +151,7 @@ namespace FenreTix.Classes.Economy
                 case MITEBEX_RoundingMethod.MidpointRoundingAwayFromZero:
                     // Rounds to steps of 1/Parameter1 and then to Parameter2 decimals. With 20 and
                     // 2, 3.13 becomes 3.15. A Parameter1 of 0 divides by zero and gives NaN.
-                    return Math.Round(Math.Round(input * Parameter1, MidpointRounding.AwayFromZero) / Parameter1, (int)Parameter2);
+                    return System.Math.Round(System.Math.Round(input * Parameter1, MidpointRounding.AwayFromZero) / Parameter1, (int)Parameter2);
                     
                 default:
                     return input;

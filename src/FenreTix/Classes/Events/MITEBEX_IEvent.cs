@@ -1,7 +1,6 @@
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.Xml.Adapter;
 using System;
 using System.ComponentModel;
 using FenreTix.Classes.MetaData;

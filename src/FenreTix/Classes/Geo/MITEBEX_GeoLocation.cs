@@ -4,7 +4,6 @@ using System.Xml;
 
 using log4net;
 
-using FenreTix.Classes.Exceptions;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.Xml;

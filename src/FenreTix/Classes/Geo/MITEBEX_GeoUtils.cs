@@ -18,18 +18,18 @@ namespace FenreTix.Classes.Geo
       // The sign is saved first, because the later steps work on the absolute value and the sign
       // becomes the hemisphere letter.
       bool negativeFlag = (coordinate < 0);
-      coordinate = Math.Abs(coordinate);
+      coordinate = System.Math.Abs(coordinate);
       // Example: 40.7128 gives 40 degrees; 0.7128 times 60 is 42.768, so 42 minutes; 0.768 times
       // 60 is 46.08, which rounds to 46 seconds, giving 40°42'46"N.
-      double cWholeLng = Math.Floor(coordinate);                                    //gets whole lat
+      double cWholeLng = System.Math.Floor(coordinate);                                    //gets whole lat
       coordinate = coordinate - cWholeLng;                              //sets whold out
       coordinate = coordinate * 60;                                               //sets degs left to min
-      double cMinLng = Math.Floor(coordinate);                                      //gets min left
+      double cMinLng = System.Math.Floor(coordinate);                                      //gets min left
       coordinate = coordinate - cMinLng;                                //sets min out
       coordinate = coordinate * 60;                                               //sets secs left to decimal
       // Seconds are rounded, not floored, so a value just under a whole minute can show 60", e.g.
       // 10.99999 gives 10°59'60".
-      double cSeconds = Math.Round(coordinate);                                        //gets secs out
+      double cSeconds = System.Math.Round(coordinate);                                        //gets secs out
       //----
       string longitude = cWholeLng.ToString();                                  //converts whole number to string
       // The padding makes 5 minutes show as 05; degrees are not padded.

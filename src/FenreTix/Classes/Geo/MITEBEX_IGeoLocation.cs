@@ -1,5 +1,4 @@
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.Xml.Adapter;
 namespace FenreTix.Classes.Geo
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using FenreTix.Classes.DataSource;
-using FenreTix.Classes.Exceptions;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Security;
 using FenreTix.Classes.Services;
@@ -10,7 +9,6 @@ using FenreTix.Classes.Xml;
 using FenreTix.Classes.GenericInterfaces;
 using System.Reflection;
 using System.Globalization;
-using FenreTix.Classes.Localization;
 using FenreTix.Classes.Codes;
 
 namespace FenreTix.Classes.Globalization

@@ -1,6 +1,5 @@
 using System;
 using System.Timers;
-using FenreTix.Classes.Assertions;
 using System.Resources;
 using log4net;
 

@@ -4,7 +4,6 @@ using System.Xml;
 
 using log4net;
 
-using FenreTix.Classes.Codes.Collections;
 using FenreTix.Classes.DataSource;
 using FenreTix.Classes.DesignPatterns.Adapter;
 using FenreTix.Classes.Services;

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
-using FenreTix.Classes.Exceptions;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.Xml;

@@ -11,7 +11,7 @@ namespace FenreTix.Classes.Globalization
   /// Maps culture names into key-value-pair lists (XmlSerializablePropertyBag)
   /// </summary>
   [ComVisible(true)]
-  public class MITEBEX_LocalizedStringsDictionary : Xml.MITEBEX_XmlSerializablePropertyBag<MetaData.MITEBEX_XmlSerializablePropertyBag> 
+  public class MITEBEX_LocalizedStringsDictionary : Xml.MITEBEX_XmlSerializablePropertyBag<Xml.MITEBEX_XmlSerializablePropertyBag> 
   {
     /// <summary>
     /// A new entry starts under the default culture name with an empty bag.

@@ -9,7 +9,6 @@ using FenreTix.Classes.Utils;
 using FenreTix.Classes.Xml;
 using FenreTix.Classes.Business;
 using FenreTix.Classes.DesignPatterns.Adapter;
-using FenreTix.Classes.Catalogue;
 
 namespace FenreTix.Classes.MetaData
 {

@@ -6,7 +6,6 @@ using FenreTix.Classes.Xml;
 using FenreTix.Classes.Security;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.DataSource;
-using FenreTix.Classes.Business.Calendar;
 
 namespace FenreTix.Classes.Plugins
 {

@@ -4,16 +4,11 @@ using System.Data.OleDb;
 using FenreTix.Classes.Web;
 using FenreTix.Classes.Business;
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.Global;
-using FenreTix.Classes.Exceptions;
 using FenreTix.Classes.Log;
 using FenreTix.Classes.Security;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Trace;
-using FenreTix.Classes.WP;
-using FenreTix.Classes.Catalogue;
 using FenreTix.Classes.DataSource;
-using FenreTix.Classes.Business.Calendar;
 using FenreTix.Classes.Scripting;
 
 namespace FenreTix.Classes.Plugins

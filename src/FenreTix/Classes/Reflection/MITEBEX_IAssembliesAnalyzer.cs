@@ -5,7 +5,6 @@ using System.Reflection;
 using FenreTix.Classes.IO;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.Complex;
 
 namespace FenreTix.Classes.Reflection
 {

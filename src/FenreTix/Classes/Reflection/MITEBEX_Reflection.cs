@@ -1,4 +1,3 @@
-using Microsoft.VisualBasic.FileIO;
 
 using System;
 using System.Reflection;

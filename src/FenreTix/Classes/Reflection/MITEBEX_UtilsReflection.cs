@@ -7,7 +7,6 @@ using System.Reflection;
 using log4net;
 using System.ComponentModel;
 using System.Resources;
-using FenreTix.Classes.Assertions;
 using System.Runtime.InteropServices;
 
 namespace FenreTix.Classes.Reflection
@@ -58,7 +57,7 @@ namespace FenreTix.Classes.Reflection
       /// <param name="istanza"></param>
       /// <param name="tipo"></param>
       /// <returns></returns>
-      public static bool IsInstanceDerivedFromType(object istanza, Type tipo)
+      public static bool IsInstanceDerivedFromType(this object istanza, Type tipo)
       {
          if (istanza == null)
          {
@@ -82,7 +81,7 @@ namespace FenreTix.Classes.Reflection
       /// <param name="tipoFiglio">The child Type</param>
       /// <param name="tipoPadre">The parent Type</param>
       /// <returns></returns>
-      public static bool IsTypeDerivedFromType(Type tipoFiglio, Type tipoPadre)
+      public static bool IsTypeDerivedFromType(this Type tipoFiglio, Type tipoPadre)
       {
          if (tipoFiglio == null)
          {

@@ -8,26 +8,14 @@ using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.Security;
 using FenreTix.Classes.Business;
-using FenreTix.Classes.Mime;
-using FenreTix.Classes.Catalogue.OfficialResource.Corporate;
-using FenreTix.Classes.Catalogue.OfficialResource.Corporate.Body;
-using FenreTix.Classes.Resources.OfficialResource;
 using FenreTix.Classes.Text;
 using FenreTix.Classes.Log;
-using FenreTix.Classes.Catalogue;
 using FenreTix.Classes.MetaData;
-using FenreTix.Classes.Business.Events;
-using FenreTix.Classes.Business.Calendar;
-using FenreTix.Classes.Text.RegularExpressions;
-using FenreTix.Classes.Business.Patronage;
 using FenreTix.Classes.Trace;
 using FenreTix.Classes.DataSource;
-using FenreTix.Classes.Collections;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Globalization;
 using FenreTix.Classes.DesignPatterns.Adapter;
-using FenreTix.Classes.SMTP;
-using FenreTix.Classes.Sharing;
 
 namespace FenreTix.Classes.RelationalContents
 {

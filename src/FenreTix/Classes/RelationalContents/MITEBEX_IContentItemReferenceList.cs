@@ -5,12 +5,10 @@ using System.Windows.Forms;
 using System.Security;
 
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.Win32;
 using FenreTix.Classes.Business;
 using FenreTix.Classes.Security;
 using FenreTix.Classes.Globalization;
 using FenreTix.Classes.Text;
-using FenreTix.Classes.Collections;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.MetaData;
 using System.Data;

@@ -18,20 +18,15 @@ using FenreTix.Classes.DataSource;
 using FenreTix.Classes.Utils;
 
 using FenreTix.Classes.Events;
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Security;
 
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Text;
-using FenreTix.Classes.Html;
-using FenreTix.Classes.Html.Utils;
 
 using FenreTix.Classes.DesignPatterns.Factory;
 using FenreTix.Classes.DesignPatterns.Adapter;
-using FenreTix.Classes.DesignPatterns.Adapter.Generic;
 
-using FenreTix.Classes.DesignPatterns.Factory.Generic;
 using FenreTix.Classes.DesignPatterns.Provider;
 using FenreTix.Classes.DesignPatterns.Observer;
 

@@ -11,13 +11,11 @@ using System.Xml.Schema;
 using FenreTix.Classes.Xml;
 
 using FenreTix.Classes.Events;
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Utils;
 
 using FenreTix.Classes.Globalization;
 
-using FenreTix.Classes.Text.Security.Cryptography;
 
 
 namespace FenreTix.Classes.RelationalContents

@@ -10,11 +10,9 @@ using FenreTix;
 using FenreTix.Classes.Xml;
 
 using FenreTix.Classes.Events;
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Utils;
 
-using FenreTix.Classes.Text.Security.Cryptography;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Globalization;
 using FenreTix.Classes.DataSource;
@@ -23,13 +21,10 @@ using FenreTix.Classes.DesignPatterns.Provider;
 using FenreTix.Classes.DesignPatterns.Adapter;
 
 using FenreTix.Classes.DesignPatterns.Factory;
-using FenreTix.Classes.DesignPatterns.Factory.Generic;
 
-using FenreTix.Classes.Html.Utils;
 
 using FenreTix.Classes.Security;
 
-using FenreTix.Classes.Globalization.Generic;
 
 using FenreTix.Classes.DesignPatterns.Observer;
 

@@ -11,7 +11,6 @@ using FenreTix.Classes.Globalization;
 using FenreTix.Classes.Utils;
 
 using FenreTix.Classes.Events;
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Security;
 

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Events;
 
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Security;
 

@@ -4,7 +4,6 @@ using System.Xml;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Events;
 
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Security;
 

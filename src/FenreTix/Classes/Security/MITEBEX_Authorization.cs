@@ -3,9 +3,7 @@ using System.Xml;
 
 using FenreTix.Classes.Xml;
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.Strings;
 using FenreTix.Classes.MetaData;
-using FenreTix.Classes.Cryptography;
 using FenreTix.Classes.DesignPatterns.Adapter;
 
 namespace FenreTix.Classes.Security {

@@ -4,7 +4,6 @@ using System.Security.Permissions;
 
 using FenreTix.Classes.Xml;
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.Strings;
 using FenreTix.Classes.Reflection;
 
 namespace FenreTix.Classes.Security

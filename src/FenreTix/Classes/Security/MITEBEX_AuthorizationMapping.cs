@@ -5,10 +5,7 @@ using System.Runtime.InteropServices;
 
 using FenreTix.Classes.Xml;
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.GenericEvents;
 using FenreTix.Classes.GenericInterfaces;
-using FenreTix.Classes.Exception;
-using FenreTix.Classes.Cryptography;
 
 namespace FenreTix.Classes.Security {
 	#region MITEBEX_AuthorizationMapping

@@ -2,8 +2,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization.Formatters;
 
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.Strings;
-using FenreTix.Classes.Strings.Builders;
 using FenreTix.Classes.Reflection;
 using FenreTix.Classes.GenericInterfaces;
 

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 
 using FenreTix.Classes.Xml;
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.Strings;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.DesignPatterns.Adapter;
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml;
-using FenreTix.Classes.Data.Adapter;
 using FenreTix.Classes.DesignPatterns.Adapter;
-using FenreTix.Classes.DesignPatterns.Visitor;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.Xml;
 

@@ -2,6 +2,7 @@ using System.Runtime.InteropServices;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Utils;
+using FenreTix.Classes.Xml;
 using System.Xml.Serialization;
 using System.Security.Cryptography.Xml;
 

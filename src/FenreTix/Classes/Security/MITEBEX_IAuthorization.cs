@@ -10,7 +10,6 @@ using System.Xml.Schema;
 using FenreTix.Classes.Xml;
 
 using FenreTix.Classes.Events;
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Utils;
 

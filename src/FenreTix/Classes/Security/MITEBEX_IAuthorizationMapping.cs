@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 
-using FenreTix.Classes.Text.IO;
 
 using FenreTix.Classes.DataSource;
 
@@ -14,18 +13,14 @@ using FenreTix.Classes.Xml;
 using FenreTix.Classes.Utils;
 
 using FenreTix.Classes.Events;
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Globalization;
 
-using FenreTix.Classes.SystemCore.EventArgs;
 
 using System.Data;
 
-using FenreTix.Classes.DesignPatterns.Adapter.EventArgs;
 
 using FenreTix.Classes.GenericInterfaces;
-using FenreTix.Classes.Collections;
 
 namespace FenreTix.Classes.Security
 {

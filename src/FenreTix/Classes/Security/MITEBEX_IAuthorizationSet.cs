@@ -13,11 +13,9 @@ using System.Data;
 using FenreTix.Classes.Xml;
 
 using FenreTix.Classes.Events;
-using FenreTix.Classes.ExceptionErrors;
 
 using FenreTix.Classes.Utils;
 
-using FenreTix.Classes.Text.Security.Cryptography;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Globalization;
 using FenreTix.Classes.DataSource;
@@ -26,7 +24,6 @@ using FenreTix.Classes.DesignPatterns.Provider;
 using FenreTix.Classes.DesignPatterns.Adapter;
 
 using FenreTix.Classes.DesignPatterns.Factory;
-using FenreTix.Classes.DesignPatterns.Factory.Generic;
 
 namespace FenreTix.Classes.Security
 {

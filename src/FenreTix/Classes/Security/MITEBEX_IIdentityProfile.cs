@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using System.Runtime.InteropServices;
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.ExceptionHandling;
 using FenreTix.Classes.DesignPatterns.Adapter;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.MetaData;

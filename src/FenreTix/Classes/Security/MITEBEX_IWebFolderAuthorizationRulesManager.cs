@@ -1,11 +1,9 @@
 using System.Web.Security;
 using System.Web.Configuration;
-using FenreTix.Classes.ExceptionHandling;
 using FenreTix.Classes.IO;
 using System.IO;
 using System.Runtime.InteropServices;
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.Strings;
 
 namespace FenreTix.Classes.Security
 {

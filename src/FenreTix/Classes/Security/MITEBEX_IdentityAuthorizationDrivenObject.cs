@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using FenreTix.Classes.Xml;
-using FenreTix.Classes.ExceptionHandling;
 
 namespace FenreTix.Classes.Security
 {

@@ -64,7 +64,7 @@ namespace FenreTix.Classes.Services
 		public MITEBEX_IService FindService(MITEBEX_IService current, string t)
 		{
 			// The string is wrapped in a code and matched by code value.
-			return FindService(current, new Classes.Codes.MITEBEX_StringCode(t));
+			return FindService(current, (Classes.Codes.MITEBEX_ICode)new Classes.Codes.MITEBEX_StringCode(t));
 		}
 
 		/// <summary>

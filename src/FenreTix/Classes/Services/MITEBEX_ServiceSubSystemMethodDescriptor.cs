@@ -5,7 +5,6 @@ using FenreTix.Classes.Xml;
 using System.ComponentModel;
 using System.Xml;
 using System.Runtime.InteropServices;
-using FenreTix.Classes.Runtime;
 using log4net;
 using System.Reflection;
 

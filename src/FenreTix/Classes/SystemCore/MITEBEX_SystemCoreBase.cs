@@ -10,7 +10,6 @@ using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.DataSource;
 using FenreTix.Classes.Business;
 using System.Reflection;
-using FenreTix.Classes.Runtime;
 using FenreTix.Classes.Scripting;
 using FenreTix.Classes.DesignPatterns.Provider;
 
@@ -57,7 +56,7 @@ namespace FenreTix.Classes.SystemCore
                 // provider again, even if the code changes after deserialization.
                 if (_lazyProductDeveloperHandler == null)
                 {
-                    MITEBEX_IProvider contactsService = (MITEBEX_IProvider)FindService(_contactsServiceKey);
+                    MITEBEX_IProvider contactsService = (MITEBEX_IProvider)FindService((MITEBEX_ICode)_contactsServiceKey);
                     if (contactsService == null)
                         throw new MITEBEX_InvalidOperationException(665, "Cannot retrieve the Product Developer of the System Core, since no Contacts Service was found");
                     _lazyProductDeveloperHandler =
@@ -84,7 +83,7 @@ namespace FenreTix.Classes.SystemCore
                 // Same lazy pattern as ProductDeveloper, keyed by the tech support code.
                 if (_lazyProductTechSupportHandler == null)
                 {
-                    MITEBEX_IProvider contactsService = (MITEBEX_IProvider)FindService(_contactsServiceKey);
+                    MITEBEX_IProvider contactsService = (MITEBEX_IProvider)FindService((MITEBEX_ICode)_contactsServiceKey);
                     if (contactsService == null)
                         throw new MITEBEX_InvalidOperationException(667, "Cannot retrieve the Product Tech Support of the System Core, since no Contacts Service was found");
                     _lazyProductTechSupportHandler =
@@ -109,7 +108,7 @@ namespace FenreTix.Classes.SystemCore
                 // Same lazy pattern as ProductDeveloper, keyed by the reseller code.
                 if (_lazyProductResellerHandler == null)
                 {
-                    MITEBEX_IProvider contactsService = (MITEBEX_IProvider)FindService(_contactsServiceKey);
+                    MITEBEX_IProvider contactsService = (MITEBEX_IProvider)FindService((MITEBEX_ICode)_contactsServiceKey);
                     if (contactsService == null)
                         throw new MITEBEX_InvalidOperationException(669, "Cannot retrieve the Product Reseller of the System Core, since no Contacts Service was found");
                     _lazyProductResellerHandler =
@@ -134,7 +133,7 @@ namespace FenreTix.Classes.SystemCore
                 // Same lazy pattern as ProductDeveloper, keyed by the customer code.
                 if (_lazyProductCustomerHandler == null)
                 {
-                    MITEBEX_IProvider contactsService = (MITEBEX_IProvider)FindService(_contactsServiceKey);
+                    MITEBEX_IProvider contactsService = (MITEBEX_IProvider)FindService((MITEBEX_ICode)_contactsServiceKey);
                     if (contactsService == null)
                         throw new MITEBEX_InvalidOperationException(671, "Cannot retrieve the Product Customer of the System Core, since no Contacts Service was found");
                     _lazyProductCustomerHandler =

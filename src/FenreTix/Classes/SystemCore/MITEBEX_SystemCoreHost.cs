@@ -1,5 +1,4 @@
 using FenreTix.Classes.Services;
-using FenreTix.Classes.Runtime;
 
 namespace FenreTix.Classes.SystemCore
 {

@@ -1,13 +1,11 @@
 using FenreTix.Classes.Translations;
 using FenreTix.Classes.GenericInterfaces;
-using FenreTix.Classes.Strings;
 using FenreTix.Classes.DesignPatterns.Adapter;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.Xml;
 using System.Collections.Generic;
-using FenreTix.Classes.ProductInfo;
 using System.Runtime.InteropServices;
 
 namespace FenreTix.Classes.Text

@@ -1,8 +1,6 @@
 using FenreTix.Classes.Translations;
-using FenreTix.Classes.ExceptionHandling;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Codes;
-using FenreTix.Classes.Strings;
 using System.Runtime.InteropServices;
 
 namespace FenreTix.Classes.Text

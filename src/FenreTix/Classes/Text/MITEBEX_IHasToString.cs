@@ -1,9 +1,7 @@
 using FenreTix.Classes.Translations;
-using FenreTix.Classes.ExceptionHandling;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Security;
-using FenreTix.Classes.Strings;
 using System.Runtime.InteropServices;
 
 namespace FenreTix.Classes.Text

@@ -1,6 +1,7 @@
 using System;
 using FenreTix.Classes.Services; 
 using FenreTix.Classes.Codes;
+using FenreTix.Classes.GenericInterfaces;
 using System.Xml.XPath;
 using System.Runtime.InteropServices;
 

@@ -5,7 +5,6 @@ using FenreTix.Classes.Xml;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Translations;
 using System.Xml;
-using FenreTix.Classes.Browsing;
 
 using System.Runtime.Serialization;
 

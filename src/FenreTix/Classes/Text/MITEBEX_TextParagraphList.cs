@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 
 using FenreTix.Classes.Xml;
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.Utils.Delegates;
 using FenreTix.Classes.Translations;
 using FenreTix.Classes.Services;
 

@@ -4,7 +4,6 @@ using System.Text;
 
 using System.Runtime.InteropServices;
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.Utils.Delegates;
 
 
 namespace FenreTix.Classes.Text

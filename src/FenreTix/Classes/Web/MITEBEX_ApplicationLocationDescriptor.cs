@@ -1,13 +1,11 @@
 using System;
 using System.IO;
 using System.Data.SqlClient;
-using System.ServiceProcess;
 using System.Xml;
 using System.Runtime.InteropServices;
 
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Services;
-using FenreTix.Classes.GenericExceptions;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.Xml;

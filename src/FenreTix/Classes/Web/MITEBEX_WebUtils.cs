@@ -21,15 +21,9 @@ using System.Runtime.InteropServices;
 using FenreTix.Classes.Xml;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Utils;
-using FenreTix.Classes.DataManagement;
-using FenreTix.Classes.CDShop;
-using FenreTix.Classes.Questionnaires;
 using FenreTix.Classes.Services;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.Security;
-using FenreTix.Classes.ExportServices;
-using MITEBEX.Config;
-using FenreTix.Business.CommunityServer.Services.RssAggregator;
 
 namespace FenreTix.Classes.Web
 {

@@ -68,7 +68,7 @@ namespace FenreTix.Classes.Windows {
 
 				_splashForm = new MITEBEX_WaitForm();
 				// Runs this thread's message loop until the form closes.
-				Application.Run(_splashForm);
+				System.Windows.Forms.Application.Run(_splashForm);
 
 			} catch (Exception ex) {
 				if (_log != null) {

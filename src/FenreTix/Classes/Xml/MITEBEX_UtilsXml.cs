@@ -1127,7 +1127,7 @@ namespace FenreTix.Classes.Xml
         /// Matches the qualified name exactly and case-sensitively. A node with no attribute
         /// collection, such as a text node, throws on the null Attributes.
         /// </summary>
-        public static string SafeAttributeGet(XmlNode node, string name, string defaultVal)
+        public static string SafeAttributeGet(this XmlNode node, string name, string defaultVal)
         {
             if (node == null)
             {

@@ -270,6 +270,11 @@ namespace FenreTix.Classes.Xml
 			return newNode;
 		}
 
+		public XmlNode SerializeIntoXmlNode<T>(XmlNode parentNode, T ogg, string tagName, MITEBEX_TypeSerializationMode typeSerializationMode)
+		{
+			return SerializeIntoXmlNode(parentNode, (object)ogg, tagName, typeSerializationMode);
+		}
+
 		private static void AddType(XmlNode newNode, Type type, MITEBEX_TypeSerializationMode typeSerializationMode)
 		{
 			if (typeSerializationMode == MITEBEX_TypeSerializationMode.DontSerialize)

@@ -6,8 +6,6 @@ using FenreTix.Classes.Security;
 using FenreTix.Classes.MetaData;
 using System.Xml;
 using FenreTix.Classes.Codes;
-using FenreTix.Classes.Shared;
-using FenreTix.Classes.Transactions;
 using FenreTix.Classes.Utils;
 
 namespace FenreTix.Classes.DesignPatterns.Observer

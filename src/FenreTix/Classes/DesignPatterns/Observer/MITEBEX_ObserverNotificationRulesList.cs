@@ -6,7 +6,6 @@ using FenreTix.Classes.Codes;
 using FenreTix.Classes.DataSource;
 using FenreTix.Classes.DesignPatterns.Adapter;
 using FenreTix.Classes.Security;
-using FenreTix.Classes.Transactions;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.Xml;
 

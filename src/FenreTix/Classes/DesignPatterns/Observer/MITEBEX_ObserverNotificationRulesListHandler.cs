@@ -1,5 +1,4 @@
 using FenreTix.Classes.Codes;
-using FenreTix.Classes.Common;
 using FenreTix.Classes.DataSource;
 using FenreTix.Classes.Events;
 using FenreTix.Classes.GenericInterfaces;
@@ -7,7 +6,6 @@ using FenreTix.Classes.Membership;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Security;
 using FenreTix.Classes.Services;
-using FenreTix.Classes.Transactions;
 using FenreTix.Classes.Utils;
 using FenreTix.Classes.Xml;
 

@@ -10,7 +10,6 @@ using FenreTix.Classes.Security;
 
 using FenreTix.Classes.Trace;
 using FenreTix.Classes.DesignPatterns.Factory;
-using FenreTix.Classes.Strongly;
 using FenreTix.Classes.GenericInterfaces;
 using FenreTix.Classes.DesignPatterns.Observer;
 

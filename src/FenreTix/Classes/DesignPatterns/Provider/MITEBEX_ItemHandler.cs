@@ -17,7 +17,6 @@ using FenreTix.Classes.Trace;
 using FenreTix.Classes.Xml;
 
 
-using FenreTix.Classes.Repository.Adapter;
 
 using FenreTix.Classes.Reflection;
 
@@ -25,11 +24,9 @@ using FenreTix.Classes.MetaData;
 
 using FenreTix.Classes.IO;
 
-using FenreTix.Classes.Security.Rights;
 
 using FenreTix.Classes.DesignPatterns.Factory;
 using FenreTix.Classes.DesignPatterns.Adapter;
-using FenreTix.Classes.DesignPatterns.Validation;
 
 namespace FenreTix.Classes.DesignPatterns.Provider {
 	/// <summary>

@@ -6,9 +6,7 @@ using System.Xml.Serialization;
 using FenreTix.Classes.Codes;
 using FenreTix.Classes.DataSource;
 
-using FenreTix.Classes.ExceptionErrors;
 
-using FenreTix.Classes.Externals.COMInterop;
 
 using FenreTix.Classes.GenericInterfaces;
 
@@ -23,7 +21,6 @@ using FenreTix.Classes.SystemCore;
 
 using FenreTix.Classes.Utils;
 
-using FenreTix.Classes.WinForms;
 
 using FenreTix.Classes.WPF;
 

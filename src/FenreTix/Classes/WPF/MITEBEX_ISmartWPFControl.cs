@@ -1,0 +1,10 @@
+using System.Runtime.InteropServices;
+
+namespace FenreTix.Classes.WPF
+{
+    /// <summary>
+    /// Smart user interface control
+    /// </summary>
+    [ComVisible(true)]
+    public interface MITEBEX_ISmartWPFControl { }
+}
