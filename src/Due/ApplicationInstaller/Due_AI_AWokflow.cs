@@ -118,7 +118,7 @@ namespace Due.ApplicationInstaller
         /// <param name="title">The message title.</param>
         /// <param name="message">The message.</param>
         /// <param name="exc">The exc.</param>
-        protected virtual  void OnError(int code, string title, string message, Exception exc)
+        protected virtual  void OnError(int code, string title, string message, Exception exc = null)
         {
             try
             {

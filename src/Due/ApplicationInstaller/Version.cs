@@ -2,7 +2,7 @@ using System;
 
 namespace Due.ApplicationInstaller
 {
-    public static class Version
+    public static class Due_AI_InstallerVersion
     {
         /// <summary>
         /// Installer version as a plain integer, compared against downloadable versions.

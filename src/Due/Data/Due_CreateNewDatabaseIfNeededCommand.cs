@@ -8,7 +8,7 @@ using log4net;
 using Due.Sys;
 using Due.Utils;
 
-using Due_DbUtils.Properties;
+using Due.Data.Properties;
 
 namespace Due.Data
 {

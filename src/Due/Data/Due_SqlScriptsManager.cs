@@ -37,6 +37,11 @@ namespace Due.Data
             get { return "SqlScriptsManager"; }
         }
     
+        public List<DataTable> Execute(string cmdText)
+        {
+            return Execute(cmdText, null, null);
+        }
+
         /// <summary>
         /// Executes the script.
         /// </summary>

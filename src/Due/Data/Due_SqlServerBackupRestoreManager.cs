@@ -49,8 +49,8 @@ namespace Due.Data
                 {
                     // Timeout and script text both come from application settings, so the backup
                     // behaviour changes with configuration, not with this code.
-                    command.CommandTimeout = global::Due_DbUtils.Properties.Settings.Default.BackupTimeout;
-                    command.CommandText = global::Due_DbUtils.Properties.Settings.Default.BackupDatabasesScript;
+                    command.CommandTimeout = global::Due.Data.Properties.Settings.Default.BackupTimeout;
+                    command.CommandText = global::Due.Data.Properties.Settings.Default.BackupDatabasesScript;
                     Due_DbUtils.AddParameter(command, "@fileNamePattern ", backupDatabasesPattern, DbType.String);
                     // The date parameter is always passed empty.
                     Due_DbUtils.AddParameter(command, "@fileDate ", "", DbType.String);
@@ -127,8 +127,8 @@ namespace Due.Data
                 _log.Debug("Getting new command...");
                 using (SqlCommand command = conn.CreateCommand())
                 {
-                    command.CommandTimeout = global::Due_DbUtils.Properties.Settings.Default.RestoreTimeout;
-                    command.CommandText = global::Due_DbUtils.Properties.Settings.Default.RestoreDatabaseScript;
+                    command.CommandTimeout = global::Due.Data.Properties.Settings.Default.RestoreTimeout;
+                    command.CommandText = global::Due.Data.Properties.Settings.Default.RestoreDatabaseScript;
                     Due_DbUtils.AddParameter(command, "@NewDBName", dbName, DbType.String);
                     // Size -1 makes the parameters unbounded so long names and paths are not
                     // truncated.
@@ -232,8 +232,8 @@ namespace Due.Data
                 _log.Debug("Getting new command...");
                 using (SqlCommand command = conn.CreateCommand())
                 {
-                    command.CommandTimeout = global::Due_DbUtils.Properties.Settings.Default.RestoreTimeout;
-                    command.CommandText = global::Due_DbUtils.Properties.Settings.Default.RestoreDatabaseWithMoveScript;
+                    command.CommandTimeout = global::Due.Data.Properties.Settings.Default.RestoreTimeout;
+                    command.CommandText = global::Due.Data.Properties.Settings.Default.RestoreDatabaseWithMoveScript;
                     Due_DbUtils.AddParameter(command, "@NewDBName ", dbName, DbType.String);
                     Due_DbUtils.AddParameter(command, "@BackupPath ", sourceFilePath, DbType.String);
                     Due_DbUtils.AddParameter(command, "@DestinationPath ", destinationPath, DbType.String);

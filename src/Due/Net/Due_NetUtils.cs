@@ -195,7 +195,7 @@ namespace Due.Net
         /// </summary>
         /// <param name="pcIdentifier">A valid pc hostname and not null</param>
         /// <returns>A valid boolean indicating if specified hostname is the local computer</returns>
-        public static Boolean IsCurrentPc(String pcIdentifier)
+        public static Boolean IsCurrentPc(this String pcIdentifier)
         {
             // Null and empty values are rejected with different exception types.
             if (pcIdentifier == null)

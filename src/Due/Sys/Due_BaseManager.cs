@@ -179,12 +179,12 @@ namespace Due.Sys
             {
                 ret.Add(new Due_DiagnosysDescriptor(this, "Configuration Manager", "Test if a valid configuration manager is available", delegate(object sender, Sys.Diagnosys.Due_DiagnosysResultArgs e)
                 {
-                    e.Result = this.ConfigManager == null ? Due_DiagnosysResult.Failed : Due_DiagnosysResult.Ok;
+                    e.Result = this.ConfigManager == null ? Due_DiagnosysResult.Failed : Due_DiagnosysResult.Succeeded;
                 }));
 
                 ret.Add(new Due_DiagnosysDescriptor(this, "Manager Configuration Settings", "Test if a valid set of configuration settings is available", delegate(object sender, Sys.Diagnosys.Due_DiagnosysResultArgs e)
                 {
-                    e.Result = this.ManagerConfigurationSettings == null ? Due_DiagnosysResult.Failed : Due_DiagnosysResult.Ok;
+                    e.Result = this.ManagerConfigurationSettings == null ? Due_DiagnosysResult.Failed : Due_DiagnosysResult.Succeeded;
                 }));
             }
             catch (Exception exc)

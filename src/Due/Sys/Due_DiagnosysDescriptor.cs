@@ -141,9 +141,9 @@ namespace Due.Sys
         /// </summary>
         public string ShortDescription {
             get {
-                // An Unknown result yields an empty string, so list summaries show an empty line
+                // A NotExecuted result yields an empty string, so list summaries show an empty line
                 // for that entry.
-                if (Result == Due_DiagnosysResult.Unknown) { return String.Empty; }
+                if (Result == Due_DiagnosysResult.NotExecuted) { return String.Empty; }
                 return TestName + ":" + TestDescription;
             }
         }
@@ -161,8 +161,8 @@ namespace Due.Sys
                     Target,
                     this.Result);
 
-                // Details are appended only when the result is not Unknown.
-                if (this.Result != Due_DiagnosysResult.Unknown) {
+                // Details are appended only when the result is not NotExecuted.
+                if (this.Result != Due_DiagnosysResult.NotExecuted) {
                     var testDescr = this.TestDescription;
                     if (testDescr.HasContent()) {
                         //invalid info appending

@@ -42,7 +42,7 @@ namespace Due.Sys
         }
 
         /// <summary>
-        /// Same joining as Description, but using ShortDescription. Unknown entries still take a
+        /// Same joining as Description, but using ShortDescription. NotExecuted entries still take a
         /// line.
         /// </summary>
         public string ShortDescription {

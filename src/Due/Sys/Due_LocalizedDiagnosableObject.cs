@@ -26,7 +26,7 @@ namespace Due.Sys
                 // while the descriptor is being built.
                 res.Add(new Due_DiagnosysDescriptor(this, "To String", "Test if a valid string representation can be generated", delegate(object sender, Due_DiagnosysResultArgs e)
                 {
-                    e.Result = ToString() == null ? Due_DiagnosysResult.Failed : Due_DiagnosysResult.Passed;
+                    e.Result = ToString() == null ? Due_DiagnosysResult.Failed : Due_DiagnosysResult.Succeeded;
                 }));
             }
             catch (Exception ex)

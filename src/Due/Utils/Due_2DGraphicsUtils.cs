@@ -220,7 +220,7 @@ namespace Due.Utils {
             // gives a proportional size. The source is left untouched, and the caller owns the new
             // bitmap.
             Bitmap bitmap = new Bitmap(nWidth, nHeight);
-            using(Graphics gr = Graphics.FromImage(bitmap)) {
+            using(System.Drawing.Graphics gr = System.Drawing.Graphics.FromImage(bitmap)) {
                 gr.DrawImage(b, 0, 0, nWidth, nHeight);
             }
             return bitmap;

@@ -105,7 +105,7 @@ namespace Due.Utils {
         /// <param name="extendedMessage">Messaggio all'utente finale esteso, da mostrare se presente</param>
         /// <param name="exc">Exception</param>
         /// <param name="log">Logger</param>
-        public Due_ErrorDescriptor(string title, string message, string extendedMessage, Exception exc, ILog log) : this(title, message, extendedMessage, exc) {
+        public Due_ErrorDescriptor(string title, string message, string extendedMessage = null, Exception exc = null, ILog log = null) : this(title, message, extendedMessage, exc) {
             // Runs after the chained constructors have set every field. The logger receives this
             // object, whose ToString is the full Description.
             if(log != null) { log.Error(this); }

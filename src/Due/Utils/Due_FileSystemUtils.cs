@@ -108,6 +108,10 @@ namespace Due.Utils {
         /// <param name="fileToSearch">Il file da cercare, senza path, e comprensivo di estensione (es.: mioFile.txt).</param>
         /// <param name="candidatePaths">La lista dei percorsi tra i quali ricercare il file.</param>
         /// <returns>Il percorso ricercato, comprensivo di file (es: C:\miaCartella\mioFile.txt) se trovato, altrimenti <code>null</code>.</returns>
+        public static string SearchFile(string fileToSearch, params string[] candidatePaths) {
+            return SearchFile(fileToSearch, (IEnumerable<string>)candidatePaths);
+        }
+
         public static string SearchFile(string fileToSearch, IEnumerable<string> candidatePaths) {
 
             if (candidatePaths == null) {

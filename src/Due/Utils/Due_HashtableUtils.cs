@@ -19,7 +19,7 @@ namespace Due.Utils {
 		/// <param name="key">la chiave da controllare.</param>
 		/// <param name="defValue">il valore di default da assegnare se la key non risulta disponibile all'interno della hashtable.</param>
 		/// <returns>Il risultato se <c>ht</c> contiene la prorietà, <c>defValue</c> altrimenti.</returns>
-		public static T SafeGet<T>(Hashtable ht, string key, T defValue) {
+		public static T SafeGet<T>(this Hashtable ht, string key, T defValue) {
 
 			if(ht == null) {
 				return defValue;

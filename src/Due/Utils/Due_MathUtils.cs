@@ -454,6 +454,11 @@ namespace Due.Utils
 			}
         }
 
+		public static decimal ToDecimal(this int value)
+		{
+			return value;
+		}
+
 		public static decimal ToDecimalNotNullable(object text, decimal def) 
 		{
 			try
@@ -556,7 +561,7 @@ namespace Due.Utils
 		}
 
 		/// <summary> es. value=5.0004 is similar TO comparisionValue=5 if epsilon=0.0005</summary>
-		public static bool IsSimilar(double value, double comparisionValue, double epsilon)
+		public static bool IsSimilar(this double value, double comparisionValue, double epsilon = 0.000001)
 		{
 			double max = comparisionValue + epsilon;
 			double min = comparisionValue - epsilon;

@@ -34,11 +34,11 @@ namespace Due.Utils
 			}
 			else if (this.Error == null)
 			{
-				return uxMode == Due_UXMode.Basic ? Utils.Due_StringUtils.KO : Utils.Due_StringUtils.Error;
+				return uxMode == Due_UXMode.Normal ? Utils.Due_StringUtils.KO : Utils.Due_StringUtils.Error;
 			}
 			else
 			{
-				return uxMode == Due_UXMode.Basic ? this.Error.ShortDescription : this.Error.ToString();
+				return uxMode == Due_UXMode.Normal ? this.Error.ShortDescription : this.Error.ToString();
 			}
 		}
 
@@ -47,7 +47,7 @@ namespace Due.Utils
 			var diagnostics = new Due_DiagnosysDescriptorsList();
 
 			// The global entry always comes first; error details follow only when Error is set.
-			diagnostics.Add(new Due_DiagnosysDescriptor(this, "Global result", string.Empty, this.Success ? Due_DiagnosysResult.Succeful : Due_DiagnosysResult.Failed));
+			diagnostics.Add(new Due_DiagnosysDescriptor(this, "Global result", string.Empty, this.Success ? Due_DiagnosysResult.Succeeded : Due_DiagnosysResult.Failed));
 			if (this.Error != null)
 				diagnostics.Add(new Due_DiagnosysDescriptor(this, "Error details", string.Empty, Due_DiagnosysResult.Failed, this.Error.ToString()));
 			

@@ -216,7 +216,7 @@ namespace Due.Utils
 		/// </summary>
 		/// <param name="value">Enum instance to get the field info for</param>
 		/// <returns>The enum field info instance for the specified enum field value</returns>
-		public static FieldInfo GetEnumField(Enum value)
+		public static FieldInfo GetEnumField(this Enum value)
 		{
 			Type enumType = value.GetType();
 			// Lookup is by the name ToString produces. A combination of flags ("A, B") or a value
@@ -264,7 +264,7 @@ namespace Due.Utils
 		/// <typeparam name="T">Attribute type to get</typeparam>
 		/// <param name="fi">Field info instance to get attribute from</param>
 		/// <returns>Attribute instance</returns>
-		public static T GetAttribute<T>(FieldInfo fi) where T : Attribute
+		public static T GetAttribute<T>(this FieldInfo fi) where T : Attribute
 		{
 			// Inherited attributes are not searched. When several attributes of this kind are
 			// present, only the first one returned is used.
@@ -330,7 +330,7 @@ namespace Due.Utils
 		/// </summary>
 		/// <param name="src">Source</param>
 		/// <param name="dst">Destination</param>
-		public static void CopyProperties(object src, object dst)
+		public static void CopyProperties(this object src, object dst)
 		{
 			// Shallow copy: properties that are neither byte arrays, IConvertible nor Guid are not
 			// copied at all.

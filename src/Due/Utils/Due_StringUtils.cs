@@ -396,7 +396,7 @@ namespace Due.Utils
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        public static bool HasContent(string s)
+        public static bool HasContent(this string s)
         {
             if (s == null)
             {
@@ -419,7 +419,7 @@ namespace Due.Utils
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        public static bool HasContent(object s)
+        public static bool HasContent(this object s)
         {
             if (s == null)
             {
@@ -430,6 +430,14 @@ namespace Due.Utils
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// String.Format con la stringa come formato
+        /// </summary>
+        public static string FormatWith(this string format, params object[] args)
+        {
+            return String.Format(format, args);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-namespace Due_DbUtils.Properties {
+namespace Due.Data.Properties {
     
     
     /// <summary>

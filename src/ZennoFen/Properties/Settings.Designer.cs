@@ -178,5 +178,17 @@ namespace ZennoFen.Properties {
                 this["Due_DemoManagement_WebService_Due_DemoManagementProxy_DemoManagementServiceRelativeUrl"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://applicationinstaller.vendor.example/Errors/ErrorsService.asmx")]
+        public string Due_Errors_Due_ErrorsManager_ErrorsServiceUrl {
+            get {
+                return ((string)(this["Due_Errors_Due_ErrorsManager_ErrorsServiceUrl"]));
+            }
+            set {
+                this["Due_Errors_Due_ErrorsManager_ErrorsServiceUrl"] = value;
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using Due.ApplicationInstaller;
 using log4net;
+using Due.Utils;
 
 namespace Due.ApplicationInstaller.Steps
 {

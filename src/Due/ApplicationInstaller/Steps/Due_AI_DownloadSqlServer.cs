@@ -4,6 +4,7 @@ using System.Net;
 using Due.ApplicationInstaller;
 using Due.BootStrapper;
 using log4net;
+using Due.Utils;
 
 namespace Due.ApplicationInstaller.Steps
 {

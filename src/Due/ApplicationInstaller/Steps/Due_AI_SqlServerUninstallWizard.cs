@@ -1,5 +1,6 @@
 using System;
 using log4net;
+using Due.Utils;
 using Due.ApplicationInstaller.Windows.Forms;
 
 namespace Due.ApplicationInstaller.Steps

@@ -1,5 +1,6 @@
 using System;
 using log4net;
+using Due.Utils;
 
 namespace Due.ApplicationInstaller.Steps
 {
@@ -31,7 +32,7 @@ namespace Due.ApplicationInstaller.Steps
             try
             {
                 var versionOnWS = _context.UpgradeHandler.GetWebServiceVersion();
-                var currentVersion = Version.Current();
+                var currentVersion = Due_AI_InstallerVersion.Current();
                 isCompatible = (versionOnWS == currentVersion);
             }
             catch (Exception ex)

@@ -27,7 +27,7 @@ namespace Due.ApplicationInstaller.Workflows
         {
             _log.Info("Started");
 
-            Due_AI_Workflow discoverDownLoadExtWF = new Due_AI_DiscoverDownloadAndExtractWorkflow(this._context, false);
+            Due_AI_AWokflow discoverDownLoadExtWF = new Due_AI_DiscoverDownloadAndExtractWorkflow(this._context, false);
             discoverDownLoadExtWF.Execute();
 
             if ((!this._context.UpdateFound) || (!this._context.DownloadPerformed))
@@ -62,7 +62,7 @@ namespace Due.ApplicationInstaller.Workflows
                 _log.Info("Set IsAlwaysBackup TRUE");
                 _log.Info("Set IsCloseAllProcessAutomatic TRUE");
 
-                Due_AI_Workflow updateInstallWF = new Due_AI_UpdateInstallWorkflow(this._context);
+                Due_AI_AWokflow updateInstallWF = new Due_AI_UpdateInstallWorkflow(this._context);
                 updateInstallWF.Execute();
             }
         }

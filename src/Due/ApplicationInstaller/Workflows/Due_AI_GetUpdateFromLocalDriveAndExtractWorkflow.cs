@@ -4,6 +4,7 @@ using Due.ApplicationInfo;
 using Due.BootStrapper;
 using Due.BootStrapper.WebService;
 using Due.Utils;
+using Due.ApplicationInstaller.Steps;
 
 using log4net;
 

@@ -44,7 +44,7 @@ namespace Due.ApplicationInstaller.Workflows
             _log.Info("Set IsAlwaysBackup FALSE");
             _log.Info("Set IsCloseAllProcessAutomatic FALSE");
 
-            Due_AI_Workflow updateInstallWF = new Due_AI_UpdateInstallWorkflow(this._context);
+            Due_AI_AWokflow updateInstallWF = new Due_AI_UpdateInstallWorkflow(this._context);
             updateInstallWF.Execute();                           
         }
     }

@@ -1,9 +1,9 @@
 using System;
-using Peldelin.ApplicationInstaller.Steps;
-using Peldelin.Sys;
+using Due.ApplicationInstaller.Steps;
+using Due.Sys;
 using log4net;
 
-namespace Peldelin.ApplicationInstaller.Workflows
+namespace Due.ApplicationInstaller.Workflows
 {
     /// <summary>
     /// Workflow that gets the prerequisites package either from the network or from a local file,
@@ -11,7 +11,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
     /// failure path reports through OnError or simply returns; no exception is raised to the
     /// caller.
     /// </summary>
-    public class Peldelin_AI_PrerequisitesDownloadInstallWorkflow : Peldelin_AI_AWokflow
+    public class Peldelin_AI_PrerequisitesDownloadInstallWorkflow : Due_AI_AWokflow
     {
         private static readonly ILog _log = LogManager.GetLogger(typeof(Peldelin_AI_PrerequisitesDownloadInstallWorkflow));
 
@@ -21,7 +21,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
         #region (--- Construction ---)
 
-        public Peldelin_AI_PrerequisitesDownloadInstallWorkflow(Peldelin_AI_IContext context)
+        public Peldelin_AI_PrerequisitesDownloadInstallWorkflow(Due_AI_IContext context)
             : base(context)
         {
 
@@ -31,7 +31,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
         /// A non-empty prerequisitesSetupPackagePath skips the connection check, the compatibility
         /// check and the download, and installs from that file instead.
         /// </summary>
-        public Peldelin_AI_PrerequisitesDownloadInstallWorkflow(Peldelin_AI_IContext context, string prerequisitesSetupPackagePath)
+        public Peldelin_AI_PrerequisitesDownloadInstallWorkflow(Due_AI_IContext context, string prerequisitesSetupPackagePath)
             : base(context)
         {
             this.prerequisitesSetupPackagePath = prerequisitesSetupPackagePath;
@@ -47,7 +47,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
             // HasContent decides the mode: with a path the whole online branch is skipped and the
             // local package is prepared further down.
-            var useForceLocalPackage = Peldelin.Utils.Peldelin_StringUtils.HasContent(this.prerequisitesSetupPackagePath);
+            var useForceLocalPackage = Due.Utils.Due_StringUtils.HasContent(this.prerequisitesSetupPackagePath);
             var localPackagePath = this.prerequisitesSetupPackagePath;
 
             if (!useForceLocalPackage)
@@ -60,7 +60,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                     "Verifica della disponibilità della connessione ad internet in corso..."
                 );
 
-                var connectionCheckStep = new Steps.Peldelin_AI_InternetConnectionCheck(this._context);
+                var connectionCheckStep = new Steps.Due_AI_InternetConnectionCheck(this._context);
 
                 connectionCheckStep.Execute();
 
@@ -72,8 +72,8 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
                 // The platform info is filled in here so that the offline prompt can show the
                 // architecture and language the user's package must match.
-                var platformInfo = new Peldelin_PlatformInfo();
-                platformInfo.CPUArchitecture = Peldelin_Utils.Peldelin.Environment.Peldelin_EnvironmentInfos.GetWindowsPlatform();
+                var platformInfo = new Due_PlatformInfo();
+                platformInfo.CPUArchitecture = Due_Utils.Due.Environment.Due_EnvironmentInfos.GetWindowsPlatform();
                 // Both language fields read the same InstalledUICulture value, so OSLanguageCode
                 // and OSNativeLanguageCode are always equal here.
                 platformInfo.OSLanguageCode = System.Globalization.CultureInfo.InstalledUICulture.ThreeLetterWindowsLanguageName;
@@ -93,7 +93,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                         string.Format("Verifica della versione di {0} in corso...", Program.UpdaterName)
                     );
 
-                    var compatibilityCheckStep = new Peldelin_AI_WebServiceCompatibilityCheck(this._context);
+                    var compatibilityCheckStep = new Due_AI_WebServiceCompatibilityCheck(this._context);
 
                     compatibilityCheckStep.Execute();
 
@@ -115,7 +115,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                     // downloaded and the workflow ends, so nothing gets installed by this run.
                     if (!compatibilityCheckStep.IsCompatible)
                     {
-                        var downloadAggiornamentoAIStep = new Steps.Peldelin_AI_DownloadLastBootstrapper(this._context);
+                        var downloadAggiornamentoAIStep = new Steps.Due_AI_DownloadLastBootstrapper(this._context);
 
                         downloadAggiornamentoAIStep.Execute();
 
@@ -161,7 +161,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                             );
                         }
 
-                        var downloadSetupPackageStep = new Steps.Peldelin_AI_DownloadPrerequisites(this._context);
+                        var downloadSetupPackageStep = new Steps.Due_AI_DownloadPrerequisites(this._context);
 
                         downloadSetupPackageStep.Execute();
 
@@ -212,7 +212,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                         "Decompressione in corso..."
                     );
 
-                    var decompressPackageStep = new Steps.Peldelin_AI_DecompressPrerequisitesPackage(this._context);
+                    var decompressPackageStep = new Steps.Due_AI_DecompressPrerequisitesPackage(this._context);
 
                     decompressPackageStep.Execute();
 
@@ -260,7 +260,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                     {
                         // The offline path converges on the local package flow: once a file is
                         // chosen, useForceLocalPackage is set and the package is prepared below.
-                        var selezioneManualeStep = new Steps.Peldelin_AI_SelezioneManualePacchettoInstallazionePrerequisiti(this._context);
+                        var selezioneManualeStep = new Steps.Due_AI_SelezioneManualePacchettoInstallazionePrerequisiti(this._context);
                         selezioneManualeStep.Execute();
 
                         if (!selezioneManualeStep.UserChooseAFile)
@@ -288,7 +288,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
             {
                 #region (--- Preparazione setup ---)
 
-                var prepareSetupPackageStep = new Peldelin_AI_PrepareLocalPrerequisiteSetupPackage(this._context, localPackagePath);
+                var prepareSetupPackageStep = new Due_AI_PrepareLocalPrerequisiteSetupPackage(this._context, localPackagePath);
 
                 prepareSetupPackageStep.Execute();
 
@@ -319,17 +319,17 @@ namespace Peldelin.ApplicationInstaller.Workflows
                 "Installazione in corso..."
             );
 
-            Steps.Peldelin_AI_InstallPrerequisites prerequisitesInstallationStep = null;
+            Steps.Due_AI_InstallPrerequisites prerequisitesInstallationStep = null;
 
             // Without a local package the install step is built without a path. The decompression
             // just above is the only preparation done in this case.
             if (!useForceLocalPackage)
             {
-                prerequisitesInstallationStep = new Steps.Peldelin_AI_InstallPrerequisites(this._context);
+                prerequisitesInstallationStep = new Steps.Due_AI_InstallPrerequisites(this._context);
             }
             else
             {
-                prerequisitesInstallationStep = new Steps.Peldelin_AI_InstallPrerequisites(this._context, localPackagePath);
+                prerequisitesInstallationStep = new Steps.Due_AI_InstallPrerequisites(this._context, localPackagePath);
             }
 
             prerequisitesInstallationStep.Execute();
@@ -358,7 +358,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
             );
 
             // registra l'avvenuta installazione dei prerequisiti
-            var setPrerequisitesInstalledStep = new Peldelin_AI_SetRegistryPrerequisitesInstalled(this._context);
+            var setPrerequisitesInstalledStep = new Due_AI_SetRegistryPrerequisitesInstalled(this._context);
 
             // The registry marker is written before the reboot, so the next run after restart can
             // see the prerequisites as installed.
@@ -391,18 +391,16 @@ namespace Peldelin.ApplicationInstaller.Workflows
             );
 
             // riavvia il computer
-            var rebootComputerStep = new Steps.Peldelin_AI_RebootComputer(this._context);
+            var rebootComputerStep = new Steps.Due_AI_RebootComputer(this._context);
 
             rebootComputerStep.Execute();
 
             if (!rebootComputerStep.Outcome)
             {
-                // The message is passed to string.Format as the format string itself. A null
-                // message or one containing braces behaves differently from the other error calls.
                 OnError(
                     30002,
                     "Installazione dei prerequisiti",
-                    string.Format(rebootComputerStep.ErrorDescriptor?.Message),
+                    rebootComputerStep.ErrorDescriptor?.Message,
                     rebootComputerStep.ErrorDescriptor?.Error
                 );
 

@@ -3,19 +3,19 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using Peldelin.ApplicationInstaller.Steps;
-using Peldelin.Sys;
-using Peldelin.Utils;
+using Due.ApplicationInstaller.Steps;
+using Due.Sys;
+using Due.Utils;
 using log4net;
 
-namespace Peldelin.ApplicationInstaller.Workflows
+namespace Due.ApplicationInstaller.Workflows
 {
     /// <summary>
     /// Workflow that lets the user pick a product, downloads or takes a local full setup package,
     /// installs it, then deploys the installer copy and desktop shortcuts and offers the demos.
     /// Every failure ends in OnError or a plain return.
     /// </summary>
-    public class Peldelin_AI_ProductFullSetupDownloadInstallWorkflow : Peldelin_AI_AWokflow
+    public class Peldelin_AI_ProductFullSetupDownloadInstallWorkflow : Due_AI_AWokflow
     {
         private static readonly ILog _log = LogManager.GetLogger(typeof(Peldelin_AI_ProductFullSetupDownloadInstallWorkflow));
 
@@ -29,13 +29,13 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
         #region (--- Construction ---)
 
-        public Peldelin_AI_ProductFullSetupDownloadInstallWorkflow(Peldelin_AI_IContext context)
+        public Peldelin_AI_ProductFullSetupDownloadInstallWorkflow(Due_AI_IContext context)
             : base(context)
         {
 
         }
 
-        public Peldelin_AI_ProductFullSetupDownloadInstallWorkflow(Peldelin_AI_IContext context, string productFullSetupPackagePath)
+        public Peldelin_AI_ProductFullSetupDownloadInstallWorkflow(Due_AI_IContext context, string productFullSetupPackagePath)
             : base(context)
         {
             this.productFullSetupPackagePath = productFullSetupPackagePath;
@@ -51,10 +51,10 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
             // A non-empty productFullSetupPackagePath bypasses the network branch. The software
             // still has to be chosen first, because its name and id are needed to install.
-            var useForceLocalPackage = Peldelin.Utils.Peldelin_StringUtils.HasContent(this.productFullSetupPackagePath);
+            var useForceLocalPackage = Due.Utils.Due_StringUtils.HasContent(this.productFullSetupPackagePath);
             var localPackagePath = this.productFullSetupPackagePath;
             
-            var selezioneSoftwareDaInstallareStep = new Steps.Peldelin_AI_SelezioneSoftwareDaInstallare(this._context);
+            var selezioneSoftwareDaInstallareStep = new Steps.Due_AI_SelezioneSoftwareDaInstallare(this._context);
 
             selezioneSoftwareDaInstallareStep.Execute();
 
@@ -94,7 +94,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                     "Verifica della disponibilità della connessione ad internet in corso..."
                 );
 
-                var connectionCheckStep = new Steps.Peldelin_AI_InternetConnectionCheck(this._context);
+                var connectionCheckStep = new Steps.Due_AI_InternetConnectionCheck(this._context);
 
                 connectionCheckStep.Execute();
 
@@ -116,7 +116,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                         string.Format("Verifica della versione di {0} in corso...", Program.UpdaterName)
                     );
 
-                    var compatibilityCheckStep = new Peldelin_AI_WebServiceCompatibilityCheck(this._context);
+                    var compatibilityCheckStep = new Due_AI_WebServiceCompatibilityCheck(this._context);
 
                     compatibilityCheckStep.Execute();
 
@@ -134,7 +134,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
                     if (!compatibilityCheckStep.IsCompatible)
                     {
-                        var downloadAggiornamentoAIStep = new Steps.Peldelin_AI_DownloadLastBootstrapper(this._context);
+                        var downloadAggiornamentoAIStep = new Steps.Due_AI_DownloadLastBootstrapper(this._context);
 
                         downloadAggiornamentoAIStep.Execute();
 
@@ -178,7 +178,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                         // The reseller from the info manager is passed with each attempt, and a
                         // new step is created every time, so no state carries over between
                         // retries.
-                        var downloadSetupPackageStep = new Steps.Peldelin_AI_DownloadFullProductSetup(this._context, this.nameOfSoftwareToInstall, this.idOfSoftwareToInstall, this._context.PeldelinInfoManager.Reseller);
+                        var downloadSetupPackageStep = new Steps.Due_AI_DownloadFullProductSetup(this._context, this.nameOfSoftwareToInstall, this.idOfSoftwareToInstall, this._context.DueInfoManager.Reseller);
 
                         downloadSetupPackageStep.Execute();
 
@@ -222,7 +222,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                         "Decompressione in corso..."
                     );
 
-                    var decompressPackageStep = new Steps.Peldelin_AI_DecompressFullProductSetupPackage(this._context, this.nameOfSoftwareToInstall);
+                    var decompressPackageStep = new Steps.Due_AI_DecompressFullProductSetupPackage(this._context, this.nameOfSoftwareToInstall);
 
                     decompressPackageStep.Execute();
 
@@ -266,7 +266,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
                     if (userChoice)
                     {
-                        var selezioneManualeStep = new Steps.Peldelin_AI_SelezioneManualePacchettoInstallazioneSoftwareFull(this._context);
+                        var selezioneManualeStep = new Steps.Due_AI_SelezioneManualePacchettoInstallazioneSoftwareFull(this._context);
                         selezioneManualeStep.Execute();
 
                         if (!selezioneManualeStep.UserChooseAFile)
@@ -294,7 +294,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
                 // The local file is prepared into a temporary location, and installation always
                 // uses that location rather than the file the user chose.
-                var prepareSetupPackageStep = new Peldelin_AI_PrepareLocalFullSoftwareSetupPackage(this._context, localPackagePath);
+                var prepareSetupPackageStep = new Due_AI_PrepareLocalFullSoftwareSetupPackage(this._context, localPackagePath);
 
                 prepareSetupPackageStep.Execute();
 
@@ -324,15 +324,15 @@ namespace Peldelin.ApplicationInstaller.Workflows
                 "Installazione in corso..."
             );
 
-            Steps.Peldelin_AI_InstallFullProduct installFullStep = null;
+            Steps.Due_AI_InstallFullProduct installFullStep = null;
 
             if (!useForceLocalPackage)
             {
-                installFullStep = new Steps.Peldelin_AI_InstallFullProduct(this._context, this.nameOfSoftwareToInstall, this.versionOfSoftwareToInstall);
+                installFullStep = new Steps.Due_AI_InstallFullProduct(this._context, this.nameOfSoftwareToInstall, this.versionOfSoftwareToInstall);
             }
             else
             {
-                installFullStep = new Steps.Peldelin_AI_InstallFullProduct(this._context, this.nameOfSoftwareToInstall, this.versionOfSoftwareToInstall, localPackagePath);
+                installFullStep = new Steps.Due_AI_InstallFullProduct(this._context, this.nameOfSoftwareToInstall, this.versionOfSoftwareToInstall, localPackagePath);
             }
 
             installFullStep.Execute();
@@ -355,11 +355,11 @@ namespace Peldelin.ApplicationInstaller.Workflows
                 "Installazione completata.");
 
             // ricarica informazioni sull'installazione dal registro
-            this._context.PeldelinInfoManager.Refresh();
+            this._context.DueInfoManager.Refresh();
 
             // When installation finished but the product is not detected, only a log line is
             // written; no copy, shortcut or demo offer follows.
-            if (this._context.PeldelinInfoManager.IsInstalled)
+            if (this._context.DueInfoManager.IsInstalled)
             {
                 _log.DebugFormat("{0} is installed", nameOfSoftwareToInstall);
 
@@ -408,7 +408,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                         "Verifica della disponibilità della connessione ad internet in corso..."
                     );
 
-                    var connectionCheckStep = new Steps.Peldelin_AI_InternetConnectionCheck(this._context);
+                    var connectionCheckStep = new Steps.Due_AI_InternetConnectionCheck(this._context);
 
                     connectionCheckStep.Execute();
 
@@ -435,7 +435,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                     #endregion
 
                     // mostra riepilogo per verificare se ci sono demo applicabili, poi carica la lista
-                    var demoManagemenWorkflow = new Peldelin_AI_DemoManagementWorkflow(this._context, nameOfSoftwareToInstall);
+                    var demoManagemenWorkflow = new Due_AI_DemoManagementWorkflow(this._context, nameOfSoftwareToInstall);
                     demoManagemenWorkflow.Execute();
                 }
             }
@@ -460,7 +460,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
         {
             // GetParent returns null for a root path, and the FullName access below would then
             // throw.
-            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.PeldelinInfoManager.ProductExecutableFolderPath);
+            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.DueInfoManager.ProductExecutableFolderPath);
 
             _log.Debug("applicationInstallerDefaultDirectory = " + applicationInstallerDefaultDirectory.FullName);
 
@@ -498,7 +498,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
         /// </summary>
         private bool MustDeployExecutableInVelrovelDirectory()
         {
-            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.PeldelinInfoManager.ProductExecutableFolderPath);
+            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.DueInfoManager.ProductExecutableFolderPath);
 
             _log.Debug("applicationInstallerDefaultDirectory = " + applicationInstallerDefaultDirectory.FullName);
 
@@ -558,7 +558,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
         /// </summary>
         private void DeployExecutableInVelrovelDirectory()
         {
-            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.PeldelinInfoManager.ProductExecutableFolderPath);
+            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.DueInfoManager.ProductExecutableFolderPath);
 
             _log.Debug("applicationInstallerDefaultDirectory = " + applicationInstallerDefaultDirectory.FullName);
 
@@ -598,13 +598,13 @@ namespace Peldelin.ApplicationInstaller.Workflows
         /// </summary>
         private bool MustCreateShortcutInDesktop()
         {
-            return !Peldelin_FileSystemUtils.ExistShortcutInDesktop(Program.UpdaterName);
+            return !Due_FileSystemUtils.ExistShortcutInDesktop(Program.UpdaterName);
         }
 
         private void CreateShortcutInDesktop()
         {
             // percorso di default in cui velrovel è installato
-            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.PeldelinInfoManager.ProductExecutableFolderPath);
+            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.DueInfoManager.ProductExecutableFolderPath);
 
             _log.Debug("applicationInstallerDefaultDirectory = " + applicationInstallerDefaultDirectory.FullName);
 
@@ -629,7 +629,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                     _log.Debug("finalExecutableFilePath = " + finalExecutableFilePath);
 
                     // crea la scorciatoia sul desktop
-                    Peldelin_FileSystemUtils.CreateApplicationShortcutInDesktop(Program.UpdaterName, finalExecutableFilePath);
+                    Due_FileSystemUtils.CreateApplicationShortcutInDesktop(Program.UpdaterName, finalExecutableFilePath);
                 }
             }
         }
@@ -667,7 +667,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
 
                         // Busy wait with no sleep and no timeout: it spins one CPU until IsRunning
                         // returns false.
-                        while (Peldelin_ProcessUtils.IsRunning(currentExecutableFileName, processId))
+                        while (Due_ProcessUtils.IsRunning(currentExecutableFileName, processId))
                         {
                         }
 
@@ -685,13 +685,13 @@ namespace Peldelin.ApplicationInstaller.Workflows
         {
             // The name must match the one built in CreateDemoManagementShortcutInDesktop exactly,
             // or a new shortcut would be created on every run.
-            return !Peldelin_FileSystemUtils.ExistShortcutInDesktop(string.Format("{0} - Gestione Demo", Program.UpdaterName));
+            return !Due_FileSystemUtils.ExistShortcutInDesktop(string.Format("{0} - Gestione Demo", Program.UpdaterName));
         }
 
         private void CreateDemoManagementShortcutInDesktop()
         {
             // percorso di default in cui velrovel è installato
-            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.PeldelinInfoManager.ProductExecutableFolderPath);
+            var applicationInstallerDefaultDirectory = Directory.GetParent(this._context.DueInfoManager.ProductExecutableFolderPath);
 
             _log.Debug("applicationInstallerDefaultDirectory = " + applicationInstallerDefaultDirectory.FullName);
 
@@ -720,7 +720,7 @@ namespace Peldelin.ApplicationInstaller.Workflows
                     // The shortcut starts the same executable with this argument, presumably so it
                     // opens demo management directly.
                     string programCommandLineArgs = "/demo=1";
-                    Peldelin_FileSystemUtils.CreateApplicationShortcutInDesktop(shortcutName, finalExecutableFilePath, programCommandLineArgs);
+                    Due_FileSystemUtils.CreateApplicationShortcutInDesktop(shortcutName, finalExecutableFilePath, programCommandLineArgs);
                 }
             }
         }
