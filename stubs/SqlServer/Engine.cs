@@ -96,7 +96,9 @@ namespace SqlServerStandIn
         public List<string> DbNames()
         {
             var all = Directory.GetDirectories(Dir).Select(Path.GetFileName).ToList();
-            return SystemDbs.Concat(all.Where(n => !SystemDbs.Contains(n)).OrderBy(n => Directory.GetCreationTimeUtc(Path.Combine(Dir, n))).ThenBy(n => n)).ToList();
+            var f = Path.Combine(Dir, "sysdatabases.txt");
+            var order = File.Exists(f) ? File.ReadAllLines(f).ToList() : new List<string>();
+            return SystemDbs.Concat(order.Where(all.Contains)).Concat(all.Where(n => !order.Contains(n)).OrderBy(n => n)).Distinct().ToList();
         }
         public string DbDir(string name) { var n = DbName(name); return n == null ? null : Path.Combine(Dir, n); }
         public string DbName(string name) { return Directory.GetDirectories(Dir).Select(Path.GetFileName).FirstOrDefault(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)); }
@@ -106,6 +108,7 @@ namespace SqlServerStandIn
         {
             if (name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || name.Length == 0 || name.Length > 128) throw new SqlError(1038, "An object or column name is missing or empty.");
             var d = Path.Combine(Dir, name); Directory.CreateDirectory(d);
+            File.AppendAllText(Path.Combine(Dir, "sysdatabases.txt"), name + "\n");
             WriteFiles(d, new[] { new[] { name, Phys(name + ".mdf"), "D", "512", "-1" }, new[] { name + "_log", Phys(name + "_log.ldf"), "L", "128", "268435456" } });
         }
         static void WriteFiles(string d, IEnumerable<string[]> rows) { File.WriteAllLines(Path.Combine(d, "files.tsv"), rows.Select(r => string.Join("\t", r))); }
@@ -594,6 +597,7 @@ namespace SqlServerStandIn
             var old = DbDir(newDb);
             if (old != null) { if (SystemDbs.Contains(DbName(newDb))) throw new SqlError(3101, "Exclusive access could not be obtained because the database is in use."); Directory.Delete(old, true); }
             var d = Path.Combine(Dir, newDb); Directory.CreateDirectory(d);
+            File.AppendAllText(Path.Combine(Dir, "sysdatabases.txt"), newDb + "\n");
             foreach (var kv in parts.Where(p => p.Key != "files.tsv")) File.WriteAllText(Path.Combine(d, kv.Key), kv.Value);
             data[1] = nd; log[1] = nl; WriteFiles(d, files);
             for (int p = 10; p <= 100; p += 10) r.Info(p + " percent processed.", 3211);

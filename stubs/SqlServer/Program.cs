@@ -328,6 +328,14 @@ namespace SqlServerStandIn
                         if (!text) return b;
                         return t == 0xE7 || t == 0xEF ? Encoding.Unicode.GetString(b) : Encoding.GetEncoding(1252).GetString(b);
                     }
+                case 0x63: case 0x23: case 0x22:
+                    {
+                        p += 4; if (t != 0x22) p += 5;
+                        int n = BitConverter.ToInt32(m, p); p += 4;
+                        if (n == -1) return DBNull.Value;
+                        var b = new byte[n]; Buffer.BlockCopy(m, p, b, 0, n); p += n;
+                        return t == 0x63 ? Encoding.Unicode.GetString(b) : t == 0x23 ? (object)Encoding.GetEncoding(1252).GetString(b) : b;
+                    }
                 case 0x6A: case 0x6C:
                     {
                         p++; p++; int scale = m[p++]; int n = m[p++];

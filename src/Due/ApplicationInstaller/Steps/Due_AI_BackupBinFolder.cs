@@ -1,3 +1,4 @@
+using Due.Compression;
 using Due.Utils;
 using log4net;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using Due.ApplicationInstaller;
-using Due.Threading;
 using Due.Utils;
 using log4net;
 using System.Runtime.InteropServices;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using Due.ApplicationInstaller.Threading;
-using Due.SqlServerInfo;
 using Due.Utils;
 using log4net;
 

@@ -1,5 +1,4 @@
 using System;
-using Due.ApplicationInstaller.Threading;
 using Due.Utils;
 using log4net;
 

@@ -7,9 +7,7 @@ using System.IO;
 using Due.BootStrapper;
 using Due.Data;
 using Due.Events;
-using Due.Security.Permissions;
 using Due.Utils;
-using Due.Utils.Security;
 
 #endregion
 

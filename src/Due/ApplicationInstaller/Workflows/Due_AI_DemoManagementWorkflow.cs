@@ -6,7 +6,6 @@ using log4net;
 using Due.Data;
 using Due.Sys;
 using System.Threading;
-using Sweet.ZdS;
 using System.Collections.Generic;
 
 namespace Due.ApplicationInstaller.Workflows

@@ -1,10 +1,8 @@
 using Due.ApplicationInstaller.Steps;
 using Due.ApplicationInfo;
 using Due.BootStrapper;
-using Due.BootStrapper.WebService;
 using Due.Data;
 using Due.Errors;
-using Due.Settings;
 using Due.Sys;
 using Due.Utils;
 using log4net;

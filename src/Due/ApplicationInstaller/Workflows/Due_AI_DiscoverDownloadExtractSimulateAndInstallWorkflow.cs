@@ -5,7 +5,6 @@ using System.Linq;
 
 using Due.ApplicationInfo;
 using Due.BootStrapper;
-using Due.BootStrapper.WebService;
 using Due.Errors;
 using Due.Sys;
 

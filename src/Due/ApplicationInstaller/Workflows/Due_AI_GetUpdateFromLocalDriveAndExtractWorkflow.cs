@@ -2,7 +2,6 @@ using System;
 
 using Due.ApplicationInfo;
 using Due.BootStrapper;
-using Due.BootStrapper.WebService;
 using Due.Utils;
 using Due.ApplicationInstaller.Steps;
 

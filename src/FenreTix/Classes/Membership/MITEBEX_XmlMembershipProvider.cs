@@ -196,6 +196,7 @@ namespace FenreTix.Classes.Membership
             user.Email = email;
             user.PasswordQuestion = passwordQuestion;
             user.PasswordAnswer = passwordAnswer;
+            user.IsApproved = isApproved;
             user.CreationDate = DateTime.Now;
             user.LastActivityDate = DateTime.Now;
             user.LastPasswordChangeDate = DateTime.Now;

@@ -54,13 +54,13 @@ namespace FenreTix.Classes.Security {
 		}
 
 		#region Set all the entity at once
-		private void SetAuthorizations(string mappingKey, MITEBEX_IAuthorizationsList authList, IEnumerable<string> entities, MITEBEX_AuthorizationAction action) {
+		private void SetAuthorizations(string mappingKey, Func<MITEBEX_IAuthorizationSet, MITEBEX_IAuthorizationsList> authList, IEnumerable<string> entities, MITEBEX_AuthorizationAction action) {
 			if (!ContainsKey(mappingKey)) {
 				this.Add(mappingKey, new MITEBEX_AuthorizationSet());
 			}
 
 			foreach (string e in entities) {
-				authList.AddEntity(e, action);
+				authList(this[mappingKey]).AddEntity(e, action);
 			}
 		}
 		#endregion
@@ -68,11 +68,11 @@ namespace FenreTix.Classes.Security {
 		#region Set the users rules at once
 
 		public void AllowUsers(string mappingKey, IEnumerable<string> users) {
-			SetAuthorizations(mappingKey, this[mappingKey].UsersRules, users, MITEBEX_AuthorizationAction.Allow);
+			SetAuthorizations(mappingKey, s => s.UsersRules, users, MITEBEX_AuthorizationAction.Allow);
 		}
 
 		public void DenyUsers(string mappingKey, IEnumerable<string> users) {
-			SetAuthorizations(mappingKey, this[mappingKey].UsersRules, users, MITEBEX_AuthorizationAction.Deny);
+			SetAuthorizations(mappingKey, s => s.UsersRules, users, MITEBEX_AuthorizationAction.Deny);
 		}
 
 		#endregion
@@ -80,11 +80,11 @@ namespace FenreTix.Classes.Security {
 		#region Set the roles rules at once
 
 		public void AllowRoles(string mappingKey, IEnumerable<string> roles) {
-			SetAuthorizations(mappingKey, this[mappingKey].RolesRules, roles, MITEBEX_AuthorizationAction.Allow);
+			SetAuthorizations(mappingKey, s => s.RolesRules, roles, MITEBEX_AuthorizationAction.Allow);
 		}
 
 		public void DenyRoles(string mappingKey, IEnumerable<string> roles) {
-			SetAuthorizations(mappingKey, this[mappingKey].RolesRules, roles, MITEBEX_AuthorizationAction.Deny);
+			SetAuthorizations(mappingKey, s => s.RolesRules, roles, MITEBEX_AuthorizationAction.Deny);
 		}
 
 		#endregion

@@ -225,8 +225,8 @@ namespace FenreTix.Classes.Xml
                             e.Extract(ms);
                             byte[] byteArray = ms.ToArray();
                             // The extracted bytes are decoded as UTF-8 to match how the entry was
-                            // written.
-                            XmlNode docNode = MITEBEX_UtilsXml.GetDocumentElementFromXmlString(System.Text.Encoding.UTF8.GetString(byteArray));
+                            // written, dropping the byte-order mark that the entry starts with.
+                            XmlNode docNode = MITEBEX_UtilsXml.GetDocumentElementFromXmlString(System.Text.Encoding.UTF8.GetString(byteArray).TrimStart('\uFEFF'));
 
 
                             FromXmlNode(docNode);
@@ -243,7 +243,7 @@ namespace FenreTix.Classes.Xml
                             // must be present.
                             e.ExtractWithPassword(ms, arguments[0]);
                             byte[] byteArray = ms.ToArray();
-                            XmlNode docNode = MITEBEX_UtilsXml.GetDocumentElementFromXmlString(System.Text.Encoding.UTF8.GetString(byteArray));
+                            XmlNode docNode = MITEBEX_UtilsXml.GetDocumentElementFromXmlString(System.Text.Encoding.UTF8.GetString(byteArray).TrimStart('\uFEFF'));
 
 
                             FromXmlNode(docNode);

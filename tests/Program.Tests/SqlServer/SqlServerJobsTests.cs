@@ -1,0 +1,87 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using Due.Data;
+using Xunit;
+
+namespace Program.Tests.SqlServer
+{
+    public class SqlServerJobsTests : IClassFixture<SqlServerStandIn>
+    {
+        private readonly SqlServerStandIn _sql;
+        public SqlServerJobsTests(SqlServerStandIn sql) { _sql = sql; }
+
+        private void Create(string db) => new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, db, SqlServerStandIn.User, SqlServerStandIn.Password);
+
+        private T Scalar<T>(string db, string sql)
+        {
+            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); return Due_DbUtils.ExecuteScalar(sql, c, default(T)); }
+        }
+
+        private void Exec(string db, string sql)
+        {
+            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(sql, c); }
+        }
+
+        [Fact]
+        public void ConnectionCheckAcceptsTheLoginAndRefusesAWrongPassword()
+        {
+            Assert.True(Due_DbUtils.CheckConnectionSafe(new SqlConnection(_sql.ConnectionString("master"))));
+            Assert.False(Due_DbUtils.CheckConnectionSafe(_sql.Server, SqlServerStandIn.User, "wrong"));
+        }
+
+        [Fact]
+        public void CreateNewDatabaseIfNeededCreatesItOnce()
+        {
+            Assert.False(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "POS_NEW"));
+            Create("POS_NEW");
+            Create("POS_NEW");
+            Assert.True(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "POS_NEW"));
+        }
+
+        [Fact]
+        public void BackupOfCompanyDatabasesRestoreUnderANewNameAndDrop()
+        {
+            foreach (var db in new[] { "DD_ALFA", "DD_BETA", "DD_DEMO_X", "ALTRO" }) Create(db);
+            Exec("DD_ALFA", "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
+            Exec("DD_ALFA", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'chiave', 'valore')");
+            var dir = Path.Combine(_sql.Data, "..", Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            var mgr = new Due_SqlServerBackupRestoreManager();
+            using (var master = new SqlConnection(_sql.ConnectionString("master")))
+            {
+                master.Open();
+                var backups = mgr.ExecuteFullBackupDatabases(master, "DD_%", dir);
+                Assert.Equal(new[] { "DD_ALFA", "DD_BETA" }, backups.Select(b => b.DbName).ToArray());
+                Assert.True(File.Exists(Path.Combine(dir, "DD_ALFA.BAK")));
+
+                mgr.ExecuteRestore(_sql.ConnectionString("master"), "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO", backups[0].BackupFileName);
+                Assert.Equal("valore", Scalar<string>("DD_ALFA_SIMULAZIONE_AGGIORNAMENTO", "SELECT Valore FROM tabImpostazioni WHERE Descrizione = 'chiave'"));
+                Assert.Equal(2, mgr.ExecuteFullBackupDatabases(master, "DD_%", dir).Count);
+
+                mgr.Drop(new SqlConnection(_sql.ConnectionString("master")), "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO");
+                Assert.False(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO"));
+                Assert.Throws<SqlException>(() => mgr.ExecuteRestore(_sql.ConnectionString("master"), "DD_X", Path.Combine(dir, "missing.BAK")));
+            }
+        }
+
+        [Fact]
+        public void ScriptsRunSplitOnGoAndAreTrackedFailedOnesStayOpen()
+        {
+            Create("DD_SCRIPT");
+            _sql.UseDatabase("DD_SCRIPT");
+            var scripts = new Due_SqlScriptsManager();
+            scripts.Execute("CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
+            var dir = Directory.CreateDirectory(Path.Combine(_sql.Data, "..", Path.GetRandomFileName()));
+            File.WriteAllText(Path.Combine(dir.FullName, "01_ok.sql"), "CREATE TABLE t1 (id int)\r\nGO\r\nINSERT INTO t1 (id) VALUES (1)\r\nGO\r\n");
+            File.WriteAllText(Path.Combine(dir.FullName, "02_ko.sql"), "PRINT 'inizio'\r\nGO\r\nRAISERROR('Aggiornamento fallito', 16, 1)");
+
+            var ex = Assert.Throws<InvalidOperationException>(() => scripts.ExecuteWithTracking(dir));
+            Assert.Contains("Aggiornamento fallito", ex.InnerException.InnerException.Message);
+            Assert.Equal(1, Scalar<int>("DD_SCRIPT", "SELECT count(*) FROM t1"));
+            Assert.Equal(1, Scalar<int>("DD_SCRIPT", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '01_ok.sql' AND DataFineEsecuzione IS NOT NULL"));
+            Assert.Equal(1, Scalar<int>("DD_SCRIPT", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '02_ko.sql' AND DataFineEsecuzione IS NULL"));
+        }
+    }
+}

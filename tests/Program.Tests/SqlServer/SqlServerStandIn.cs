@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Due.Data;
+using Due.Sys;
+using Due.Utils;
+
+namespace Program.Tests.SqlServer
+{
+    /// <summary>Starts stubs/SqlServer on a free port over a temporary data folder; points the code at it.</summary>
+    public sealed class SqlServerStandIn : IDisposable
+    {
+        public const string User = "sa", Password = "standin";
+        public readonly string Data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        public readonly string Server;
+        private readonly Process _process;
+
+        public SqlServerStandIn()
+        {
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
+            var exe = Path.Combine(dir, "stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe");
+            _process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" 0 \"{Data}\" -login {User}:{Password}") { UseShellExecute = false, RedirectStandardOutput = true });
+            var line = _process.StandardOutput.ReadLine() ?? throw new InvalidOperationException("SQL Server stand-in did not start");
+            Server = line.Substring(line.LastIndexOf(' ') + 1);
+        }
+
+        public string ConnectionString(string db) => Due_DbUtils.GetNewSqlConnectionString(Server, db, User, Password);
+
+        /// <summary>Puts a connection manager for the database in the pool, as the start does.</summary>
+        public Due_ConnectionManager UseDatabase(string db)
+        {
+            var cm = new Due_ConnectionManager(new Due_SqlConnectionProvider(ConnectionString(db)));
+            return Due_ManagersPool.AddManager(cm, Due_ManagersPoolBehaviourOnInsert.Overwrite);
+        }
+
+        /// <summary>Registry values DUE\Options that the code reads for its servers (password XOR-ed as the code expects).</summary>
+        public void PointRegistry(string companyDb)
+        {
+            var pwd = Due_VB6BLImport.Due.Crypto.Due_XorCryptManager.Decrypt(Password, "<XOR_KEY>");
+            foreach (var p in new[] { "", "Pos_" })
+            {
+                Due_SettingsUtils.SetConfigurationValueFromRegistry("DUE", p + "server", Server);
+                Due_SettingsUtils.SetConfigurationValueFromRegistry("DUE", p + "username", User);
+                Due_SettingsUtils.SetConfigurationValueFromRegistry("DUE", p + "password", pwd);
+            }
+            Due_SettingsUtils.SetConfigurationValueFromRegistry("DUE", "AziendaPredefinitaPuntoCassa", companyDb);
+        }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            Directory.Delete(Data, true);
+        }
+    }
+}
