@@ -1,4 +1,4 @@
-// Stand-in for SQL Server: the statements. State under the data folder: one folder per database holding
+// Stand-in for SQL Server: the statements. State under the data folder: databases/NAME per database, holding
 // files.tsv (logical, physical, type, size and maxsize in 8 KB pages), SCHEMA.TABLE.tsv (header "col:type", one
 // escaped row a line) and SCHEMA.PROC.proc; backupset.tsv lists the backups. Statements are recognised by
 // patterns over the SQL text the program sends; any other batch succeeds, RAISERROR/THROW return their error.
@@ -46,7 +46,7 @@ namespace SqlServerStandIn
 
     class Engine
     {
-        public string Dir, Version = "10.50.6000.34", Instance;
+        public string Dir, Dbs, Version = "10.50.6000.34", Instance;
         public Dictionary<string, string> Logins = new Dictionary<string, string>();
         static readonly string[] SystemDbs = { "master", "tempdb", "model", "msdb" };
         static readonly string[] ProductTables = { "tabEsitiScriptsAggiornamentiDatabase", "ComponentsVersions", "tabImpostazioni" };
@@ -56,7 +56,7 @@ namespace SqlServerStandIn
 
         public Engine(string dir)
         {
-            Dir = dir; Directory.CreateDirectory(dir);
+            Dir = dir; Dbs = Path.Combine(dir, "databases"); Directory.CreateDirectory(Dbs);
             foreach (var d in SystemDbs) if (DbDir(d) == null) CreateDb(d);
         }
 
@@ -95,19 +95,19 @@ namespace SqlServerStandIn
         // ---- databases ----
         public List<string> DbNames()
         {
-            var all = Directory.GetDirectories(Dir).Select(Path.GetFileName).ToList();
+            var all = Directory.GetDirectories(Dbs).Select(Path.GetFileName).ToList();
             var f = Path.Combine(Dir, "sysdatabases.txt");
             var order = File.Exists(f) ? File.ReadAllLines(f).ToList() : new List<string>();
             return SystemDbs.Concat(order.Where(all.Contains)).Concat(all.Where(n => !order.Contains(n)).OrderBy(n => n)).Distinct().ToList();
         }
-        public string DbDir(string name) { var n = DbName(name); return n == null ? null : Path.Combine(Dir, n); }
-        public string DbName(string name) { return Directory.GetDirectories(Dir).Select(Path.GetFileName).FirstOrDefault(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)); }
+        public string DbDir(string name) { var n = DbName(name); return n == null ? null : Path.Combine(Dbs, n); }
+        public string DbName(string name) { return Directory.GetDirectories(Dbs).Select(Path.GetFileName).FirstOrDefault(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)); }
         string Phys(string file) { return Path.Combine(Dir, file); }
 
         void CreateDb(string name)
         {
             if (name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || name.Length == 0 || name.Length > 128) throw new SqlError(1038, "An object or column name is missing or empty.");
-            var d = Path.Combine(Dir, name); Directory.CreateDirectory(d);
+            var d = Path.Combine(Dbs, name); Directory.CreateDirectory(d);
             File.AppendAllText(Path.Combine(Dir, "sysdatabases.txt"), name + "\n");
             WriteFiles(d, new[] { new[] { name, Phys(name + ".mdf"), "D", "512", "-1" }, new[] { name + "_log", Phys(name + "_log.ldf"), "L", "128", "268435456" } });
         }
@@ -286,7 +286,7 @@ namespace SqlServerStandIn
             if (Regex.IsMatch(sql, @"^SELECT\s+\*\s+FROM\s+sys\.tables\s*;?$", O))
             {
                 var rs = new Rs(new[] { "name", "object_id", "schema_name" }, "sis".ToCharArray());
-                foreach (var f in Directory.GetFiles(DbDir(s.Db) ?? Dir, "*.tsv").Where(f => Path.GetFileName(f) != "files.tsv"))
+                foreach (var f in Directory.GetFiles(DbDir(s.Db) ?? Dbs, "*.tsv").Where(f => Path.GetFileName(f) != "files.tsv"))
                 {
                     var n = Path.GetFileNameWithoutExtension(f); int dot = n.IndexOf('.');
                     rs.Rows.Add(new object[] { n.Substring(dot + 1), n.GetHashCode() & 0x7FFFFFFF, n.Substring(0, dot) });
@@ -596,7 +596,7 @@ namespace SqlServerStandIn
             }
             var old = DbDir(newDb);
             if (old != null) { if (SystemDbs.Contains(DbName(newDb))) throw new SqlError(3101, "Exclusive access could not be obtained because the database is in use."); Directory.Delete(old, true); }
-            var d = Path.Combine(Dir, newDb); Directory.CreateDirectory(d);
+            var d = Path.Combine(Dbs, newDb); Directory.CreateDirectory(d);
             File.AppendAllText(Path.Combine(Dir, "sysdatabases.txt"), newDb + "\n");
             foreach (var kv in parts.Where(p => p.Key != "files.tsv")) File.WriteAllText(Path.Combine(d, kv.Key), kv.Value);
             data[1] = nd; log[1] = nl; WriteFiles(d, files);

@@ -24,23 +24,12 @@ namespace Due.Net
         /// <param name="destinationPath"></param>
         public void Download(string sourceUrl, string destinationPath)
         {
-            // Signalled by the completion handlers through UserState, so Download stays
+            // Signalled by the completion handler through UserState, so Download stays
             // synchronous.
             var eventWaximMresetChecked = new ManualResetEvent(false);
 
             using (var wClient = new WebClient())
             {
-                wClient.OpenReadCompleted += (sender, eventArgs) =>
-                {
-                    if (eventArgs.Error != null)
-                    {
-                        // The error is kept in Error. Download itself does not throw for this
-                        // failure.
-                        Error = eventArgs.Error;
-                        (eventArgs.UserState as ManualResetEvent).Set();
-                    }
-                };
-
                 wClient.DownloadProgressChanged += (sender, eventArgs) =>
                 {
                     // TotalBytesToReceive is -1 when the server does not send a length.
@@ -52,6 +41,9 @@ namespace Due.Net
                 wClient.DownloadFileCompleted += (sender, eventArgs) =>
                 {
                     _log.Info("File downloaded");
+                    // A failure (404, refused) is kept in Error. Download itself does not throw
+                    // for it.
+                    Error = eventArgs.Error;
                     (eventArgs.UserState as ManualResetEvent).Set();
                 };
 

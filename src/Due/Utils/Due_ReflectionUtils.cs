@@ -741,8 +741,8 @@ namespace Due.Utils
 				StringBuilder sb = new StringBuilder();
 				foreach (Version v in versions)
 				{
-					// AppendLine uses Environment.NewLine, which is "\r\n" on Windows. That
-					// matches the separator GetExecutedVersionsHistory splits on.
+					// AppendLine uses Environment.NewLine ("\r\n" on Windows, "\n" under Mono on
+					// Linux); GetExecutedVersionsHistory splits on both.
 					sb.AppendLine(v.ToString());
 				}//foreach
 
@@ -828,7 +828,7 @@ namespace Due.Utils
 			}//if not exists
 
 			//== Extract version history ==
-			string[] lines = File.ReadAllText(verFile).Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+			string[] lines = File.ReadAllText(verFile).Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string lineLoop in lines)
 			{
 				// Lines must be parseable versions. Empty lines are dropped by the split, but any

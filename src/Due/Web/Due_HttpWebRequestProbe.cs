@@ -20,7 +20,7 @@ namespace Due.Web {
     public class Due_HttpWebRequestProbe : Due_TimerBaseProbe {
         #region Properties
 
-        private WebRequest _request;
+        private TimeSpan _timeout;
         public Uri Uri { get; private set; }
         #endregion Properties
 
@@ -49,12 +49,7 @@ namespace Due.Web {
 
             this.Uri = uri;
 
-            // The request is built once, with its timeout, and then reused by every execution of
-            // the probe.
-            _request = WebRequest.Create(Uri);
-            // The timeout is given to the request in whole milliseconds, so 30 seconds becomes
-            // 30000.
-            _request.Timeout = (int)timeout.TotalMilliseconds;
+            _timeout = timeout;
         }
 
         #endregion Constructor
@@ -69,8 +64,15 @@ namespace Due.Web {
         /// </remarks>
         protected override Due.Sys.Due_ProbeResult OnExecute(Hashtable parameters) {
             try {
-                // The response object itself becomes the result payload, marked as a success.
-                return new Due_ProbeResult(_request.GetResponse(), Due_StringUtils.GetBriefEvaluation(true), true);
+                // A new request on every execution: a reused one only hands back its first
+                // response. The timeout is given in whole milliseconds, so 30 seconds becomes 30000.
+                var request = WebRequest.Create(Uri);
+                request.Timeout = (int)_timeout.TotalMilliseconds;
+                // The response, closed so that it frees its connection, becomes the result
+                // payload, marked as a success.
+                var response = request.GetResponse();
+                response.Close();
+                return new Due_ProbeResult(response, Due_StringUtils.GetBriefEvaluation(true), true);
             }
             catch(Exception ex) {
                 // Any failure becomes a false result instead of escaping the probe: timeout, HTTP

@@ -82,10 +82,14 @@ namespace Program.Tests.Due
             File.WriteAllText(file, "<configuration><userSettings><S>" +
                 "<setting name=\"Due_Integration_Due_GoogleMapsApiManager_ApiKey\" serializeAs=\"String\"><value>FROMFILE</value></setting>" +
                 "</S></userSettings></configuration>");
-            var result = Due_SettingsHandler.LoadSettingsFromFile(file, false, new System.Collections.Generic.List<string> { "DynamicSettings" });
-            Assert.Equal(1, result.Loaded);
-            Assert.Equal(1, result.Discarded);
-            Assert.Equal("FROMFILE", Due_SettingsHandler.CurrentSettingsForManagers["Due_Integration_Due_GoogleMapsApiManager_ApiKey"]);
+            try
+            {
+                var result = Due_SettingsHandler.LoadSettingsFromFile(file, false, new System.Collections.Generic.List<string> { "DynamicSettings" });
+                Assert.Equal(1, result.Loaded);
+                Assert.Equal(1, result.Discarded);
+                Assert.Equal("FROMFILE", Due_SettingsHandler.CurrentSettingsForManagers["Due_Integration_Due_GoogleMapsApiManager_ApiKey"]);
+            }
+            finally { Due_SettingsHandler.CurrentSettings.Reset(); } // the import saved the user settings
         }
 
         [Fact] // job 3
@@ -163,8 +167,8 @@ namespace Program.Tests.Due
         public void ErrorsAreDescribedForTheUser()
         {
             var error = new Due_ErrorDescriptor("T", "M", null, new Exception("boom"));
-            Assert.Contains("Errore:\r\nT", error.Description);
-            Assert.Contains("Causa:\r\nM", error.Description);
+            Assert.Contains("Errore:" + Environment.NewLine + "T", error.Description);
+            Assert.Contains("Causa:" + Environment.NewLine + "M", error.Description);
             Assert.Contains("Eccezione:", error.Description);
             Assert.Contains("boom", error.Description);
             Assert.Equal("T", error.ShortDescription);

@@ -46,7 +46,7 @@ namespace Program.Tests.SqlServer
             foreach (var db in new[] { "DD_ALFA", "DD_BETA", "DD_DEMO_X", "ALTRO" }) Create(db);
             Exec("DD_ALFA", "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
             Exec("DD_ALFA", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'chiave', 'valore')");
-            var dir = Path.Combine(_sql.Data, "..", Path.GetRandomFileName());
+            var dir = Path.Combine(_sql.Data, Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             var mgr = new Due_SqlServerBackupRestoreManager();
             using (var master = new SqlConnection(_sql.ConnectionString("master")))
@@ -69,19 +69,19 @@ namespace Program.Tests.SqlServer
         [Fact]
         public void ScriptsRunSplitOnGoAndAreTrackedFailedOnesStayOpen()
         {
-            Create("DD_SCRIPT");
-            _sql.UseDatabase("DD_SCRIPT");
+            Create("SCRIPTS_DB");
+            _sql.UseDatabase("SCRIPTS_DB");
             var scripts = new Due_SqlScriptsManager();
             scripts.Execute("CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
-            var dir = Directory.CreateDirectory(Path.Combine(_sql.Data, "..", Path.GetRandomFileName()));
+            var dir = Directory.CreateDirectory(Path.Combine(_sql.Data, Path.GetRandomFileName()));
             File.WriteAllText(Path.Combine(dir.FullName, "01_ok.sql"), "CREATE TABLE t1 (id int)\r\nGO\r\nINSERT INTO t1 (id) VALUES (1)\r\nGO\r\n");
             File.WriteAllText(Path.Combine(dir.FullName, "02_ko.sql"), "PRINT 'inizio'\r\nGO\r\nRAISERROR('Aggiornamento fallito', 16, 1)");
 
             var ex = Assert.Throws<InvalidOperationException>(() => scripts.ExecuteWithTracking(dir));
             Assert.Contains("Aggiornamento fallito", ex.InnerException.InnerException.Message);
-            Assert.Equal(1, Scalar<int>("DD_SCRIPT", "SELECT count(*) FROM t1"));
-            Assert.Equal(1, Scalar<int>("DD_SCRIPT", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '01_ok.sql' AND DataFineEsecuzione IS NOT NULL"));
-            Assert.Equal(1, Scalar<int>("DD_SCRIPT", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '02_ko.sql' AND DataFineEsecuzione IS NULL"));
+            Assert.Equal(1, Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM t1"));
+            Assert.Equal(1, Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '01_ok.sql' AND DataFineEsecuzione IS NOT NULL"));
+            Assert.Equal(1, Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '02_ko.sql' AND DataFineEsecuzione IS NULL"));
         }
     }
 }
