@@ -139,7 +139,8 @@ namespace Due.Sys
                 return isInstalled;
             }
             /// <summary>
-            /// Only the host part before the backslash of "host\instance" is compared with this PC.
+            /// Only the host part before the backslash of "host\instance" or the comma of "host,port"
+            /// is compared with this PC.
             /// </summary>
             public bool IsHostedOnThisPc()
             {
@@ -147,7 +148,7 @@ namespace Due.Sys
 
                 if (!_serverName.Contains("\\"))
                 {
-                    remoteServerName = _serverName;
+                    remoteServerName = _serverName.Split(',')[0];
                 }
                 else
                 {

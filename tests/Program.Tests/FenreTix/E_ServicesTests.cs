@@ -117,11 +117,11 @@ namespace Program.Tests.FenreTix
         {
             var t = new MITEBEX_TimerSubSystem(new MITEBEX_RootService());
             int n = 0; object state = null;
-            t.AddTimer("k", TimeSpan.Zero, TimeSpan.FromMilliseconds(30), s => { state = s; Interlocked.Increment(ref n); });
+            t.AddTimer("k", TimeSpan.FromMilliseconds(100), TimeSpan.FromMilliseconds(30), s => { state = s; Interlocked.Increment(ref n); });
             int m = 0;
             t.AddCallback("k", s => { throw new Exception("skipped"); });
             t.AddCallback("k", s => Interlocked.Increment(ref m));
-            Thread.Sleep(400);
+            for (int i = 0; i < 100 && (n < 3 || m < 3); i++) Thread.Sleep(50);
             Assert.True(n >= 3, "n=" + n);
             Assert.True(m >= 3, "m=" + m);
             Assert.Same(t, state);

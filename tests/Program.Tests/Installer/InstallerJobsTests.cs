@@ -37,6 +37,7 @@ namespace Program.Tests.Installer
                 File.WriteAllText(Path.Combine(scripts, "00000001_A_CMP_.sql"), Script);
                 File.WriteAllText(Path.Combine(scripts, "00000001_A_POS_.sql"), "CREATE TABLE t_pos (id int)");
             }
+            Directory.CreateDirectory(Path.Combine(_sql.Data, "backup")); // the server's default backup folder
             Registry.SetValue(@"HKEY_CURRENT_USER\Software\SELVARIO\DUE\NSIS", "Install_Directory", app);
             if (!Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA")) Company("DD_ALFA");
             _sql.PointRegistry("DD_ALFA");
@@ -83,7 +84,7 @@ namespace Program.Tests.Installer
         public void SimulateRunsTheScriptsOnClonesAndDropsThem()
         {
             string output;
-            Assert.Equal(0, Run(out output, "/simulate=1"));
+            Assert.True(Run(out output, "/simulate=1") == 0, output);
             Assert.Contains("00000001_A_CMP_.sql: Esecuzione completata", output);
             Assert.Equal(0, Scalar<int>("DD_ALFA", "SELECT count(*) FROM tabImpostazioni WHERE Descrizione = 'script'"));
             Assert.False(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO"));
@@ -117,28 +118,40 @@ namespace Program.Tests.Installer
         }
 
         [Fact]
-        public void ContextCallsWithoutAWorkflow()
+        public void ForceUpdateStepSetsTheSettingInCompanyDatabases()
         {
-            var context = InstallerProgram.CreateContext();
-
-            var force = new Due_AI_OverrideDatabaseUpdateConfigurationForceUpdateWithApplicationInstaller(context);
+            var force = new Due_AI_OverrideDatabaseUpdateConfigurationForceUpdateWithApplicationInstaller(InstallerProgram.CreateContext());
             force.Execute();
             Assert.True(force.Outcome);
             Assert.Equal("1", Scalar<string>("DD_ALFA", "SELECT Valore FROM tabImpostazioni WHERE Descrizione = 'Forza_Avvio_AppInst_Automatico'"));
+        }
 
+        [Fact]
+        public void UninstallWizardStepShowsTheWizardAndTheRegistryStepRecordsIt()
+        {
+            var context = InstallerProgram.CreateContext();
             InstallerProgram.ApplicationContext.Answer = DialogResult.OK;
             var wizard = new Due_AI_SqlServerUninstallWizard(context);
             wizard.Execute();
             Assert.True(wizard.Outcome);
             new Due_AI_SetRegistrySqlServerUninstalled(context).Execute();
             Assert.Equal("True", Due_SettingsUtils.GetConfigurationValueFromRegistry("ApplicationInstaller", "SqlServerUninstalled"));
+        }
 
+        [Fact]
+        public void AlertDBOutOfSpaceListsFilesNearTheirMaximumSize()
+        {
             new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, "PIENO", SqlServerStandIn.User, SqlServerStandIn.Password);
             Exec("master", "ALTER DATABASE PIENO MODIFY FILE (NAME = PIENO, MAXSIZE = 4MB)");
-            var full = context.AlertDBOutOfSpace().Single();
+            var full = InstallerProgram.CreateContext().AlertDBOutOfSpace().Single();
             Assert.Equal("PIENO", full.DatabaseName);
             Assert.Equal(0, full.SpaceLeftMB);
+        }
 
+        [Fact]
+        public void TabImpostazioniSettingsAreInsertedUpdatedAndRead()
+        {
+            var context = InstallerProgram.CreateContext();
             context.InserisciNomeSoftwareAssistenza("assistenza.exe");
             context.InserisciFilesFE("fe.zip");
             context.InserisciFile2bitNews("news.zip");
