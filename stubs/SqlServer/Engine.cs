@@ -56,7 +56,7 @@ namespace SqlServerStandIn
 
         public Engine(string dir)
         {
-            Dir = dir; Dbs = Path.Combine(dir, "databases"); Directory.CreateDirectory(Dbs);
+            Dir = dir; Dbs = Path.Combine(dir, "databases"); Directory.CreateDirectory(Dbs); Directory.CreateDirectory(Path.Combine(dir, "backup"));
             foreach (var d in SystemDbs) if (DbDir(d) == null) CreateDb(d);
         }
 

@@ -32,8 +32,7 @@ namespace Program.Tests.Due
             Assert.True(info.IsAnyAvailableInstanceHostedOnThisPc());
             Assert.Same(info.ServerInstance, info.GetInstanceForDemoInstallation());
 
-            var none = new Due_SqlServerInfoManager(new Due_SqlConnectionProvider(Due_DbUtils.GetNewSqlConnectionString("127.0.0.1," + LocalHttp.FreePort(), "master", "sa", "x", 2)), null);
-            Assert.Empty(none.AvailableInstances);
+            Assert.Null(info.LoadInstanceFromConnectionProvider(new Due_SqlConnectionProvider(Due_DbUtils.GetNewSqlConnectionString("127.0.0.1," + LocalHttp.FreePort(), "master", "sa", "x"))));
         }
 
         [Fact] // job 18

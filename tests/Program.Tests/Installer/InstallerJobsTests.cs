@@ -37,7 +37,6 @@ namespace Program.Tests.Installer
                 File.WriteAllText(Path.Combine(scripts, "00000001_A_CMP_.sql"), Script);
                 File.WriteAllText(Path.Combine(scripts, "00000001_A_POS_.sql"), "CREATE TABLE t_pos (id int)");
             }
-            Directory.CreateDirectory(Path.Combine(_sql.Data, "backup")); // the server's default backup folder
             Registry.SetValue(@"HKEY_CURRENT_USER\Software\SELVARIO\DUE\NSIS", "Install_Directory", app);
             if (!Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA")) Company("DD_ALFA");
             _sql.PointRegistry("DD_ALFA");

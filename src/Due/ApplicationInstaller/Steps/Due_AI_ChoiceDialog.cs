@@ -8,7 +8,8 @@ namespace Due.ApplicationInstaller.Steps
     /// </summary>
     public static class Due_AI_ChoiceDialog
     {
-        public static DialogResult Show(string title, Control choice, string confirmText)
+        /// <returns>true se l'utente conferma la scelta (OK, o Sì come risposta data al contesto)</returns>
+        public static bool Show(string title, Control choice, string confirmText)
         {
             using (var form = new Form())
             using (var okButton = new Button())
@@ -34,7 +35,7 @@ namespace Due.ApplicationInstaller.Steps
                 DialogResult result = Program.ApplicationContext.ShowDialog(form);
                 // il controllo resta al chiamante, che ne legge la scelta
                 form.Controls.Remove(choice);
-                return result;
+                return result == DialogResult.OK || result == DialogResult.Yes;
             }
         }
     }

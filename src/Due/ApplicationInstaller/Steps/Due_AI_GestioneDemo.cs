@@ -40,7 +40,7 @@ namespace Due.ApplicationInstaller.Steps
                         demosList.Items.Add(demo, !demo.IsInstalled());
                     }
 
-                    if (Due_AI_ChoiceDialog.Show(string.Format("Gestione demo {0}", nameOfSoftwareToShowDemo).Trim(), demosList, "Installa") == DialogResult.OK)
+                    if (Due_AI_ChoiceDialog.Show(string.Format("Gestione demo {0}", nameOfSoftwareToShowDemo).Trim(), demosList, "Installa"))
                     {
                         _context.SelectedDemos = demosList.CheckedItems.Cast<Demo>().ToList();
                         _log.InfoFormat("{0} demos selected", _context.SelectedDemos.Count);

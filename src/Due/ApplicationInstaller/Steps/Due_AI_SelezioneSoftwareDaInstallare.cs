@@ -50,7 +50,7 @@ namespace Due.ApplicationInstaller.Steps
                     softwareList.SelectedIndex = 0;
 
                     _context.IdDelSoftwareDaInstallare = -1;
-                    if (Due_AI_ChoiceDialog.Show(Name, softwareList, "Installa") == DialogResult.OK)
+                    if (Due_AI_ChoiceDialog.Show(Name, softwareList, "Installa"))
                     {
                         var choice = (Due_SoftwareToInstallInfo)softwareList.SelectedItem;
                         _context.IdDelSoftwareDaInstallare = choice.ProductId;
