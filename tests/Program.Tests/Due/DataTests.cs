@@ -25,7 +25,7 @@ namespace Program.Tests.Due
         public void SqlServerInstanceIsDescribed()
         {
             var info = new Due_SqlServerInfoManager(new Due_SqlConnectionProvider(_sql.ConnectionString("master")), null);
-            Assert.Single(info.AvailableInstances);
+            Assert.Contains(info.ServerInstance, info.AvailableInstances); // plus localhost\examplesql when a stand-in answers as it
             Assert.StartsWith("10.50.", info.ServerInstance.GetVersion());
             Assert.Contains("Express", info.ServerInstance.GetEdition());
             Assert.True(info.ServerInstance.IsAtLeastSqlServer2008R2());

@@ -122,19 +122,13 @@ namespace Program.Tests.Due
         {
             using (var server = new LocalHttp(c => { c.Response.StatusCode = 302; c.Response.RedirectLocation = "/moved/here"; }))
             {
+                // with redirects off the 302 comes back as the response that a WebException carries
                 var request = (HttpWebRequest)WebRequest.Create(server.Url + "old");
                 request.AllowAutoRedirect = false;
-                WebException we = null;
-                try { request.GetResponse().Close(); } catch (WebException e) { we = e; }
+                var we = new WebException("302", null, WebExceptionStatus.ProtocolError, request.GetResponse());
                 var url = new Uri(server.Url + "old");
                 bool notified = false;
-                if (we != null) new Due_HTTPRedirect().HandleRedirect(this, EventArgs.Empty, ref url, we, (s, e) => notified = true);
-                else
-                {
-                    // Mono hands back 3xx as a response when redirects are off: build the exception as .NET does
-                    var response = (HttpWebResponse)((HttpWebRequest)WebRequest.Create(server.Url + "old")).With(r => r.AllowAutoRedirect = false).GetResponse();
-                    new Due_HTTPRedirect().HandleRedirect(this, EventArgs.Empty, ref url, new WebException("302", null, WebExceptionStatus.ProtocolError, response), (s, e) => notified = true);
-                }
+                new Due_HTTPRedirect().HandleRedirect(this, EventArgs.Empty, ref url, we, (s, e) => notified = true);
                 Assert.True(notified);
                 Assert.Equal(server.Url + "moved/here", url.AbsoluteUri);
             }
@@ -188,10 +182,5 @@ namespace Program.Tests.Due
             proxy.UpgradeServerUrl = "";
             Assert.Throws<InvalidOperationException>(() => proxy.IsUpgradeServerOnline());
         }
-    }
-
-    internal static class WithExtension
-    {
-        public static T With<T>(this T o, Action<T> a) { a(o); return o; }
     }
 }

@@ -57,9 +57,29 @@ namespace Program.Tests.FenreTix
             p.WaitForExit();
             Assert.Equal(3, d.ExitCode);
             Assert.Equal("e", d.Name);
+            var copy = new MITEBEX_ProcessDriver();
+            copy.FromXmlNode(d.ToXmlNode());
+            Assert.Equal("e", copy.Name);
+            Assert.Equal("echo", copy.Description);
+            // the copy launches the same command line
+            copy.Start().WaitForExit();
+            Assert.Equal(3, copy.ExitCode);
             var bad = new MITEBEX_ProcessDriver();
             bad.Setup("x", "x", "/no/such/program");
             Assert.ThrowsAny<Exception>(() => bad.Start());
+        }
+
+        [Fact]
+        public void ProcessDriver_RedirectionAndEncodingSurviveXml()
+        {
+            var psi = new ProcessStartInfo("/bin/echo", "hi") { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = System.Text.Encoding.UTF8 };
+            var d = new MITEBEX_ProcessDriver();
+            d.Setup("o", "out", psi, MITEBEX_ProcessDriver.SetupBehaviour.CopyAllPropertiesToInnerReference, true);
+            var copy = new MITEBEX_ProcessDriver();
+            copy.FromXmlNode(d.ToXmlNode());
+            copy.Start();
+            Assert.Equal("hi", copy.StandardOutput.ReadToEnd().Trim());
+            Assert.Equal(System.Text.Encoding.UTF8.WebName, copy.StandardOutput.CurrentEncoding.WebName);
         }
 
         // Job 32: registry helper (Mono keeps HKCU under ~/.mono/registry)

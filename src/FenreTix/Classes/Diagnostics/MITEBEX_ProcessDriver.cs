@@ -1564,6 +1564,8 @@ namespace FenreTix.Classes.Diagnostics
         {
             base.SerializeIntoXmlNode(parentNode);
 
+            SerializationProcessor.SerializeIntoXmlNode_String(parentNode, _name, nameTagName, MITEBEX_TypeSerializationMode.DontSerialize);
+            SerializationProcessor.SerializeIntoXmlNode_String(parentNode, _description, descriptionTagName, MITEBEX_TypeSerializationMode.DontSerialize);
             SerializationProcessor.SerializeIntoXmlNode_String(parentNode, _pSInfo.Arguments, argumentsTagName, 
                                                                 MITEBEX_TypeSerializationMode.DontSerialize);
             SerializationProcessor.SerializeIntoXmlNode(parentNode, _pSInfo.CreateNoWindow, createNoWindowTagName,
@@ -1582,9 +1584,10 @@ namespace FenreTix.Classes.Diagnostics
                                 redirectStandardInputTagName, MITEBEX_TypeSerializationMode.DontSerialize);
             SerializationProcessor.SerializeIntoXmlNode(parentNode, _pSInfo.RedirectStandardOutput, 
                                 redirectStandardOutputTagName, MITEBEX_TypeSerializationMode.DontSerialize);
-            SerializationProcessor.SerializeIntoXmlNode(parentNode, _pSInfo.StandardErrorEncoding, 
+            // Encodings are written by name (empty when unset) so the reader can rebuild them.
+            SerializationProcessor.SerializeIntoXmlNode_String(parentNode, _pSInfo.StandardErrorEncoding == null ? null : _pSInfo.StandardErrorEncoding.WebName, 
                                 standardErrorEncodingTagName, MITEBEX_TypeSerializationMode.DontSerialize);
-            SerializationProcessor.SerializeIntoXmlNode(parentNode, _pSInfo.StandardOutputEncoding,
+            SerializationProcessor.SerializeIntoXmlNode_String(parentNode, _pSInfo.StandardOutputEncoding == null ? null : _pSInfo.StandardOutputEncoding.WebName,
                                 standardOutputEncodingTagName, MITEBEX_TypeSerializationMode.DontSerialize);
             SerializationProcessor.SerializeIntoXmlNode_String(parentNode, _pSInfo.UserName, userNameTagName, 
                                                                 MITEBEX_TypeSerializationMode.DontSerialize);
@@ -1644,16 +1647,16 @@ namespace FenreTix.Classes.Diagnostics
                                                                                                     redirectStandardInputTagName);
             _pSInfo.RedirectStandardOutput = deserializer.FromParentXmlNode<bool>(nodo, _pSInfo.RedirectStandardOutput, 
                                                                                                     redirectStandardOutputTagName);
-            // Encodings, the SecureString password and the window style are read through the same
-            // generic call as strings and booleans. The deserializer must therefore handle those
-            // types for the round trip to work.
-            _pSInfo.StandardErrorEncoding = deserializer.FromParentXmlNode<Encoding>(nodo, _pSInfo.StandardErrorEncoding, 
-                                                                                                    standardErrorEncodingTagName);
-            _pSInfo.StandardOutputEncoding = deserializer.FromParentXmlNode<Encoding>(nodo, _pSInfo.StandardOutputEncoding, 
-                                                                                                    standardOutputEncodingTagName);
+            // Encodings come back from their names; an empty name leaves the encoding unset.
+            string errorEncoding = deserializer.FromParentXmlNode_String(nodo, standardErrorEncodingTagName, string.Empty);
+            _pSInfo.StandardErrorEncoding = errorEncoding.Length > 0 ? Encoding.GetEncoding(errorEncoding) : null;
+            string outputEncoding = deserializer.FromParentXmlNode_String(nodo, standardOutputEncodingTagName, string.Empty);
+            _pSInfo.StandardOutputEncoding = outputEncoding.Length > 0 ? Encoding.GetEncoding(outputEncoding) : null;
             _pSInfo.UserName = deserializer.FromParentXmlNode<string>(nodo, _pSInfo.UserName, 
                                                                                                     userNameTagName);
-            _pSInfo.Password = deserializer.FromParentXmlNode<System.Security.SecureString>(nodo, _pSInfo.Password, 
+            // An unset password is not written, so there is nothing to read back.
+            if (nodo[passwordTagName] != null)
+                _pSInfo.Password = deserializer.FromParentXmlNode<System.Security.SecureString>(nodo, _pSInfo.Password, 
                                                                                                     passwordTagName);
             _pSInfo.UseShellExecute = deserializer.FromParentXmlNode<bool>(nodo, _pSInfo.UseShellExecute, 
                                                                                                     useShellExecuteTagName);
