@@ -61,6 +61,9 @@ namespace Due.ApplicationInstaller
         /// </summary>
         public static int Run(string[] args)
         {
+            // i passi scaricano in modo sincrono: i completamenti di WebClient non vanno accodati
+            // al ciclo di messaggi di una finestra già chiusa
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             Hashtable a = Due_ApplicationArgumentsUtils.Parse(args);
             Due_UpgradeHandler.DbType dbType;
             SqlServerOperation operation;
