@@ -7,10 +7,13 @@ using Due.Utils;
 
 namespace Program.Tests.SqlServer
 {
-    /// <summary>Starts stubs/SqlServer on a free port over a temporary data folder; points the code at it.</summary>
+    /// <summary>
+    /// Starts stubs/SqlServer on a free port over a temporary data folder; points the code at it. It also
+    /// answers the code's fixed default instance (localhost\examplesql, login sa) through UDP 1434.
+    /// </summary>
     public sealed class SqlServerStandIn : IDisposable
     {
-        public const string User = "sa", Password = "standin";
+        public const string User = "due", Password = "standin";
         public readonly string Data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         public readonly string Server;
         private readonly Process _process;
@@ -20,7 +23,7 @@ namespace Program.Tests.SqlServer
             var dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
             var exe = Path.Combine(dir, "stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe");
-            _process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" 0 \"{Data}\" -login {User}:{Password}") { UseShellExecute = false, RedirectStandardOutput = true });
+            _process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" 0 \"{Data}\" -login {User}:{Password} -instance examplesql -login sa:<sa-password>") { UseShellExecute = false, RedirectStandardOutput = true });
             var line = _process.StandardOutput.ReadLine() ?? throw new InvalidOperationException("SQL Server stand-in did not start");
             Server = line.Substring(line.LastIndexOf(' ') + 1);
         }

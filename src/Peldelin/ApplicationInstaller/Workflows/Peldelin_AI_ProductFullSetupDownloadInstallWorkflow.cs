@@ -468,7 +468,7 @@ namespace Due.ApplicationInstaller.Workflows
             if (applicationInstallerDefaultDirectory.Exists)
             {
                 // recupera l'assembly corrente
-                var currentAssembly = Assembly.GetEntryAssembly();
+                var currentAssembly = typeof(Program).Assembly; // the installer itself (also when Program.Run is called by a host)
                 if (currentAssembly != null)
                 {
                     // ne ricava il percorso fisico
@@ -506,7 +506,7 @@ namespace Due.ApplicationInstaller.Workflows
             if (applicationInstallerDefaultDirectory.Exists)
             {
                 // recupera l'assembly corrente
-                var currentAssembly = Assembly.GetEntryAssembly();
+                var currentAssembly = typeof(Program).Assembly; // the installer itself (also when Program.Run is called by a host)
                 if (currentAssembly != null)
                 {
                     // ne ricava il percorso fisico
@@ -566,7 +566,7 @@ namespace Due.ApplicationInstaller.Workflows
             if (applicationInstallerDefaultDirectory.Exists)
             {
                 // recupera l'assembly corrente
-                var currentAssembly = Assembly.GetEntryAssembly();
+                var currentAssembly = typeof(Program).Assembly; // the installer itself (also when Program.Run is called by a host)
                 if (currentAssembly != null)
                 {
                     // ne ricava il percorso fisico
@@ -612,7 +612,7 @@ namespace Due.ApplicationInstaller.Workflows
             if (applicationInstallerDefaultDirectory.Exists)
             {
                 // recupera l'assembly corrente
-                var currentAssembly = Assembly.GetEntryAssembly();
+                var currentAssembly = typeof(Program).Assembly; // the installer itself (also when Program.Run is called by a host)
                 if (currentAssembly != null)
                 {
                     // ne ricava il percorso fisico
@@ -643,7 +643,7 @@ namespace Due.ApplicationInstaller.Workflows
             try
             {
                 // recupera l'assembly corrente
-                var currentAssembly = Assembly.GetEntryAssembly();
+                var currentAssembly = typeof(Program).Assembly; // the installer itself (also when Program.Run is called by a host)
                 if (currentAssembly != null)
                 {
                     // ne ricava il percorso fisico
@@ -699,7 +699,7 @@ namespace Due.ApplicationInstaller.Workflows
             if (applicationInstallerDefaultDirectory.Exists)
             {
                 // recupera l'assembly corrente
-                var currentAssembly = Assembly.GetEntryAssembly();
+                var currentAssembly = typeof(Program).Assembly; // the installer itself (also when Program.Run is called by a host)
                 if (currentAssembly != null)
                 {
                     // ne ricava il percorso fisico

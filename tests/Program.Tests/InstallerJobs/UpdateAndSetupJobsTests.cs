@@ -1,0 +1,253 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Windows.Forms;
+using Due.Data;
+using Due.Utils;
+using Due.Windows.Forms;
+using Ionic.Zip;
+using Microsoft.Win32;
+using Program.Tests.SqlServer;
+using Program.Tests.WebServices;
+using Xunit;
+using InstallerProgram = Due.ApplicationInstaller.Program;
+
+namespace Program.Tests.InstallerJobs
+{
+    /// <summary>
+    /// The update, SQL Server, demo, prerequisites and full-setup jobs, started through Program.Run as a
+    /// user starts them, against the SQL Server, web services, setup and shutdown stand-ins. Each test
+    /// gets a fresh product folder (due.exe 15.0.0.0 with the company folder "alfa").
+    /// </summary>
+    public class UpdateAndSetupJobsTests : IClassFixture<SqlServerStandIn>, IClassFixture<WebServicesStandIn>
+    {
+        private const string NewVersion = "16.0.0.0";
+        private static readonly string Stubs = FindStubs();
+        private static readonly string Setup = Path.Combine(Stubs, "Setup/bin/Debug/net48/setup.exe");
+        private readonly SqlServerStandIn _sql;
+        private readonly WebServicesStandIn _ws;
+        private readonly string _root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private readonly string _app, _setupLog, _shutdownLog, _desktop;
+
+        public UpdateAndSetupJobsTests(SqlServerStandIn sql, WebServicesStandIn ws)
+        {
+            _sql = sql;
+            _ws = ws;
+            _app = Path.Combine(_root, "App");
+            Directory.CreateDirectory(Path.Combine(_app, "alfa"));
+            Product(_app, "15.0.0.0");
+            // flushed: Mono writes the registry to disk later, and the setup stand-ins read it from there
+            using (var nsis = Registry.CurrentUser.CreateSubKey(@"Software\SELVARIO\DUE\NSIS"))
+            {
+                nsis.SetValue("Install_Directory", _app);
+                nsis.Flush();
+            }
+            Registry.CurrentUser.CreateSubKey(@"Software\SELVARIO\DUE\Options\alfa").Close();
+            if (!Due_DbUtils.CheckConnectionToDatabaseSafe(sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA"))
+            {
+                new Due_CreateNewDatabaseIfNeededCommand().Execute(sql.Server, "DD_ALFA", SqlServerStandIn.User, SqlServerStandIn.Password);
+                Exec("DD_ALFA", "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
+                Exec("DD_ALFA", "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
+            }
+            sql.PointRegistry("DD_ALFA");
+
+            // the settings that the start hands to the managers (ZennoFen.exe.config is not read here)
+            Due_SettingsHandler.Initialize((ApplicationSettingsBase)typeof(InstallerProgram).Assembly
+                .GetType("ZennoFen.Properties.Settings").GetProperty("Default").GetValue(null));
+            ws.Configure();
+            Due_SettingsHandler.CopySettingsFromManagersCollectionToApplicationSettings();
+
+            // setups and reboot are the stand-ins': stubs/bin/shutdown first on PATH, as .ci/run does
+            _setupLog = Path.Combine(_root, "setups.log");
+            _shutdownLog = Path.Combine(_root, "shutdown.log");
+            var path = Environment.GetEnvironmentVariable("PATH");
+            if (!path.StartsWith(Path.Combine(Stubs, "bin") + ":")) Environment.SetEnvironmentVariable("PATH", Path.Combine(Stubs, "bin") + ":" + path);
+            Environment.SetEnvironmentVariable("SETUP_STUB_LOG", _setupLog);
+            Environment.SetEnvironmentVariable("SHUTDOWN_LOG", _shutdownLog);
+            // a desktop of the test's own for the shortcuts (Mono takes it from XDG_DESKTOP_DIR)
+            _desktop = Directory.CreateDirectory(Path.Combine(_root, "Desktop")).FullName;
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", _desktop);
+            using (var flags = Registry.CurrentUser.CreateSubKey(@"Software\SELVARIO\ApplicationInstaller\Options"))
+                foreach (var flag in new[] { "SqlServerInstalled", "PrerequisitesInstalled" }) flags.DeleteValue(flag, false);
+            InstallerProgram.ApplicationContext.Answer = DialogResult.Yes;
+        }
+
+        private static string FindStubs()
+        {
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
+            return Path.Combine(dir, "stubs");
+        }
+
+        /// <summary>A product exe (due.exe) of the given file version in the folder.</summary>
+        private static void Product(string folder, string version)
+        {
+            Directory.CreateDirectory(folder);
+            var product = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("due") { Version = new Version(version) }, AssemblyBuilderAccess.Save, folder);
+            product.DefineVersionInfoResource();
+            product.DefineDynamicModule("due", "due.exe");
+            product.Save("due.exe");
+        }
+
+        private string InstalledVersion => FileVersionInfo.GetVersionInfo(Path.Combine(_app, "due.exe")).FileVersion;
+
+        private string SetupLog => File.Exists(_setupLog) ? File.ReadAllText(_setupLog) : "";
+
+        private void Exec(string db, string sql)
+        {
+            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(sql, c); }
+        }
+
+        /// <summary>
+        /// An update package as the vendor makes it: VERSION/update/setup.update (the setup stand-in),
+        /// its payload (due.exe of the new version) and a company script.
+        /// </summary>
+        private string UpdatePackage()
+        {
+            var payload = Path.Combine(_root, "payload");
+            Product(payload, NewVersion);
+            var package = Path.Combine(_root, "update-" + NewVersion + ".zip");
+            using (var zip = new ZipFile())
+            {
+                zip.AddFile(Setup, NewVersion + "/update").FileName = NewVersion + "/update/setup.update";
+                zip.AddFile(Path.Combine(payload, "due.exe"), NewVersion + "/update/setup.payload");
+                zip.AddEntry(NewVersion + "/update/scripts/00000001_A_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (100, 'script', 'A')");
+                zip.Save(package);
+            }
+            return package;
+        }
+
+        /// <summary>A setup package as the upgrade server serves it: NAME.EXTENSION (the setup stand-in) and its payload.</summary>
+        private string SetupPackage(string kind, string id, string extension)
+        {
+            var package = Path.Combine(_ws.Data, "packages", kind, id, kind + ".zip");
+            Directory.CreateDirectory(Path.GetDirectoryName(package));
+            using (var zip = new ZipFile())
+            {
+                zip.AddFile(Setup, "").FileName = "setup" + extension;
+                zip.AddEntry("setup.payload/" + kind + "-installed.txt", kind);
+                zip.Save(package);
+            }
+            return package;
+        }
+
+        private static int Run(out string output, params string[] args)
+        {
+            TextWriter o = Console.Out, e = Console.Error, w = new StringWriter();
+            Console.SetOut(w);
+            Console.SetError(w);
+            try { return InstallerProgram.Run(args); }
+            finally { Console.SetOut(o); Console.SetError(e); output = w.ToString(); }
+        }
+
+        [Theory]
+        [InlineData]
+        [InlineData("/discover=1")]
+        public void DiscoverStopsAtTheLicenceRefusal(params string[] args)
+        {
+            string output;
+            Run(out output, args);
+            Assert.Contains("La licenza installata non risulta valida.", output);
+        }
+
+        [Fact]
+        public void ExtractUnpacksALocalPackage()
+        {
+            string output;
+            Assert.True(Run(out output, "/extract=" + UpdatePackage()) == 0, output);
+            Assert.True(File.Exists(Path.Combine(_root, "App_Upgrades", NewVersion, "update", "setup.update")), output);
+            Assert.Equal("15.0.0.0", InstalledVersion);
+        }
+
+        [Fact]
+        public void PackageIsInstalledForTheProductAndEachCompany()
+        {
+            string output;
+            Assert.True(Run(out output, "/package=" + UpdatePackage()) == 0, output);
+            Assert.True(InstalledVersion == NewVersion, output + SetupLog);
+            Assert.True(File.Exists(Path.Combine(_app, "alfa", "due.exe")), SetupLog);
+        }
+
+        [Fact]
+        public void PackageWithSimulateSimulatesBacksUpAndInstalls()
+        {
+            string output;
+            Assert.True(Run(out output, "/package=" + UpdatePackage(), "/simulate=1") == 0, output);
+            Assert.Contains("00000001_A_CMP_.sql: Esecuzione completata", output);
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(_root, "App_Backups"), "*.zip", SearchOption.AllDirectories));
+            Assert.Contains("/COMPANY=alfa", SetupLog);
+            Assert.True(InstalledVersion == NewVersion, output + SetupLog);
+        }
+
+        [Fact]
+        public void InstallInstallsTheExtractedUpdate()
+        {
+            using (var zip = ZipFile.Read(UpdatePackage())) zip.ExtractAll(Path.Combine(_root, "App_Upgrades"));
+            string output;
+            Assert.True(Run(out output, "/install=1") == 0, output);
+            Assert.True(InstalledVersion == NewVersion, output + SetupLog);
+        }
+
+        [Fact]
+        public void SqlServerIsDownloadedInstalledFlaggedAndRebootRequested()
+        {
+            SetupPackage("sqlserver", "-1", ".sqlserver");
+            string output;
+            Assert.True(Run(out output, "/sqlserver=Install") == 0, output);
+            Assert.Contains("args=[/ACTION=Install]", SetupLog);
+            Assert.Equal("True", Due_SettingsUtils.GetConfigurationValueFromRegistry("ApplicationInstaller", "SqlServerInstalled"));
+            Assert.Contains("shutdown /r", File.ReadAllText(_shutdownLog));
+        }
+
+        [Fact]
+        public void DemoIsListedPickedDownloadedAndRestored()
+        {
+            // a demo package: the .BAK of a database made by the stand-in, named after the demo database
+            var name = Path.GetRandomFileName().Substring(0, 8).ToUpper();
+            string source = "SRC_" + name, demo = "DD_DEMO_" + name;
+            new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, source, SqlServerStandIn.User, SqlServerStandIn.Password);
+            using (var c = new SqlConnection(_sql.ConnectionString("master")))
+            {
+                c.Open();
+                new Due_SqlServerBackupRestoreManager().ExecuteFullBackupDatabases(c, source, _root);
+            }
+            var demos = Directory.CreateDirectory(Path.Combine(_ws.Data, "demos", "-1")).FullName;
+            using (var zip = new ZipFile())
+            {
+                zip.AddFile(Path.Combine(_root, source + ".BAK"), "").FileName = demo + ".bak";
+                zip.Save(Path.Combine(demos, demo + ".zip"));
+            }
+
+            string output;
+            Assert.True(Run(out output, "/demo=1") == 0, output);
+            Assert.True(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, demo), output);
+        }
+
+        [Fact]
+        public void PrerequisitesAreDownloadedRunAndFlagged()
+        {
+            SetupPackage("prerequisites", "-1", ".prerequisites");
+            string output;
+            Assert.True(Run(out output, "/prerequisites=1") == 0, output);
+            Assert.Contains("setup.prerequisites", SetupLog);
+            Assert.Equal("True", Due_SettingsUtils.GetConfigurationValueFromRegistry("ApplicationInstaller", "PrerequisitesInstalled"));
+        }
+
+        [Fact]
+        public void FullSetupIsDownloadedRunAndGetsItsShortcuts()
+        {
+            SetupPackage("fullsetup", "1", ".full");
+            InstallerProgram.ApplicationContext.Answer = DialogResult.OK;
+            string output;
+            Assert.True(Run(out output, "/fullsetup=1") == 0, output);
+            Assert.Contains("/SOFTWARE=GENIO /VERSIONE=FULL", SetupLog);
+            Assert.True(File.Exists(Path.Combine(_root, "ZennoFen.exe")), output);
+            Assert.Equal(new[] { "Application Installer - Gestione Demo.lnk", "Application Installer.lnk" }, Directory.GetFiles(_desktop).Select(Path.GetFileName).OrderBy(n => n));
+        }
+    }
+}
