@@ -18,7 +18,9 @@
 #                          (the stand-in's file format, see the top of stubs/SqlServer/Engine.cs);
 #   ~/.local/share/Due/ZennoFen.exe_Url_<sha1 of the exe's file URL>/user.config   the program's user
 #                          settings pointing it at the web-services stand-in on 127.0.0.1:$WS_PORT (Mono
-#                          reads user-scoped settings from this file, not from ZennoFen.exe.config).
+#                          reads user-scoped settings from this file, not from ZennoFen.exe.config);
+#   ~/Desktop              made if missing: the full setup job puts its shortcut there (Mono's Desktop
+#                          folder; on Windows it always exists).
 set -e
 stubs="$(cd "$(dirname "$0")" && pwd)"
 dir="${1:-$HOME/try}"
@@ -84,5 +86,6 @@ set -- Due_UpgradeServer_Proxy_Due_UpgradeServerProxyManager_UpgradeServerUrl ht
   echo '<configuration><userSettings><ZennoFen.Properties.Settings>'
   while [ $# -gt 0 ]; do echo "  <setting name=\"$1\" serializeAs=\"String\"><value>$2</value></setting>"; shift 2; done
   echo '</ZennoFen.Properties.Settings></userSettings></configuration>'; } > "$cfg/user.config"
+mkdir -p "$HOME/Desktop"
 rm -rf "$tmp"
 echo "made $dir/DUE, $dir/packages, $dir/ws, $dir/sql and $cfg/user.config"
