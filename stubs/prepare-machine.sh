@@ -4,7 +4,8 @@
 #     (Dns.GetHostAddresses("www.google.com")) then succeeds on a machine without internet;
 #  2. builds the user32/shell32 stand-in library (stubs/User32) and installs it in
 #     /usr/local/lib as libuser32stub.so (the <dllmap> target) and as libUser32.so and
-#     libshell32.so (the names Mono probes for "User32.dll"/"shell32.dll" without a map);
+#     libshell32.so and libwininet.so (the names Mono probes for "User32.dll"/"shell32.dll"/
+#     "wininet.dll" without a map);
 #  3. makes /usr/share/selvaRio writable for every user (sticky, like /tmp): the download jobs keep
 #     the setups there (CommonApplicationData, C:\ProgramData on Windows, which users may write).
 set -e
@@ -18,6 +19,7 @@ fi
 install -m 0755 "$here/User32/libuser32stub.so" /usr/local/lib/libuser32stub.so
 ln -sf libuser32stub.so /usr/local/lib/libUser32.so
 ln -sf libuser32stub.so /usr/local/lib/libshell32.so
+ln -sf libuser32stub.so /usr/local/lib/libwininet.so
 ldconfig
 chmod +x "$here/bin/shutdown"
 mkdir -p /usr/share/selvaRio && chmod 1777 /usr/share/selvaRio

@@ -222,6 +222,10 @@ namespace Program.Tests.FenreTix
             Assert.True(p.Take(6).All(b => b == 0xFF));
             Assert.Equal(new byte[] { 1, 0x23, 0x45, 0x67, 0x89, 0xAB }, p.Skip(96).ToArray());
             Assert.Equal(-1, MITEBEX_WakeOnLan.WakeUp("zz"));
+            bool lanUp = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Any(n =>
+                n.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up
+                && n.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback);
+            Assert.Equal(lanUp, MITEBEX_InternetCS.verificaConnessioneInternet());
         }
 
         // Job 43: coded exceptions
