@@ -233,7 +233,10 @@ namespace SqlServerStandIn
             var f = TableFile(s, name, ".proc");
             if (proc.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && (f == null || !File.Exists(f))) return;
             if (f == null || !File.Exists(f)) throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
-            if (proc.Equals("usp_get_db_files_near_maxsize", StringComparison.OrdinalIgnoreCase)) FilesNearMaxSize(pars, r);
+            if (proc.Equals("usp_get_db_files_near_maxsize", StringComparison.OrdinalIgnoreCase)) { FilesNearMaxSize(pars, r); return; }
+            // Any other procedure: its body (after AS, without BEGIN/END) runs as ';'-separated statements with the call's parameters.
+            var body = Regex.Match(File.ReadAllText(f), @"^\s*(?:CREATE|ALTER)\s+PROC(?:EDURE)?\s+.*?\bAS\s+(?:BEGIN\s+(.*)\s+END|(.*?))\s*;?\s*$", O);
+            foreach (var st in SplitTop(body.Groups[1].Success ? body.Groups[1].Value : body.Groups[2].Value, ';').Where(x => x.Length > 0)) Run(s, st, pars, r);
         }
 
         void FilesNearMaxSize(Dictionary<string, object> pars, Reply r)
@@ -481,7 +484,7 @@ namespace SqlServerStandIn
                     if (!dm.Success || Regex.IsMatch(dm.Groups[1].Value, "^(CONSTRAINT|PRIMARY|UNIQUE|FOREIGN|INDEX|CHECK)$", O)) continue;
                     var ty = dm.Groups[2].Value.ToLowerInvariant();
                     t.Cols.Add(Unq(dm.Groups[1].Value));
-                    t.Types.Add(ty.EndsWith("int") ? 'i' : ty == "bit" ? 'b' : ty.Contains("date") ? 'd' : Regex.IsMatch(ty, "^(float|real|decimal|numeric|money)$") ? 'f' : 's');
+                    t.Types.Add(ty.EndsWith("int") ? 'i' : ty == "bit" ? 'b' : ty == "xml" ? 'x' : ty.Contains("date") ? 'd' : Regex.IsMatch(ty, "^(float|real|decimal|numeric|money)$") ? 'f' : 's');
                 }
                 t.Save();
             }

@@ -68,7 +68,7 @@ namespace SqlServerStandIn
         }
     }
 
-    /// <summary>Result set: column names, type codes (i int, s nvarchar, f float, b bit, d datetime), rows.</summary>
+    /// <summary>Result set: column names, type codes (i int, s nvarchar, f float, b bit, d datetime, x xml), rows.</summary>
     class Rs
     {
         public string[] Names; public char[] Types; public List<object[]> Rows = new List<object[]>();
@@ -116,12 +116,13 @@ namespace SqlServerStandIn
                 case 'f': W(0x6D, 8); break;
                 case 'b': W(0x68, 1); break;
                 case 'd': W(0x6F, 8); break;
+                case 'x': W(0xF1, 0); break;
                 default: W(0xE7); U16(8000); W(Collation); break;
             }
         }
         public void Value(char t, object v)
         {
-            if (v == null || v is DBNull) { if (t == 's') U16(0xFFFF); else W(0); return; }
+            if (v == null || v is DBNull) { if (t == 's') U16(0xFFFF); else if (t == 'x') U64(-1); else W(0); return; }
             switch (t)
             {
                 case 'i': W(4); U32(Convert.ToInt32(v)); break;
@@ -130,6 +131,7 @@ namespace SqlServerStandIn
                 case 'd':
                     var d = Convert.ToDateTime(v); var b = new DateTime(1900, 1, 1);
                     W(8); U32((d.Date - b).Days); U32((long)Math.Round((d - d.Date).TotalMilliseconds * 0.3)); break;
+                case 'x': var x = Encoding.Unicode.GetBytes((string)v); U64(x.Length); if (x.Length > 0) { U32(x.Length); W(x); } U32(0); break;
                 default: var s = Encoding.Unicode.GetBytes(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)); U16(s.Length); W(s); break;
             }
         }
@@ -305,10 +307,10 @@ namespace SqlServerStandIn
             byte t = m[p++];
             switch (t)
             {
-                case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
+                case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD: case 0xF1:
                     {
-                        int max = BitConverter.ToUInt16(m, p); p += 2;
-                        bool text = t != 0xA5 && t != 0xAD;
+                        int max = t == 0xF1 ? 0xFFFF : BitConverter.ToUInt16(m, p); p += t == 0xF1 ? 1 : 2; // xml: schema-present byte (0), then PLP
+                        bool text = t != 0xA5 && t != 0xAD && t != 0xF1;
                         if (text) p += 5;
                         byte[] b;
                         if (max == 0xFFFF)
@@ -325,6 +327,7 @@ namespace SqlServerStandIn
                             if (n == 0xFFFF) return DBNull.Value;
                             b = new byte[n]; Buffer.BlockCopy(m, p, b, 0, n); p += n;
                         }
+                        if (t == 0xF1) return Encoding.Unicode.GetString(b).TrimStart('\uFEFF');
                         if (!text) return b;
                         return t == 0xE7 || t == 0xEF ? Encoding.Unicode.GetString(b) : Encoding.GetEncoding(1252).GetString(b);
                     }

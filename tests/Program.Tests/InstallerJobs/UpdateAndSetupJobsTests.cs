@@ -4,6 +4,10 @@ using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using Due.ApplicationInfo;
+using Due.ApplicationInstaller.Steps;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Windows.Forms;
@@ -48,12 +52,7 @@ namespace Program.Tests.InstallerJobs
                 nsis.Flush();
             }
             Registry.CurrentUser.CreateSubKey(@"Software\SELVARIO\DUE\Options\alfa").Close();
-            if (!Due_DbUtils.CheckConnectionToDatabaseSafe(sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA"))
-            {
-                new Due_CreateNewDatabaseIfNeededCommand().Execute(sql.Server, "DD_ALFA", SqlServerStandIn.User, SqlServerStandIn.Password);
-                Exec("DD_ALFA", "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
-                Exec("DD_ALFA", "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
-            }
+            if (!Due_DbUtils.CheckConnectionToDatabaseSafe(sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA")) Company("DD_ALFA");
             sql.PointRegistry("DD_ALFA");
 
             // the settings that the start hands to the managers (ZennoFen.exe.config is not read here)
@@ -103,11 +102,43 @@ namespace Program.Tests.InstallerJobs
             using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(sql, c); }
         }
 
+        private T Scalar<T>(string db, string sql)
+        {
+            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); return Due_DbUtils.ExecuteScalar(sql, c, default(T)); }
+        }
+
+        /// <summary>A company database with the product tables that the scripts and their tracking use.</summary>
+        private void Company(string db)
+        {
+            new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, db, SqlServerStandIn.User, SqlServerStandIn.Password);
+            Exec(db, "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
+            Exec(db, "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
+        }
+
+        /// <summary>Scripts of the installed version (15.0.0.0), as an earlier extraction leaves them.</summary>
+        private void InstalledScripts(params string[] nameAndContent)
+        {
+            var scripts = Directory.CreateDirectory(Path.Combine(_root, "App_Upgrades", "15.0.0.0", "update", "scripts")).FullName;
+            for (int i = 0; i < nameAndContent.Length; i += 2) File.WriteAllText(Path.Combine(scripts, nameAndContent[i]), nameAndContent[i + 1]);
+        }
+
+        /// <summary>The document of the error report that the errors service stand-in received with this text (sent asynchronously).</summary>
+        private string ReportedDocument(string name, string text)
+        {
+            for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(100))
+            {
+                var found = Directory.Exists(Path.Combine(_ws.Data, "reports"))
+                    ? Directory.GetFiles(Path.Combine(_ws.Data, "reports"), name, SearchOption.AllDirectories).FirstOrDefault(f => File.ReadAllText(f).Contains(text)) : null;
+                if (found != null) return found;
+            }
+            return null;
+        }
+
         /// <summary>
         /// An update package as the vendor makes it: VERSION/update/setup.update (the setup stand-in),
         /// its payload (due.exe of the new version) and a company script.
         /// </summary>
-        private string UpdatePackage()
+        private string UpdatePackage(string script = "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (100, 'script', 'A')")
         {
             var payload = Path.Combine(_root, "payload");
             Product(payload, NewVersion);
@@ -116,7 +147,7 @@ namespace Program.Tests.InstallerJobs
             {
                 zip.AddFile(Setup, NewVersion + "/update").FileName = NewVersion + "/update/setup.update";
                 zip.AddFile(Path.Combine(payload, "due.exe"), NewVersion + "/update/setup.payload");
-                zip.AddEntry(NewVersion + "/update/scripts/00000001_A_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (100, 'script', 'A')");
+                zip.AddEntry(NewVersion + "/update/scripts/00000001_A_CMP_.sql", script);
                 zip.Save(package);
             }
             return package;
@@ -248,6 +279,133 @@ namespace Program.Tests.InstallerJobs
             Assert.Contains("/SOFTWARE=GENIO /VERSIONE=FULL", SetupLog);
             Assert.True(File.Exists(Path.Combine(_root, "ZennoFen.exe")), output);
             Assert.Equal(new[] { "Application Installer - Gestione Demo.lnk", "Application Installer.lnk" }, Directory.GetFiles(_desktop).Select(Path.GetFileName).OrderBy(n => n));
+        }
+        private static string NewDb(string prefix) => prefix + Path.GetRandomFileName().Substring(0, 8).ToUpper();
+
+        [Fact]
+        public void DbUpdateStopsAtAFailingScriptRecordsItFailedAndReportsIt()
+        {
+            var db = NewDb("UPD_");
+            Company(db);
+            InstalledScripts("00000001_A_CMP_.sql", "RAISERROR('Indice duplicato in " + db + "', 16, 1)",
+                "00000002_B_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (2, 'dopo', 'B')");
+            InstallerProgram.ApplicationContext.Answer = DialogResult.No;
+            string output;
+            Assert.True(Run(out output, "/dbupdate=" + _sql.ConnectionString(db), "/dbtype=Company") == 1, output);
+            Assert.Contains("40013 Aggiornamento del database: L'aggiornamento del database è fallito.", output);
+            Assert.Contains("00000001_A_CMP_.sql' on DB", Scalar<string>(db, "SELECT DescrizioneErrore FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '00000001_A_CMP_.sql' AND InErrore = 1 AND DataFineEsecuzione IS NOT NULL"));
+            Assert.Equal(0, Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni"));
+            Assert.NotNull(ReportedDocument("00000001_A_CMP_.sql", db));
+        }
+
+        [Theory]
+        [InlineData("15.0.0.0", 0)] // the installed major version: a script recorded as run is not run again
+        [InlineData("14.0.0.0", 1)] // an older major version: the records are cleared and every script runs
+        public void DbUpdateRunsRecordedScriptsAgainOnlyForAnotherMajorVersion(string dbVersion, int runs)
+        {
+            var db = NewDb("UPD_");
+            Company(db);
+            Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
+            Exec(db, "INSERT INTO due_utils.ComponentsVersions (ComponentName, Version) VALUES ('due.exe', '" + dbVersion + "')");
+            Exec(db, "INSERT INTO tabEsitiScriptsAggiornamentiDatabase (NomeFileScript, PercorsoFileScript, DataInizioEsecuzione, DataFineEsecuzione, InErrore) VALUES ('00000001_A_CMP_.sql', 'x', GETDATE(), GETDATE(), 0)");
+            InstalledScripts("00000001_A_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'script', 'A')");
+            InstallerProgram.ApplicationContext.Answer = DialogResult.No;
+            string output;
+            Assert.True(Run(out output, "/dbupdate=" + _sql.ConnectionString(db), "/dbtype=Company") == 0, output);
+            Assert.Equal(runs, Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni"));
+        }
+
+        [Fact]
+        public void FailingSimulationDropsTheCloneTellsTheUserReportsAndInstallsNothing()
+        {
+            var marker = "Simulazione KO " + Path.GetRandomFileName();
+            string output;
+            Assert.True(Run(out output, "/package=" + UpdatePackage("RAISERROR('" + marker + "', 16, 1)"), "/simulate=1") == 1, output);
+            Assert.Contains("30009 Simulazione aggiornamento database: Non sarà installato l'aggiornamento a causa di errori durante la simulazione.", output);
+            Assert.False(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO"));
+            Assert.Equal("", SetupLog);
+            Assert.Equal("15.0.0.0", InstalledVersion);
+            Assert.NotNull(ReportedDocument("00000001_A_CMP_.sql", marker));
+        }
+
+        [Theory]
+        [InlineData("leggimi.txt", "20002 ")] // no version folder: not an update package
+        [InlineData(NewVersion + "/leggimi.txt", "20007 ")] // a version without its update folder
+        public void PackageThatIsNotAnUpdateIsRefusedAndNothingIsInstalled(string entry, string code)
+        {
+            var package = Path.Combine(_root, "pacchetto.zip");
+            using (var zip = new ZipFile()) { zip.AddEntry(entry, "x"); zip.Save(package); }
+            string output;
+            Assert.True(Run(out output, "/package=" + package) == 1, output);
+            Assert.Contains(code, output);
+            Assert.Equal("", SetupLog);
+            Assert.Equal("15.0.0.0", InstalledVersion);
+        }
+
+        [Fact]
+        public void ServerSqlCommandsRunInOrderAreReportedToTheServerAndStopAtAFailure()
+        {
+            var db = NewDb("CMD_");
+            Company(db);
+            var notifications = Directory.CreateDirectory(Path.Combine(_ws.Data, "notifications")).FullName;
+            foreach (var f in Directory.GetFiles(notifications, "FixingSqlCommandKnowledge-*")) File.Delete(f);
+            var context = InstallerProgram.CreateContext();
+            context.DatabaseToUpdateConnStr = _sql.ConnectionString(db);
+            context.SqlCommands = new[] { "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'fix', '1')", "RAISERROR('fix fallito', 16, 1)", "DROP TABLE tabImpostazioni" }
+                .Select((sql, i) => new UpgradeCommand { CommandId = i + 1, SqlScriptName = "fix" + (i + 1), SqlScript = sql }).ToList();
+            var events = new List<string>();
+            var step = new Due_AI_UpdateSpecifiedDatabaseSqlCommand(context);
+            step.ScriptExecuting += (s, e) => events.Add("executing " + e.ScriptName);
+            step.ScriptExecuted += (s, e) => events.Add("executed " + e.ScriptName);
+            step.ScriptExecutionError += (s, e) => events.Add("error " + e.ScriptName);
+            step.Execute();
+
+            Assert.False(step.Outcome);
+            Assert.Equal(new[] { "executing fix1", "executed fix1", "executing fix2", "error fix2" }, events);
+            Assert.Equal(1, Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni WHERE Descrizione = 'fix'"));
+            Assert.Equal(new[] { "1 start", "1 end", "2 start" }, Directory.GetFiles(notifications, "FixingSqlCommandKnowledge-*").OrderBy(f => f).Select(f =>
+            {
+                var info = XElement.Load(f).Elements().Single();
+                Func<string, XElement> child = n => info.Descendants().First(e => e.Name.LocalName == n);
+                return child("CommandId").Value + (child("IsStartFixSqlCommand").Value == "true" ? " start" : "") + (child("IsStopFixSqlCommand").Value == "true" ? " end" : "");
+            }));
+        }
+
+        [Fact]
+        public void UpgradeServerOfAnotherInstallerVersionStopsThePrerequisitesJobBeforeTheDownload()
+        {
+            using (var other = new WebServicesStandIn("48"))
+            {
+                other.Configure();
+                Due_SettingsHandler.CopySettingsFromManagersCollectionToApplicationSettings();
+                var package = Path.Combine(other.Data, "packages", "prerequisites", "-1", "prerequisites.zip");
+                Directory.CreateDirectory(Path.GetDirectoryName(package));
+                File.Copy(SetupPackage("prerequisites", "-1", ".prerequisites"), package);
+                string output;
+                Run(out output, "/prerequisites=1");
+                Assert.DoesNotContain("20003 ", output);
+                Assert.Equal("", SetupLog);
+                Assert.NotEqual("True", Due_SettingsUtils.GetConfigurationValueFromRegistry("ApplicationInstaller", "PrerequisitesInstalled"));
+            }
+        }
+
+        [Fact]
+        public void PrerequisitesAlreadyDownloadedAreReusedWhenTheUserSaysNo()
+        {
+            SetupPackage("prerequisites", "-1", ".prerequisites");
+            var context = InstallerProgram.CreateContext();
+            var kept = Path.Combine(context.DueInfoManager.PrerequisitesFolderPath, "prerequisites.zip");
+            Directory.CreateDirectory(Path.GetDirectoryName(kept));
+            using (var zip = new ZipFile())
+            {
+                zip.AddFile(Setup, "").FileName = "setup.prerequisites";
+                zip.AddEntry("setup.payload/prerequisites-installed.txt", "scaricato prima");
+                zip.Save(kept);
+            }
+            InstallerProgram.ApplicationContext.Answer = DialogResult.No;
+            string output;
+            Assert.True(Run(out output, "/prerequisites=1") == 0, output);
+            Assert.Equal("scaricato prima", File.ReadAllText(Path.Combine(_app, "prerequisites-installed.txt")));
         }
     }
 }

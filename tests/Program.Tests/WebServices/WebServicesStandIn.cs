@@ -17,7 +17,10 @@ namespace Program.Tests.WebServices
         private readonly int _port;
         private readonly Process _process;
 
-        public WebServicesStandIn()
+        public WebServicesStandIn() : this("47") { }
+
+        /// <summary>A stand-in whose GetVersion answers the given installer version.</summary>
+        internal WebServicesStandIn(string lookupVersion)
         {
             Write("packages/prerequisites/5/prereq_x86.zip", "x86");
             Write("packages/prerequisites/5/prereq_x64.zip", "x64");
@@ -29,7 +32,7 @@ namespace Program.Tests.WebServices
             var dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
             var exe = Path.Combine(dir, "stubs/WebServices/bin/Debug/net48/WebServices.exe");
-            _process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {_port} \"{Data}\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            _process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {_port} \"{Data}\" {lookupVersion}") { UseShellExecute = false, RedirectStandardOutput = true });
             _process.StandardOutput.ReadLine();
         }
 
