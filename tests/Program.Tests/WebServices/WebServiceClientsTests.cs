@@ -65,6 +65,18 @@ namespace Program.Tests.WebServices
         }
 
         [Fact]
+        public void DownloadServiceAnswersTheNewerPackageOnly()
+        {
+            Directory.CreateDirectory(Path.Combine(_ws.Data, "packages", "upgrades"));
+            File.WriteAllText(Path.Combine(_ws.Data, "packages", "upgrades", "16.0.0.0.zip"), "pkg");
+            var service = new Due_UpgradeServerProxy.Due_UpgradeServer_Download.Due_DownloadService { Url = new Due_UpgradeServerProxyManager().LookupServiceUrl };
+            Assert.True(service.IsWorking());
+            var package = service.Execute(new Due_UpgradeServerProxy.Due_UpgradeServer_Download.Due_SoftwareInstanceInfo { VersionMajor = 15 });
+            Assert.Equal("pkg", System.Text.Encoding.ASCII.GetString(package.Content));
+            Assert.Null(service.Execute(new Due_UpgradeServerProxy.Due_UpgradeServer_Download.Due_SoftwareInstanceInfo { VersionMajor = 16 }).Content);
+        }
+
+        [Fact]
         public void SearchUpgradeIsRefusedWithTheLicenceFault()
         {
             var fault = Assert.Throws<SoapException>(() => new Due_UpgradeServerProxyManager().GetUpgradeInfoForInstance(new Due_SoftwareInstanceInfo { LicenseKey = "ABC-123" }));
