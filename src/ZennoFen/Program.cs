@@ -164,6 +164,12 @@ namespace Due.ApplicationInstaller
             context.ReportProgress = (s, e) => Write(false, e);
             context.UserActionRequested = (s, e) => e.UserFeedback =
                 ApplicationContext.AskQuestion(e.Title, e.Description, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+            context.FileSelectionRequested = (s, e) =>
+            {
+                using (var dialog = new OpenFileDialog { Title = e.Title, Filter = e.Filter })
+                    if (dialog.ShowDialog() == DialogResult.OK)
+                        e.SelectedFilePath = dialog.FileName;
+            };
             return context;
         }
 
