@@ -101,6 +101,10 @@ namespace Due.Utils {
             }
         }
 
+        public static string SearchFile(string fileToSearch, params string[] candidatePaths) {
+            return SearchFile(fileToSearch, (IEnumerable<string>)candidatePaths);
+        }
+
         /// <summary>
         /// Cerca un file all'interno di una serie di percorsi.
         /// Il file dovrà corrispondere ad un percorso per fisicamente esistente sul file-system.
@@ -108,10 +112,6 @@ namespace Due.Utils {
         /// <param name="fileToSearch">Il file da cercare, senza path, e comprensivo di estensione (es.: mioFile.txt).</param>
         /// <param name="candidatePaths">La lista dei percorsi tra i quali ricercare il file.</param>
         /// <returns>Il percorso ricercato, comprensivo di file (es: C:\miaCartella\mioFile.txt) se trovato, altrimenti <code>null</code>.</returns>
-        public static string SearchFile(string fileToSearch, params string[] candidatePaths) {
-            return SearchFile(fileToSearch, (IEnumerable<string>)candidatePaths);
-        }
-
         public static string SearchFile(string fileToSearch, IEnumerable<string> candidatePaths) {
 
             if (candidatePaths == null) {

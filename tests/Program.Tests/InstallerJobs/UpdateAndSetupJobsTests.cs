@@ -306,7 +306,7 @@ namespace Program.Tests.InstallerJobs
             var db = NewDb("UPD_");
             Company(db);
             Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
-            Exec(db, "INSERT INTO due_utils.ComponentsVersions (ComponentName, Version) VALUES ('due.exe', '" + dbVersion + "')");
+            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(c, "INSERT INTO due_utils.ComponentsVersions (ComponentName, Version) VALUES ('due.exe', @Version)", new Dictionary<string, object> { { "@Version", dbVersion } }, System.Data.CommandType.Text); }
             Exec(db, "INSERT INTO tabEsitiScriptsAggiornamentiDatabase (NomeFileScript, PercorsoFileScript, DataInizioEsecuzione, DataFineEsecuzione, InErrore) VALUES ('00000001_A_CMP_.sql', 'x', GETDATE(), GETDATE(), 0)");
             InstalledScripts("00000001_A_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'script', 'A')");
             InstallerProgram.ApplicationContext.Answer = DialogResult.No;

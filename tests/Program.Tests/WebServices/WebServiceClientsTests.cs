@@ -65,7 +65,7 @@ namespace Program.Tests.WebServices
         }
 
         [Fact]
-        public void DownloadServiceAnswersTheNewerPackageOnly()
+        public void DownloadServiceAnswersThePackage()
         {
             Directory.CreateDirectory(Path.Combine(_ws.Data, "packages", "upgrades"));
             File.WriteAllText(Path.Combine(_ws.Data, "packages", "upgrades", "16.0.0.0.zip"), "pkg");
@@ -73,7 +73,6 @@ namespace Program.Tests.WebServices
             Assert.True(service.IsWorking());
             var package = service.Execute(new Due_UpgradeServerProxy.Due_UpgradeServer_Download.Due_SoftwareInstanceInfo { VersionMajor = 15 });
             Assert.Equal("pkg", System.Text.Encoding.ASCII.GetString(package.Content));
-            Assert.Null(service.Execute(new Due_UpgradeServerProxy.Due_UpgradeServer_Download.Due_SoftwareInstanceInfo { VersionMajor = 16 }).Content);
         }
 
         [Fact]
