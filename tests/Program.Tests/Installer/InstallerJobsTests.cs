@@ -2,8 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Windows.Forms;
 using Due.ApplicationInstaller.Steps;
 using Due.Data;
@@ -28,11 +26,7 @@ namespace Program.Tests.Installer
             var app = Path.Combine(Root, "App");
             if (!Directory.Exists(app))
             {
-                Directory.CreateDirectory(app);
-                var product = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("due") { Version = new Version(15, 0, 0, 0) }, AssemblyBuilderAccess.Save, app);
-                product.DefineVersionInfoResource();
-                product.DefineDynamicModule("due", "due.exe");
-                product.Save("due.exe");
+                InstallerRun.Product(app, "15.0.0.0");
                 var scripts = Directory.CreateDirectory(Path.Combine(Root, "App_Upgrades", "15.0.0.0", "update", "scripts")).FullName;
                 File.WriteAllText(Path.Combine(scripts, "00000001_A_CMP_.sql"), Script);
                 File.WriteAllText(Path.Combine(scripts, "00000001_A_POS_.sql"), "CREATE TABLE t_pos (id int)");
@@ -45,28 +39,9 @@ namespace Program.Tests.Installer
         private void Company(string db)
         {
             new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, db, SqlServerStandIn.User, SqlServerStandIn.Password);
-            Exec(db, "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
-            Exec(db, "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
-            Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
-        }
-
-        private void Exec(string db, string sql)
-        {
-            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(sql, c); }
-        }
-
-        private T Scalar<T>(string db, string sql)
-        {
-            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); return Due_DbUtils.ExecuteScalar(sql, c, default(T)); }
-        }
-
-        private static int Run(out string output, params string[] args)
-        {
-            TextWriter o = Console.Out, e = Console.Error, w = new StringWriter();
-            Console.SetOut(w);
-            Console.SetError(w);
-            try { return InstallerProgram.Run(args); }
-            finally { Console.SetOut(o); Console.SetError(e); output = w.ToString(); }
+            _sql.Exec(db, "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
+            _sql.Exec(db, "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
+            _sql.Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
         }
 
         [Theory]
@@ -75,7 +50,7 @@ namespace Program.Tests.Installer
         public void UnknownOrEmptyArgumentPrintsTheTable(string arg)
         {
             string output;
-            Assert.Equal(2, Run(out output, arg));
+            Assert.Equal(2, InstallerRun.Run(out output, arg));
             Assert.Contains("/dbupdate=CONNECTIONSTRING", output);
         }
 
@@ -83,9 +58,9 @@ namespace Program.Tests.Installer
         public void SimulateRunsTheScriptsOnClonesAndDropsThem()
         {
             string output;
-            Assert.True(Run(out output, "/simulate=1") == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/simulate=1") == 0, output);
             Assert.Contains("00000001_A_CMP_.sql: Esecuzione completata", output);
-            Assert.Equal(0, Scalar<int>("DD_ALFA", "SELECT count(*) FROM tabImpostazioni WHERE Descrizione = 'script'"));
+            Assert.Equal(0, _sql.Scalar<int>("DD_ALFA", "SELECT count(*) FROM tabImpostazioni WHERE Descrizione = 'script'"));
             Assert.False(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO"));
         }
 
@@ -95,24 +70,24 @@ namespace Program.Tests.Installer
             Company("DD_UPD");
             InstallerProgram.ApplicationContext.Answer = DialogResult.No;
             string output;
-            Assert.Equal(0, Run(out output, "/dbupdate=" + _sql.ConnectionString("DD_UPD"), "/dbtype=Company"));
-            Assert.Equal(1, Scalar<int>("DD_UPD", "SELECT count(*) FROM tabImpostazioni WHERE Descrizione = 'script'"));
-            Assert.Equal(1, Scalar<int>("DD_UPD", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '00000001_A_CMP_.sql' AND DataFineEsecuzione IS NOT NULL"));
+            Assert.Equal(0, InstallerRun.Run(out output, "/dbupdate=" + _sql.ConnectionString("DD_UPD"), "/dbtype=Company"));
+            Assert.Equal(1, _sql.Scalar<int>("DD_UPD", "SELECT count(*) FROM tabImpostazioni WHERE Descrizione = 'script'"));
+            Assert.Equal(1, _sql.Scalar<int>("DD_UPD", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '00000001_A_CMP_.sql' AND DataFineEsecuzione IS NOT NULL"));
         }
 
         [Fact]
         public void PosDbIsCreatedThenUpdated()
         {
             string output;
-            Assert.Equal(0, Run(out output, "/posdb=POS_1", "/instance=" + _sql.Server, "/user=" + SqlServerStandIn.User, "/password=" + SqlServerStandIn.Password));
-            Assert.Equal(0, Scalar<int>("POS_1", "SELECT count(*) FROM t_pos"));
+            Assert.Equal(0, InstallerRun.Run(out output, "/posdb=POS_1", "/instance=" + _sql.Server, "/user=" + SqlServerStandIn.User, "/password=" + SqlServerStandIn.Password));
+            Assert.Equal(0, _sql.Scalar<int>("POS_1", "SELECT count(*) FROM t_pos"));
         }
 
         [Fact]
         public void SqlServerUninstallWarnsAboutTheNextStart()
         {
             string output;
-            Assert.Equal(0, Run(out output, "/sqlserveruninstall=1"));
+            Assert.Equal(0, InstallerRun.Run(out output, "/sqlserveruninstall=1"));
             Assert.Contains("6574167 Versione di SQL Server non supportata.", output);
         }
 
@@ -122,7 +97,7 @@ namespace Program.Tests.Installer
             var force = new Due_AI_OverrideDatabaseUpdateConfigurationForceUpdateWithApplicationInstaller(InstallerProgram.CreateContext());
             force.Execute();
             Assert.True(force.Outcome);
-            Assert.Equal("1", Scalar<string>("DD_ALFA", "SELECT Valore FROM tabImpostazioni WHERE Descrizione = 'Forza_Avvio_AppInst_Automatico'"));
+            Assert.Equal("1", _sql.Scalar<string>("DD_ALFA", "SELECT Valore FROM tabImpostazioni WHERE Descrizione = 'Forza_Avvio_AppInst_Automatico'"));
         }
 
         [Fact]
@@ -141,7 +116,7 @@ namespace Program.Tests.Installer
         public void AlertDBOutOfSpaceListsFilesNearTheirMaximumSize()
         {
             new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, "PIENO", SqlServerStandIn.User, SqlServerStandIn.Password);
-            Exec("master", "ALTER DATABASE PIENO MODIFY FILE (NAME = PIENO, MAXSIZE = 4MB)");
+            _sql.Exec("master", "ALTER DATABASE PIENO MODIFY FILE (NAME = PIENO, MAXSIZE = 4MB)");
             var full = InstallerProgram.CreateContext().AlertDBOutOfSpace().Single();
             Assert.Equal("PIENO", full.DatabaseName);
             Assert.Equal(0, full.SpaceLeftMB);

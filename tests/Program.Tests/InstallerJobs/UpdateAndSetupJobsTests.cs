@@ -8,14 +8,13 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using Due.ApplicationInfo;
 using Due.ApplicationInstaller.Steps;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Windows.Forms;
 using Due.Data;
 using Due.Utils;
 using Due.Windows.Forms;
 using Ionic.Zip;
 using Microsoft.Win32;
+using Program.Tests.Installer;
 using Program.Tests.SqlServer;
 using Program.Tests.WebServices;
 using Xunit;
@@ -31,8 +30,7 @@ namespace Program.Tests.InstallerJobs
     public class UpdateAndSetupJobsTests : IClassFixture<SqlServerStandIn>, IClassFixture<WebServicesStandIn>
     {
         private const string NewVersion = "16.0.0.0";
-        private static readonly string Stubs = FindStubs();
-        private static readonly string Setup = Path.Combine(Stubs, "Setup/bin/Debug/net48/setup.exe");
+        private static readonly string Setup = Path.Combine(Stubs.Folder, "Setup/bin/Debug/net48/setup.exe");
         private readonly SqlServerStandIn _sql;
         private readonly WebServicesStandIn _ws;
         private readonly string _root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -44,7 +42,7 @@ namespace Program.Tests.InstallerJobs
             _ws = ws;
             _app = Path.Combine(_root, "App");
             Directory.CreateDirectory(Path.Combine(_app, "alfa"));
-            Product(_app, "15.0.0.0");
+            InstallerRun.Product(_app, "15.0.0.0");
             // flushed: Mono writes the registry to disk later, and the setup stand-ins read it from there
             using (var nsis = Registry.CurrentUser.CreateSubKey(@"Software\SELVARIO\DUE\NSIS"))
             {
@@ -65,7 +63,7 @@ namespace Program.Tests.InstallerJobs
             _setupLog = Path.Combine(_root, "setups.log");
             _shutdownLog = Path.Combine(_root, "shutdown.log");
             var path = Environment.GetEnvironmentVariable("PATH");
-            if (!path.StartsWith(Path.Combine(Stubs, "bin") + ":")) Environment.SetEnvironmentVariable("PATH", Path.Combine(Stubs, "bin") + ":" + path);
+            if (!path.StartsWith(Path.Combine(Stubs.Folder, "bin") + ":")) Environment.SetEnvironmentVariable("PATH", Path.Combine(Stubs.Folder, "bin") + ":" + path);
             Environment.SetEnvironmentVariable("SETUP_STUB_LOG", _setupLog);
             Environment.SetEnvironmentVariable("SHUTDOWN_LOG", _shutdownLog);
             // a desktop of the test's own for the shortcuts (Mono takes it from XDG_DESKTOP_DIR)
@@ -76,43 +74,16 @@ namespace Program.Tests.InstallerJobs
             InstallerProgram.ApplicationContext.Answer = DialogResult.Yes;
         }
 
-        private static string FindStubs()
-        {
-            var dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
-            return Path.Combine(dir, "stubs");
-        }
-
-        /// <summary>A product exe (due.exe) of the given file version in the folder.</summary>
-        private static void Product(string folder, string version)
-        {
-            Directory.CreateDirectory(folder);
-            var product = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("due") { Version = new Version(version) }, AssemblyBuilderAccess.Save, folder);
-            product.DefineVersionInfoResource();
-            product.DefineDynamicModule("due", "due.exe");
-            product.Save("due.exe");
-        }
-
         private string InstalledVersion => FileVersionInfo.GetVersionInfo(Path.Combine(_app, "due.exe")).FileVersion;
 
         private string SetupLog => File.Exists(_setupLog) ? File.ReadAllText(_setupLog) : "";
-
-        private void Exec(string db, string sql)
-        {
-            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(sql, c); }
-        }
-
-        private T Scalar<T>(string db, string sql)
-        {
-            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); return Due_DbUtils.ExecuteScalar(sql, c, default(T)); }
-        }
 
         /// <summary>A company database with the product tables that the scripts and their tracking use.</summary>
         private void Company(string db)
         {
             new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, db, SqlServerStandIn.User, SqlServerStandIn.Password);
-            Exec(db, "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
-            Exec(db, "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
+            _sql.Exec(db, "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
+            _sql.Exec(db, "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
         }
 
         /// <summary>Scripts of the installed version (15.0.0.0), as an earlier extraction leaves them.</summary>
@@ -141,7 +112,7 @@ namespace Program.Tests.InstallerJobs
         private string UpdatePackage(string script = "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (100, 'script', 'A')")
         {
             var payload = Path.Combine(_root, "payload");
-            Product(payload, NewVersion);
+            InstallerRun.Product(payload, NewVersion);
             var package = Path.Combine(_root, "update-" + NewVersion + ".zip");
             using (var zip = new ZipFile())
             {
@@ -167,22 +138,13 @@ namespace Program.Tests.InstallerJobs
             return package;
         }
 
-        private static int Run(out string output, params string[] args)
-        {
-            TextWriter o = Console.Out, e = Console.Error, w = new StringWriter();
-            Console.SetOut(w);
-            Console.SetError(w);
-            try { return InstallerProgram.Run(args); }
-            finally { Console.SetOut(o); Console.SetError(e); output = w.ToString(); }
-        }
-
         [Theory]
         [InlineData]
         [InlineData("/discover=1")]
         public void DiscoverStopsAtTheLicenceRefusal(params string[] args)
         {
             string output;
-            Run(out output, args);
+            InstallerRun.Run(out output, args);
             Assert.Contains("La licenza installata non risulta valida.", output);
         }
 
@@ -190,7 +152,7 @@ namespace Program.Tests.InstallerJobs
         public void ExtractUnpacksALocalPackage()
         {
             string output;
-            Assert.True(Run(out output, "/extract=" + UpdatePackage()) == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/extract=" + UpdatePackage()) == 0, output);
             Assert.True(File.Exists(Path.Combine(_root, "App_Upgrades", NewVersion, "update", "setup.update")), output);
             Assert.Equal("15.0.0.0", InstalledVersion);
         }
@@ -199,7 +161,7 @@ namespace Program.Tests.InstallerJobs
         public void PackageIsInstalledForTheProductAndEachCompany()
         {
             string output;
-            Assert.True(Run(out output, "/package=" + UpdatePackage()) == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/package=" + UpdatePackage()) == 0, output);
             Assert.True(InstalledVersion == NewVersion, output + SetupLog);
             Assert.True(File.Exists(Path.Combine(_app, "alfa", "due.exe")), SetupLog);
         }
@@ -208,7 +170,7 @@ namespace Program.Tests.InstallerJobs
         public void PackageWithSimulateSimulatesBacksUpAndInstalls()
         {
             string output;
-            Assert.True(Run(out output, "/package=" + UpdatePackage(), "/simulate=1") == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/package=" + UpdatePackage(), "/simulate=1") == 0, output);
             Assert.Contains("00000001_A_CMP_.sql: Esecuzione completata", output);
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(_root, "App_Backups"), "*.zip", SearchOption.AllDirectories));
             Assert.Contains("/COMPANY=alfa", SetupLog);
@@ -220,7 +182,7 @@ namespace Program.Tests.InstallerJobs
         {
             using (var zip = ZipFile.Read(UpdatePackage())) zip.ExtractAll(Path.Combine(_root, "App_Upgrades"));
             string output;
-            Assert.True(Run(out output, "/install=1") == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/install=1") == 0, output);
             Assert.True(InstalledVersion == NewVersion, output + SetupLog);
         }
 
@@ -229,7 +191,7 @@ namespace Program.Tests.InstallerJobs
         {
             SetupPackage("sqlserver", "-1", ".sqlserver");
             string output;
-            Assert.True(Run(out output, "/sqlserver=Install") == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/sqlserver=Install") == 0, output);
             Assert.Contains("args=[/ACTION=Install]", SetupLog);
             Assert.Equal("True", Due_SettingsUtils.GetConfigurationValueFromRegistry("ApplicationInstaller", "SqlServerInstalled"));
             Assert.Contains("shutdown /r", File.ReadAllText(_shutdownLog));
@@ -255,7 +217,7 @@ namespace Program.Tests.InstallerJobs
             }
 
             string output;
-            Assert.True(Run(out output, "/demo=1") == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/demo=1") == 0, output);
             Assert.True(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, demo), output);
         }
 
@@ -264,7 +226,7 @@ namespace Program.Tests.InstallerJobs
         {
             SetupPackage("prerequisites", "-1", ".prerequisites");
             string output;
-            Assert.True(Run(out output, "/prerequisites=1") == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/prerequisites=1") == 0, output);
             Assert.Contains("setup.prerequisites", SetupLog);
             Assert.Equal("True", Due_SettingsUtils.GetConfigurationValueFromRegistry("ApplicationInstaller", "PrerequisitesInstalled"));
         }
@@ -275,7 +237,7 @@ namespace Program.Tests.InstallerJobs
             SetupPackage("fullsetup", "1", ".full");
             InstallerProgram.ApplicationContext.Answer = DialogResult.OK;
             string output;
-            Assert.True(Run(out output, "/fullsetup=1") == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/fullsetup=1") == 0, output);
             Assert.Contains("/SOFTWARE=GENIO /VERSIONE=FULL", SetupLog);
             Assert.True(File.Exists(Path.Combine(_root, "ZennoFen.exe")), output);
             Assert.Equal(new[] { "Application Installer - Gestione Demo.lnk", "Application Installer.lnk" }, Directory.GetFiles(_desktop).Select(Path.GetFileName).OrderBy(n => n));
@@ -291,10 +253,10 @@ namespace Program.Tests.InstallerJobs
                 "00000002_B_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (2, 'dopo', 'B')");
             InstallerProgram.ApplicationContext.Answer = DialogResult.No;
             string output;
-            Assert.True(Run(out output, "/dbupdate=" + _sql.ConnectionString(db), "/dbtype=Company") == 1, output);
+            Assert.True(InstallerRun.Run(out output, "/dbupdate=" + _sql.ConnectionString(db), "/dbtype=Company") == 1, output);
             Assert.Contains("40013 Aggiornamento del database: L'aggiornamento del database è fallito.", output);
-            Assert.Contains("00000001_A_CMP_.sql' on DB", Scalar<string>(db, "SELECT DescrizioneErrore FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '00000001_A_CMP_.sql' AND InErrore = 1 AND DataFineEsecuzione IS NOT NULL"));
-            Assert.Equal(0, Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni"));
+            Assert.Contains("00000001_A_CMP_.sql' on DB", _sql.Scalar<string>(db, "SELECT DescrizioneErrore FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '00000001_A_CMP_.sql' AND InErrore = 1 AND DataFineEsecuzione IS NOT NULL"));
+            Assert.Equal(0, _sql.Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni"));
             Assert.NotNull(ReportedDocument("00000001_A_CMP_.sql", db));
         }
 
@@ -305,14 +267,14 @@ namespace Program.Tests.InstallerJobs
         {
             var db = NewDb("UPD_");
             Company(db);
-            Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
+            _sql.Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
             using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(c, "INSERT INTO due_utils.ComponentsVersions (ComponentName, Version) VALUES ('due.exe', @Version)", new Dictionary<string, object> { { "@Version", dbVersion } }, System.Data.CommandType.Text); }
-            Exec(db, "INSERT INTO tabEsitiScriptsAggiornamentiDatabase (NomeFileScript, PercorsoFileScript, DataInizioEsecuzione, DataFineEsecuzione, InErrore) VALUES ('00000001_A_CMP_.sql', 'x', GETDATE(), GETDATE(), 0)");
+            _sql.Exec(db, "INSERT INTO tabEsitiScriptsAggiornamentiDatabase (NomeFileScript, PercorsoFileScript, DataInizioEsecuzione, DataFineEsecuzione, InErrore) VALUES ('00000001_A_CMP_.sql', 'x', GETDATE(), GETDATE(), 0)");
             InstalledScripts("00000001_A_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'script', 'A')");
             InstallerProgram.ApplicationContext.Answer = DialogResult.No;
             string output;
-            Assert.True(Run(out output, "/dbupdate=" + _sql.ConnectionString(db), "/dbtype=Company") == 0, output);
-            Assert.Equal(runs, Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni"));
+            Assert.True(InstallerRun.Run(out output, "/dbupdate=" + _sql.ConnectionString(db), "/dbtype=Company") == 0, output);
+            Assert.Equal(runs, _sql.Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni"));
         }
 
         [Fact]
@@ -320,7 +282,7 @@ namespace Program.Tests.InstallerJobs
         {
             var marker = "Simulazione KO " + Path.GetRandomFileName();
             string output;
-            Assert.True(Run(out output, "/package=" + UpdatePackage("RAISERROR('" + marker + "', 16, 1)"), "/simulate=1") == 1, output);
+            Assert.True(InstallerRun.Run(out output, "/package=" + UpdatePackage("RAISERROR('" + marker + "', 16, 1)"), "/simulate=1") == 1, output);
             Assert.Contains("30009 Simulazione aggiornamento database: Non sarà installato l'aggiornamento a causa di errori durante la simulazione.", output);
             Assert.False(Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO"));
             Assert.Equal("", SetupLog);
@@ -336,7 +298,7 @@ namespace Program.Tests.InstallerJobs
             var package = Path.Combine(_root, "pacchetto.zip");
             using (var zip = new ZipFile()) { zip.AddEntry(entry, "x"); zip.Save(package); }
             string output;
-            Assert.True(Run(out output, "/package=" + package) == 1, output);
+            Assert.True(InstallerRun.Run(out output, "/package=" + package) == 1, output);
             Assert.Contains(code, output);
             Assert.Equal("", SetupLog);
             Assert.Equal("15.0.0.0", InstalledVersion);
@@ -362,7 +324,7 @@ namespace Program.Tests.InstallerJobs
 
             Assert.False(step.Outcome);
             Assert.Equal(new[] { "executing fix1", "executed fix1", "executing fix2", "error fix2" }, events);
-            Assert.Equal(1, Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni WHERE Descrizione = 'fix'"));
+            Assert.Equal(1, _sql.Scalar<int>(db, "SELECT count(*) FROM tabImpostazioni WHERE Descrizione = 'fix'"));
             Assert.Equal(new[] { "1 start", "1 end", "2 start" }, Directory.GetFiles(notifications, "FixingSqlCommandKnowledge-*").OrderBy(f => f).Select(f =>
             {
                 var info = XElement.Load(f).Elements().Single();
@@ -382,7 +344,7 @@ namespace Program.Tests.InstallerJobs
                 Directory.CreateDirectory(Path.GetDirectoryName(package));
                 File.Copy(SetupPackage("prerequisites", "-1", ".prerequisites"), package);
                 string output;
-                Run(out output, "/prerequisites=1");
+                InstallerRun.Run(out output, "/prerequisites=1");
                 Assert.DoesNotContain("20003 ", output);
                 Assert.Equal("", SetupLog);
                 Assert.NotEqual("True", Due_SettingsUtils.GetConfigurationValueFromRegistry("ApplicationInstaller", "PrerequisitesInstalled"));
@@ -404,7 +366,7 @@ namespace Program.Tests.InstallerJobs
             }
             InstallerProgram.ApplicationContext.Answer = DialogResult.No;
             string output;
-            Assert.True(Run(out output, "/prerequisites=1") == 0, output);
+            Assert.True(InstallerRun.Run(out output, "/prerequisites=1") == 0, output);
             Assert.Equal("scaricato prima", File.ReadAllText(Path.Combine(_app, "prerequisites-installed.txt")));
         }
     }

@@ -14,16 +14,6 @@ namespace Program.Tests.SqlServer
 
         private void Create(string db) => new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, db, SqlServerStandIn.User, SqlServerStandIn.Password);
 
-        private T Scalar<T>(string db, string sql)
-        {
-            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); return Due_DbUtils.ExecuteScalar(sql, c, default(T)); }
-        }
-
-        private void Exec(string db, string sql)
-        {
-            using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(sql, c); }
-        }
-
         [Fact]
         public void ConnectionCheckAcceptsTheLoginAndRefusesAWrongPassword()
         {
@@ -44,8 +34,8 @@ namespace Program.Tests.SqlServer
         public void BackupOfCompanyDatabasesRestoreUnderANewNameAndDrop()
         {
             foreach (var db in new[] { "DD_ALFA", "DD_BETA", "DD_DEMO_X", "ALTRO" }) Create(db);
-            Exec("DD_ALFA", "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
-            Exec("DD_ALFA", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'chiave', 'valore')");
+            _sql.Exec("DD_ALFA", "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
+            _sql.Exec("DD_ALFA", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'chiave', 'valore')");
             var dir = Path.Combine(_sql.Data, Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             var mgr = new Due_SqlServerBackupRestoreManager();
@@ -57,7 +47,7 @@ namespace Program.Tests.SqlServer
                 Assert.True(File.Exists(Path.Combine(dir, "DD_ALFA.BAK")));
 
                 mgr.ExecuteRestore(_sql.ConnectionString("master"), "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO", backups[0].BackupFileName);
-                Assert.Equal("valore", Scalar<string>("DD_ALFA_SIMULAZIONE_AGGIORNAMENTO", "SELECT Valore FROM tabImpostazioni WHERE Descrizione = 'chiave'"));
+                Assert.Equal("valore", _sql.Scalar<string>("DD_ALFA_SIMULAZIONE_AGGIORNAMENTO", "SELECT Valore FROM tabImpostazioni WHERE Descrizione = 'chiave'"));
                 Assert.Equal(2, mgr.ExecuteFullBackupDatabases(master, "DD_%", dir).Count);
 
                 mgr.Drop(new SqlConnection(_sql.ConnectionString("master")), "DD_ALFA_SIMULAZIONE_AGGIORNAMENTO");
@@ -79,9 +69,9 @@ namespace Program.Tests.SqlServer
 
             var ex = Assert.Throws<InvalidOperationException>(() => scripts.ExecuteWithTracking(dir));
             Assert.Contains("Aggiornamento fallito", ex.InnerException.InnerException.Message);
-            Assert.Equal(1, Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM t1"));
-            Assert.Equal(1, Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '01_ok.sql' AND DataFineEsecuzione IS NOT NULL"));
-            Assert.Equal(1, Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '02_ko.sql' AND DataFineEsecuzione IS NULL"));
+            Assert.Equal(1, _sql.Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM t1"));
+            Assert.Equal(1, _sql.Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '01_ok.sql' AND DataFineEsecuzione IS NOT NULL"));
+            Assert.Equal(1, _sql.Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '02_ko.sql' AND DataFineEsecuzione IS NULL"));
         }
     }
 }

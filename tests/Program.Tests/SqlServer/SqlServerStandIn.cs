@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using Due.Data;
@@ -20,15 +21,23 @@ namespace Program.Tests.SqlServer
 
         public SqlServerStandIn()
         {
-            var dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
-            var exe = Path.Combine(dir, "stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe");
+            var exe = Path.Combine(Stubs.Folder, "SqlServer/bin/Debug/net48/SqlServerStandIn.exe");
             _process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" 0 \"{Data}\" -login {User}:{Password} -instance examplesql -login sa:<sa-password>") { UseShellExecute = false, RedirectStandardOutput = true });
             var line = _process.StandardOutput.ReadLine() ?? throw new InvalidOperationException("SQL Server stand-in did not start");
             Server = line.Substring(line.LastIndexOf(' ') + 1);
         }
 
         public string ConnectionString(string db) => Due_DbUtils.GetNewSqlConnectionString(Server, db, User, Password);
+
+        public void Exec(string db, string sql)
+        {
+            using (var c = new SqlConnection(ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(sql, c); }
+        }
+
+        public T Scalar<T>(string db, string sql)
+        {
+            using (var c = new SqlConnection(ConnectionString(db))) { c.Open(); return Due_DbUtils.ExecuteScalar(sql, c, default(T)); }
+        }
 
         /// <summary>Puts a connection manager for the database in the pool, as the start does.</summary>
         public Due_ConnectionManager UseDatabase(string db)

@@ -29,9 +29,7 @@ namespace Program.Tests.WebServices
             listener.Start();
             _port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
-            var exe = Path.Combine(dir, "stubs/WebServices/bin/Debug/net48/WebServices.exe");
+            var exe = Path.Combine(Stubs.Folder, "WebServices/bin/Debug/net48/WebServices.exe");
             _process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {_port} \"{Data}\" {lookupVersion}") { UseShellExecute = false, RedirectStandardOutput = true });
             _process.StandardOutput.ReadLine();
         }
