@@ -1,13 +1,12 @@
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using Due.Sys;
 using log4net;
 
 namespace Due.Crypto
 {
     /// <summary>
-    /// Decifra i campi cifrati del database delle licenze (Base64 di un blocco AES/CBC)
+    /// Stand-in della decifratura dei campi del database delle licenze: la chiave delle licenze non
+    /// è nel codice, quindi non decifra nulla e rifiuta sempre; il prodotto resta senza licenza
     /// </summary>
     public class Due_CryptographyManager : Due_BaseManager
     {
@@ -23,20 +22,12 @@ namespace Due.Crypto
         }
 
         /// <summary>
-        /// La chiave AES è lo SHA-256 della chiave data, l'IV il suo MD5
+        /// Rifiuta sempre: la chiave delle licenze non è disponibile
         /// </summary>
         public string Decrypt(string data, string key)
         {
-            if (string.IsNullOrEmpty(data)) { return data; }
-            byte[] k = Encoding.UTF8.GetBytes(key);
-            using (var aes = Aes.Create())
-            using (var sha = SHA256.Create())
-            using (var md5 = MD5.Create())
-            using (var decryptor = aes.CreateDecryptor(sha.ComputeHash(k), md5.ComputeHash(k)))
-            {
-                byte[] cipher = Convert.FromBase64String(data);
-                return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(cipher, 0, cipher.Length));
-            }
+            _log.Warn("Decifratura dei dati di licenza rifiutata: chiave delle licenze non disponibile");
+            throw new InvalidOperationException("Chiave delle licenze non disponibile: i dati di licenza non possono essere decifrati.");
         }
     }
 }
