@@ -15,14 +15,6 @@ namespace Program.Tests.FenreTix
 {
     public class B_SecurityTests
     {
-        // Mono's CryptoConfig lacks the W3C xmlenc name that .NET Framework maps to Rijndael;
-        // the test supplies the host's missing mapping (see README).
-        static B_SecurityTests()
-        {
-            if (System.Security.Cryptography.CryptoConfig.CreateFromName("http://www.w3.org/2001/04/xmlenc#aes256-cbc") == null)
-                System.Security.Cryptography.CryptoConfig.AddAlgorithm(typeof(System.Security.Cryptography.RijndaelManaged), "http://www.w3.org/2001/04/xmlenc#aes256-cbc");
-        }
-
         // Job 5: XML encryption with Rijndael and RSA keys
         [Theory]
         [InlineData(typeof(MITEBEX_RijndaelEncryptionProvider))]
@@ -74,6 +66,8 @@ namespace Program.Tests.FenreTix
             Assert.Equal(MITEBEX_AuthorizationAction.Allow, s.EvaluateAuthorization(new MITEBEX_IdentityProfile("bob", new[] { "staff" })));
             Assert.Equal(MITEBEX_AuthorizationAction.Deny, s.EvaluateAuthorization(new MITEBEX_IdentityProfile("ann", new[] { "staff" })));
             Assert.Equal(MITEBEX_AuthorizationAction.Allow, s.EvaluateAuthorization(new MITEBEX_IdentityProfile("carl", new string[0])));
+            s.EnsureAnonymousUserAuthorization(MITEBEX_AuthorizationAction.Deny, false);
+            Assert.Equal(MITEBEX_AuthorizationAction.Deny, s.EvaluateAuthorization(MITEBEX_IdentityProfile.CreateAnonymousUser()));
             s.SetUserAuthorization("*", MITEBEX_AuthorizationAction.Deny);
             Assert.Equal(MITEBEX_AuthorizationAction.Allow, s.EvaluateAuthorization(MITEBEX_IdentityProfile.CreateSuperAdministrator()));
         }
@@ -105,12 +99,12 @@ namespace Program.Tests.FenreTix
         }
 
         // Job 9: XML-file membership provider, through the provider model's Initialize
-        static MITEBEX_XmlMembershipProvider NewProvider(string format, string file)
+        static MITEBEX_XmlMembershipProvider NewProvider(string format, string file, bool uniqueEmail = true)
         {
             var p = new MITEBEX_XmlMembershipProvider();
             p.Initialize("xml", new NameValueCollection {
                 { "passwordFormat", format }, { "fileName", file }, { "applicationName", "/" },
-                { "minRequiredPasswordLength", "1" }, { "requiresUniqueEmail", "true" } });
+                { "minRequiredPasswordLength", "1" }, { "requiresUniqueEmail", uniqueEmail.ToString() } });
             return p;
         }
 
@@ -129,6 +123,10 @@ namespace Program.Tests.FenreTix
             Assert.Contains("u@x.it", File.ReadAllText(file));
             p.CreateUser("v", "p!", "u@x.it", null, null, true, null, out st);
             Assert.Equal(MembershipCreateStatus.DuplicateEmail, st);
+            var q = NewProvider(format, file + ".2", false);
+            q.CreateUser("u", "p!", "u@x.it", null, null, true, null, out st);
+            q.CreateUser("v", "p!", "u@x.it", null, null, true, null, out st);
+            Assert.Equal(MembershipCreateStatus.Success, st);
             Assert.True(p.ChangePassword("u", "p!", "q!"));
             Assert.True(p.ValidateUser("u", "q!"));
             Assert.True(p.DeleteUser("u", true));
@@ -164,6 +162,8 @@ namespace Program.Tests.FenreTix
             ms.CreateUser("w", "p!", "w@x.it", null, null, true, null, out st);
             Assert.Equal(MembershipCreateStatus.Success, st);
             Assert.Equal(1, ms.GetAllUsers().Count);
+            // what MembershipUser.GetPassword(), called by UpdateUser with a new password, asks the provider
+            Assert.Equal("p!", ms.Provider.GetPassword("w", null));
             Assert.True(ms.DeleteUser("w"));
             Assert.Equal(0, ms.GetAllUsers().Count);
         }

@@ -105,6 +105,8 @@ namespace Program.Tests.FenreTix
             Assert.Equal("world", list[1].Body);
             var nl = Environment.NewLine;
             Assert.Equal("==Info||" + nl + "hello" + nl + "==Two||" + nl + "world" + nl, w.Wikify(ps).ToString());
+            Assert.Equal(1, list[0].RemoveString("HELLO"));
+            Assert.Equal("", list[0].Body);
         }
 
         [Theory]

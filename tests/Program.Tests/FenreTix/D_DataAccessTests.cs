@@ -149,6 +149,14 @@ namespace Program.Tests.FenreTix
             var backups = dal.GetAllBackupCodes(k1);
             Assert.Single(backups);
             Assert.Equal("<a>1</a>", dal.LoadBackupData(backups[0]).OuterXml);
+            Assert.Equal(new[] { "k1" }, dal.GetAllKeys().Select(k => k.Value));
+            Assert.Equal(1, dal.CountBySearchHandler("CountBySearchString", new Dictionary<string, object> { { "Criteria", "k1" } }, SA));
+            dal.CodeString = "d";
+            var dp = new MITEBEX_DALProvider(new MITEBEX_RootService());
+            dp.AddItem(dal);
+            var dp2 = new MITEBEX_DALProvider(new MITEBEX_RootService());
+            dp2.FromXmlNode(dp.ToXmlNode());
+            Assert.Equal(new[] { "d" }, dp2.GetKeys());
 
             Assert.ThrowsAny<Exception>(() => dal.SaveData(Xml("<a>3</a>"), k1, MITEBEX_DataSourceSaveMode.DontAllowOverwrite, SA));
             dal.DeleteData(k1, SA);
@@ -165,6 +173,7 @@ namespace Program.Tests.FenreTix
             Assert.NotNull(dal.FindResourceByCode(k, new MITEBEX_StringCode("img"), false));
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(((MITEBEX_FileDAL)dal).GetResourceFileFullPathForItemKey(k, new MITEBEX_StringCode("img"))));
             Assert.Null(dal.FindResourceByCode(k, new MITEBEX_StringCode("none"), false));
+            Assert.Equal(new[] { "doc" }, dal.GetAllKeys().Select(c => c.Value));
         }
 
         // Job 18: database proxy over a connection type chosen at run time; the proxy sends
@@ -183,6 +192,10 @@ namespace Program.Tests.FenreTix
             Assert.Equal(DbType.Int32, MITEBEX_UtilsDB.GetDbType(5));
             Assert.False(MITEBEX_UtilsDB.TestConnection(typeof(ProcConnection), ""));
             Assert.ThrowsAny<Exception>(() => p.ExecuteScalarCommand("nope", null));
+            var svc = new MITEBEX_DbProxyFactoryService(new MITEBEX_RootService()) { ConnectionType = typeof(System.Data.SqlClient.SqlConnection), ConnectionString = "db=test" };
+            var svc2 = new MITEBEX_DbProxyFactoryService(new MITEBEX_RootService());
+            svc2.FromXmlNode(svc.ToXmlNode());
+            Assert.Equal(typeof(System.Data.SqlClient.SqlConnection), svc2.ConnectionType);
         }
 
         // Job 19: cached provider over a caller's factory and a file DAL
@@ -202,6 +215,10 @@ namespace Program.Tests.FenreTix
             Assert.Equal(1, p.ClearCache());
             Assert.False(p.IsItemInCache(new MITEBEX_StringCode("n1")));
             Assert.ThrowsAny<Exception>(() => p.GetItem(new MITEBEX_StringCode("missing"), SA));
+            var n2 = new Note(factory) { Text = "new" };
+            n2.Code = new MITEBEX_StringCode("n2");
+            Assert.Equal("new", ((Note)p.CreateOrUpdateByXmlDocument(n2.ToXmlDom(), null, SA, MITEBEX_DataSourceSaveMode.AllowOverwrite)).Text);
+            Assert.True(dal.CheckDataExistence(new MITEBEX_StringCode("n2"), SA));
         }
 
         // Job 20: buffered writer
@@ -218,6 +235,10 @@ namespace Program.Tests.FenreTix
             d.Load(Path.Combine(dir, "x.xml"));
             Assert.Equal(3, d.DocumentElement.SelectNodes("price").Count);
             Assert.Equal(0, w.Count);
+            w.Add(new MITEBEX_Price(4, "EUR"));
+            w.Flush();
+            d.Load(Path.Combine(dir, "x.xml"));
+            Assert.Equal(1, d.DocumentElement.SelectNodes("price").Count);
             Assert.ThrowsAny<ArgumentException>(() => w.FileNameFormat = "abc");
             Assert.True(w.CleanUp("*.xml"));
             Assert.False(File.Exists(Path.Combine(dir, "x.xml")));

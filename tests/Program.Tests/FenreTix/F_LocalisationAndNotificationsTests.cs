@@ -160,7 +160,8 @@ namespace Program.Tests.FenreTix
             // filters are matched as regexes against an event code: the empty one takes everything
             Assert.Equal(new[] { r1, r2 }, svc.Rules.GetByFilter("Save"));
             Assert.Equal(new[] { r2 }, svc.Rules.GetByFilter("AutoSave"));
-            Assert.Equal(new[] { r1 }, svc.Rules.GetBySourceTarget(src));
+            Assert.Equal(new[] { r1, r2 }, svc.Rules.GetBySourceTarget(new MITEBEX_StringCode("orders")));
+            Assert.Equal(new[] { r2 }, svc.Rules.GetByDestinationTarget(new MITEBEX_StringCode("log")));
             Assert.Equal(2, svc.FindBySourceTarget(Rule("orders", "x", "y")).Count);
             Assert.True(r1.IsMatch(Rule("orders", "mail", "^Save$")));
             Assert.False(r1.IsMatch(Rule("orders", "log", "^Save$")));
@@ -211,6 +212,14 @@ namespace Program.Tests.FenreTix
             saved.FromXmlNode(store.LoadData(evt.Code, SA));
             Assert.Equal(evt.ShortDescription, saved.ShortDescription);
             Assert.Equal("welcome", saved.ExtendedProperties["Template.Key"]);
+            // Mono runs the mailto: URI as a program from PATH: one named like the right URI stands in for the mail client
+            var bin = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ft_" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(bin, "mailto:ann@example.com?cc=bob@example.com&subject=hi"), "#!/bin/sh\n");
+            System.Diagnostics.Process.Start("chmod", "-R +x " + bin).WaitForExit();
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try { MITEBEX_MessagingUtils.OpenDefaultEmailClient("ann@example.com", "bob@example.com", null, "hi", null, null); }
+            finally { Environment.SetEnvironmentVariable("PATH", path); Directory.Delete(bin, true); }
         }
 
         [Fact]

@@ -61,6 +61,10 @@ namespace Program.Tests.FenreTix
             copy.FromXmlNode(d.ToXmlNode());
             Assert.Equal("e", copy.Name);
             Assert.Equal("echo", copy.Description);
+            var pm = new MITEBEX_ProcessesManager { d };
+            var pm2 = new MITEBEX_ProcessesManager();
+            pm2.FromXmlNode(pm.ToXmlNode());
+            Assert.Equal("e", Assert.Single(pm2).Name);
             // the copy launches the same command line
             copy.Start().WaitForExit();
             Assert.Equal(3, copy.ExitCode);
@@ -91,6 +95,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal("v", MITEBEX_RegistryHelper.GetCurrentUserEntryValue(key, "k"));
             MITEBEX_RegistryHelper.RemoveCurrentUserEntry(key, "k");
             Assert.Null(MITEBEX_RegistryHelper.GetCurrentUserEntryValue(key, "k"));
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(key);
         }
 
         // Job 35: reflection, enum flags, namespaces, assembly cache
@@ -105,6 +110,11 @@ namespace Program.Tests.FenreTix
             var cache = new MITEBEX_DynamicAssembliesCache(new MITEBEX_RootService());
             cache.CacheAssembly(typeof(Uri).Assembly);
             Assert.Equal(typeof(Uri), cache.GetType("System.Uri", false));
+            var fired = 0;
+            cache.AssemblyCached += (s, e) => fired++;
+            cache.CacheAssembly(typeof(MITEBEX_DAL).Assembly.Location);
+            Assert.Equal(1, fired);
+            Assert.True(MITEBEX_UtilsReflection.FindImplementorClassInAssembly(typeof(MITEBEX_DAL).Assembly, typeof(MITEBEX_DAL)).IsSubclassOf(typeof(MITEBEX_DAL)));
         }
 
         // Job 36: object-to-DataSet adapter

@@ -59,10 +59,7 @@ namespace FenreTix.Classes.DB
 
             SerializationProcessor.SerializeIntoXmlNode_String(parentNode, ConnectionString, "connectionString", MITEBEX_TypeSerializationMode.DontSerialize);
 
-            // Only FullName is written, not the assembly-qualified name. Reloading it through the
-            // Type.GetType fallback therefore finds only types in the calling assembly or
-            // mscorlib.
-            SerializationProcessor.SerializeIntoXmlNode_String(parentNode, ConnectionType == null ? string.Empty : ConnectionType.FullName, "connectionClassName", MITEBEX_TypeSerializationMode.DontSerialize);
+            SerializationProcessor.SerializeIntoXmlNode_String(parentNode, ConnectionType == null ? string.Empty : ConnectionType.AssemblyQualifiedName, "connectionClassName", MITEBEX_TypeSerializationMode.DontSerialize);
         }
 
         /// <summary>

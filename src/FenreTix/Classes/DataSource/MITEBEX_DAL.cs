@@ -53,11 +53,11 @@ namespace FenreTix.Classes.DataSource {
         public MITEBEX_DAL(MITEBEX_IService environmentHook)
             : base(environmentHook) {
 
-            // Only the search settings get defaults here; FullCountHandlerKeyFormat and
-            // DefaultCountBySearchHandlerKey stay null until FromXmlNode runs or a caller sets
-            // them.
+            // The handler key settings get the same defaults FromXmlNode falls back to.
             this.FullSearchHandlerKeyFormat = _defaultFullSearchHandlerKeyFormat;
             this.DefaultFindBySearchHandlerKey = "FindBySearchString";
+            this.FullCountHandlerKeyFormat = _defaultFullCountHandlerKeyFormat;
+            this.DefaultCountBySearchHandlerKey = "CountBySearchString";
 
         }
 
@@ -602,8 +602,7 @@ namespace FenreTix.Classes.DataSource {
 
         protected virtual Int32 ExecuteCountBySearchHandler(String countHandlerKey, String fullCountHandlerKey, IDictionary<String, Object> parameters, MITEBEX_IIdentityProfile identity) {
             // Mirrors ExecuteFindBySearchHandler: the result is either 0 or 1 for the default
-            // handler and 0 for any other key. A null FullCountHandlerKeyFormat makes
-            // GetFullCountHandlerKey throw.
+            // handler and 0 for any other key.
             if (fullCountHandlerKey == this.GetFullCountHandlerKey(this.DefaultCountBySearchHandlerKey)) {
 
                 //this is a default "count by search string" request

@@ -95,9 +95,8 @@ namespace FenreTix.Classes.DataSource
 
         protected override MITEBEX_ICode[] ExecuteGetAllKeys()
         {
-            // Lists every file in the root, backups and resource files included, and throws if the
-            // folder is missing.
-            String[] paths = Directory.GetFiles(RepositoryBaseFolderPath);
+            // Lists the item files in the root, and throws if the folder is missing.
+            String[] paths = Directory.GetFiles(RepositoryBaseFolderPath, "*" + ItemFileExtension);
             var retVal = new MITEBEX_ICode[paths.Length];
             Int32 i = 0;
             foreach (String t in paths)

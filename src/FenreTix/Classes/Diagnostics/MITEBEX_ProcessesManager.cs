@@ -107,7 +107,7 @@ namespace FenreTix.Classes.Diagnostics
             //Les drivers de process
             foreach(XmlNode child in nodo.ChildNodes){
                 MITEBEX_ProcessDriver pd = new MITEBEX_ProcessDriver();
-                pd = ((MITEBEX_IXmlDeserializer)SerializationProcessor).FromParentXmlNode<MITEBEX_ProcessDriver>(child, pd, processDriverTagName);
+                pd = ((MITEBEX_IXmlDeserializer)SerializationProcessor).FromXmlNode<MITEBEX_ProcessDriver>(child, pd);
                 // Drivers read here go straight into the list without passing through Add, so
                 // their Exited event is not forwarded to ProcessDriverExited.
                 _processDrivers.Add(pd);

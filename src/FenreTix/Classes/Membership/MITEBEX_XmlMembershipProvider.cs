@@ -281,7 +281,7 @@ namespace FenreTix.Classes.Membership
             if (EnablePasswordRetrieval)
             {
                 MITEBEX_XmlUser user = Store.GetUserByName(username);
-                if (answer.Equals(user.PasswordAnswer, StringComparison.OrdinalIgnoreCase))
+                if (answer.SafeCastToString().Equals(user.PasswordAnswer.SafeCastToString(), StringComparison.OrdinalIgnoreCase))
                     return user.Password;
                 else
                     throw new MembershipPasswordException();
@@ -469,7 +469,7 @@ namespace FenreTix.Classes.Membership
             bool isUnique = true;
             foreach (MITEBEX_XmlUser user in Store.Users)
             {
-                if (user.UserKey.CompareTo(excludeKey) != 0 && string.Equals(user.Email, email, StringComparison.OrdinalIgnoreCase))
+                if (RequiresUniqueEmail && user.UserKey.CompareTo(excludeKey) != 0 && string.Equals(user.Email, email, StringComparison.OrdinalIgnoreCase))
                 {
                     isUnique = false;
                     break;

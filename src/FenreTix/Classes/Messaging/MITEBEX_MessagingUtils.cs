@@ -27,7 +27,7 @@ namespace FenreTix.Classes.Messaging
             // Attach is a parameter only some mail clients read; the path is wrapped in quotes.
             if (MITEBEX_Utils.HasReadableContent(attachedFilePath)) sb.Append(String.Format("&Attach=\"{0}\"", attachedFilePath.Replace("&", "_")));
             var p = new Process();
-            p.StartInfo.FileName = sb.ToString();
+            p.StartInfo.FileName = new System.Text.RegularExpressions.Regex("&").Replace(sb.ToString(), "?", 1);
             p.StartInfo.UseShellExecute = true;
             p.StartInfo.RedirectStandardOutput = false;
             p.Start();

@@ -98,9 +98,7 @@ namespace FenreTix.Classes.MetaData
             
             if (!f.Directory.Exists)
                 f.Directory.Create();
-            // OpenOrCreate does not truncate, so a shorter write leaves the old file's tail bytes
-            // behind.
-            FileStream fs =new FileStream(f.FullName, FileMode.OpenOrCreate);
+            FileStream fs =new FileStream(f.FullName, FileMode.Create);
 
             this.Writer = new StreamWriter(fs);
             base.Flush();

@@ -77,7 +77,6 @@ namespace FenreTix.Classes.Reflection
 					_log.Error ("Error, unabled to cache " + nome); return null;
 				}
 				
-				OnAssemblyCached(new MITEBEX_DynamicAssembliesCacheEventArgs(appoAss));
 				return appoAss;
 			}
 			catch (Exception ex)

@@ -333,9 +333,7 @@ namespace FenreTix.Classes.Reflection
             Type[] types = appoAss.GetTypes();
             foreach (Type currType in types)
             {
-               // Matching uses IsTypeDerivedFromType, so the base type itself counts as a match
-               // when it is declared in the assembly.
-               if (IsTypeDerivedFromType(currType, baseClassType))
+               if (currType != baseClassType && IsTypeDerivedFromType(currType, baseClassType))
                {
                   return currType;
                }

@@ -45,6 +45,12 @@ namespace FenreTix.Classes.Security
 
         public MITEBEX_EncryptionProvider() { }
 
+        // Mono's CryptoConfig lacks the xmlenc AES-256 name that EncryptedXml looks up to decrypt.
+        static MITEBEX_EncryptionProvider()
+        {
+            CryptoConfig.AddAlgorithm(typeof(RijndaelManaged), EncryptedXml.XmlEncAES256Url);
+        }
+
         #region Encryption/Decryption
 
         /// <summary>

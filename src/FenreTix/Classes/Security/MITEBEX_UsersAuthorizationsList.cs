@@ -58,15 +58,15 @@ namespace FenreTix.Classes.Security
 		/// <param name="forceNewValue">Indicates if the action should replace the current one if exists</param>
 		public void EnsureAnonymousUserAuthorization(MITEBEX_AuthorizationAction action, bool forceNewValue)
         {
-            // The anonymous user is stored as the entity String.Empty. An existing entry is
+            // The anonymous user is stored as the entity "?". An existing entry is
             // changed only when forceNewValue is true.
-            if (ContainsEntity(String.Empty))
+            if (ContainsEntity(MITEBEX_IdentityProfile.AnonymousEntities))
             {
                 if (forceNewValue)
-                    this[String.Empty].AuthorizationAction = action;
+                    this[MITEBEX_IdentityProfile.AnonymousEntities].AuthorizationAction = action;
             }
             else
-                this.Add(new MITEBEX_Authorization(String.Empty, action));
+                this.Add(new MITEBEX_Authorization(MITEBEX_IdentityProfile.AnonymousEntities, action));
         }
 		#endregion
 
@@ -77,7 +77,7 @@ namespace FenreTix.Classes.Security
 		/// <param name="entity">The entity to check</param>
 		protected override void CheckEntity(String entity)
 		{
-			// Only null is rejected, since String.Empty is the anonymous-user entity.
+			// Only null is rejected here.
 			if (entity == null)
 			{
 				throw new MITEBEX_ArgumentNullException(729, "entity", "Cannot set the authorization of a null username entity");

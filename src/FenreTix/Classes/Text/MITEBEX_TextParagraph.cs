@@ -5,6 +5,7 @@ using FenreTix.Classes.Xml;
 using FenreTix.Classes.MetaData;
 using FenreTix.Classes.Translations;
 using System.Xml;
+using System.Text.RegularExpressions;
 
 using System.Runtime.Serialization;
 
@@ -95,10 +96,10 @@ namespace FenreTix.Classes.Text
             // body as they were.
             int num = 0 + MITEBEX_Utils.NumberOfOccurrences(_title, txt, true) + MITEBEX_Utils.NumberOfOccurrences(_body, txt, true);
             
-            // string.Replace is ordinal and case-sensitive, so only exact-case matches are
-            // removed. Title and body must be non-null here.
-            _title = _title.Replace(txt, String.Empty);
-            _body = _body.Replace(txt, String.Empty);
+            // Matches are removed ignoring case, as they are counted. Title and body must be
+            // non-null here.
+            _title = Regex.Replace(_title, Regex.Escape(txt), String.Empty, RegexOptions.IgnoreCase);
+            _body = Regex.Replace(_body, Regex.Escape(txt), String.Empty, RegexOptions.IgnoreCase);
 
             return num;
         }

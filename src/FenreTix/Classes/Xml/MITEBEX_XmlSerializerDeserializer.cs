@@ -293,6 +293,9 @@ namespace FenreTix.Classes.Xml
 				case MITEBEX_TypeSerializationMode.AssemblyQualifiedName:
 					typeName = type.AssemblyQualifiedName;
 					break;
+				case MITEBEX_TypeSerializationMode.ClassAssemblyQualifiedName:
+					typeName = type.FullName + ", " + type.Assembly.GetName().Name;
+					break;
 				default:
 					throw new MITEBEX_InvalidOperationException(1262L, "Unsupported type serialization mode " + typeSerializationMode);
 			}

@@ -90,9 +90,7 @@ namespace FenreTix.Classes.DesignPatterns.Observer
 				while (iter.MoveNext())
 				{
 					MITEBEX_ObserverNotificationRule r = iter.Current;
-					// This uses the code's == operator, so the result depends on how MITEBEX_ICode
-					// implementations compare; a rule with a null source target throws.
-					if (r.SourceTarget.Code == key)
+					if (object.Equals(r.SourceTarget.Code, key))
 						l.Add(r);
 				}
 			}
@@ -111,8 +109,7 @@ namespace FenreTix.Classes.DesignPatterns.Observer
 				while (iter.MoveNext())
 				{
 					MITEBEX_ObserverNotificationRule r = iter.Current;
-					// Same == comparison as GetBySourceTarget, on the destination code.
-					if (r.DestinationTarget.Code == key)
+					if (object.Equals(r.DestinationTarget.Code, key))
 						l.Add(r);
 				}
 			}

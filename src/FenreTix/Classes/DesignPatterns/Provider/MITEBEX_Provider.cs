@@ -974,6 +974,7 @@ namespace FenreTix.Classes.DesignPatterns.Provider
                     return null;
 
                 item = GetNewItemInstanceFromType(itemType, identity);
+                item.Code = code;
                 new MITEBEX_ItemHandler(this, item, DefaultNewlyLoadedItemBehaviour, DefaultItemEvaluator);
             }
 
