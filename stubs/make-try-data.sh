@@ -1,7 +1,12 @@
 #!/bin/sh
-# Makes the data for trying the installer here (README, "Try it here"), under DIR (default ~/try);
-# running it again starts over. Needs `dotnet build` done (the stand-ins stubs/Product, stubs/Setup)
-# and the "zip" command. It makes:
+# Makes the data for trying the installer here (README, "Try it here"), under DIR (default ~/try).
+# Running it again starts over: it first removes what it made and what the jobs write under DIR (DIR/DUE
+# with the demo's folder, the demo downloads in "DIR/DUE Demo", DIR/DUE_Upgrades, DIR/DUE_Backups, the
+# installer copied to DIR/ZennoFen.exe, DIR/setups.log, DIR/shutdown.log, DIR/ws with the reports and
+# notifications, the databases but the system ones, the backups and the backup list of DIR/sql), the full
+# setup's two shortcuts on ~/Desktop and the jobs' downloads in /usr/share/selvaRio. It does not reset the
+# registry (README, step 4).
+# Needs `dotnet build` done (the stand-ins stubs/Product, stubs/Setup) and the "zip" command. It makes:
 #   DIR/DUE/due.exe        the installed product stand-in, file version $OLD, and DIR/DUE/shop/, the
 #                          folder of the company "shop" (registry subkey Options\shop);
 #   DIR/packages/update-$NEW.zip   an update package: $NEW/update/setup.update (the setup stand-in)
@@ -35,9 +40,13 @@ for v in $OLD $NEW; do
     dotnet build "$stubs/Product/Product.csproj" -nologo -v q -p:ProductFileVersion=$v -o "$tmp/product-$v" >/dev/null
 done
 
-# a fresh install folder (running the script again undoes what the installer did there)
-rm -rf "$dir/DUE" "$dir/DUE_Upgrades" "$dir/DUE_Backups"
-mkdir -p "$dir/DUE/shop"
+# start over: what an earlier run made and what the jobs wrote, then a fresh install folder
+rm -rf "$dir/DUE" "$dir/DUE Demo" "$dir/DUE_Upgrades" "$dir/DUE_Backups" "$dir/ZennoFen.exe" "$dir/setups.log" "$dir/shutdown.log" \
+       "$dir/packages" "$dir/ws" "$dir/sql/backup" "$dir/sql/backupset.tsv" \
+       "$HOME/Desktop/Application Installer.lnk" "$HOME/Desktop/Application Installer - Gestione Demo.lnk"
+for d in "$dir/sql/databases"/*; do case "${d##*/}" in master|tempdb|model|msdb|"*") ;; *) rm -rf "$d" ;; esac; done
+rm -rf /usr/share/selvaRio/* || echo "left in /usr/share/selvaRio: what this user may not remove" >&2
+mkdir -p "$dir/DUE/shop" "$dir/sql/backup"
 cp "$tmp/product-$OLD/due.exe" "$dir/DUE/due.exe"
 
 # update package
@@ -46,7 +55,6 @@ mkdir -p "$u/setup.payload" "$u/scripts"
 cp "$setup" "$u/setup.update"
 cp "$tmp/product-$NEW/due.exe" "$u/setup.payload/due.exe"
 printf 'SELECT 1\r\nGO\r\n' > "$u/scripts/15000200_Sample_CMP_POS_.sql"
-rm -rf "$dir/packages" "$dir/ws/packages" "$dir/ws/demos"
 mkdir -p "$dir/packages" "$dir/ws/packages/upgrades" "$dir/ws/demos/-1"
 (cd "$tmp/update" && zip -qr "$dir/packages/update-$NEW.zip" $NEW)
 cp "$dir/packages/update-$NEW.zip" "$dir/ws/packages/upgrades/$NEW.zip"
@@ -67,7 +75,7 @@ pack fullsetup due 1 full
 # SQL Server stand-in data: the company database DD_SHOP, and the demo's backup DD_DEMO.bak
 files() { printf '%s\t%s\tD\t512\t-1\n%s_log\t%s\tL\t128\t268435456\n' "$1" "$dir/sql/$1.mdf" "$1" "$dir/sql/$1_log.ldf"; }
 esiti='NomeFileScript:s\tPercorsoFileScript:s\tDataInizioEsecuzione:d\tDataFineEsecuzione:d\tInErrore:b\tDescrizioneErrore:s\n'
-rm -rf "$dir/sql/databases/DD_SHOP" && mkdir -p "$dir/sql/databases/DD_SHOP"
+mkdir -p "$dir/sql/databases/DD_SHOP"
 files DD_SHOP > "$dir/sql/databases/DD_SHOP/files.tsv"
 printf "$esiti" > "$dir/sql/databases/DD_SHOP/dbo.tabEsitiScriptsAggiornamentiDatabase.tsv"
 { printf 'STANDIN-BAK\tDD_DEMO\n\001dbo.tabEsitiScriptsAggiornamentiDatabase.tsv\n'; printf "$esiti"
@@ -88,4 +96,4 @@ set -- Due_UpgradeServer_Proxy_Due_UpgradeServerProxyManager_UpgradeServerUrl ht
   echo '</ZennoFen.Properties.Settings></userSettings></configuration>'; } > "$cfg/user.config"
 mkdir -p "$HOME/Desktop"
 rm -rf "$tmp"
-echo "made $dir/DUE, $dir/packages, $dir/ws, $dir/sql and $cfg/user.config"
+echo "made $dir/DUE, $dir/packages, $dir/ws, $dir/sql and $cfg/user.config; the registry is as it was"

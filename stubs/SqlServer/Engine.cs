@@ -587,7 +587,7 @@ namespace SqlServerStandIn
             string nd, nl;
             if (withMove)
             {
-                if (string.IsNullOrWhiteSpace(dest)) dest = Phys("");
+                if (string.IsNullOrWhiteSpace(dest)) dest = Phys("") + Path.DirectorySeparatorChar;
                 nd = dest + newDb + ".mdf"; nl = dest + newDb + "_1.ldf";
             }
             else

@@ -257,7 +257,7 @@ namespace Due.BootStrapper
 
         /// <summary>
         /// Scarica il pacchetto indicato dal server nella cartella data, col nome del file dell'URL.
-        /// Se il file c'è già lancia PackageAlreadyDownloadedException.
+        /// Se il file c'è già lancia PackageAlreadyDownloadedException; un download fallito non lascia il file.
         /// </summary>
         private void DownloadSetupPackage(SetupPackage package, Due_SoftwarePrerequisites downloadInfo, string folderPath, DownloadProgressChangedEventHandler downloadProgressChangedEventHandler)
         {
@@ -277,7 +277,10 @@ namespace Due.BootStrapper
                 downloader.DownloadProgressChanged += downloadProgressChangedEventHandler;
             downloader.Download(downloadInfo.DownloadUri, package.FilePath);
             if (downloader.Error != null)
+            {
+                File.Delete(package.FilePath);
                 throw new InvalidOperationException("Download del pacchetto fallito: " + downloadInfo.DownloadUri, downloader.Error);
+            }
 
             package.Downloaded = File.Exists(package.FilePath);
         }

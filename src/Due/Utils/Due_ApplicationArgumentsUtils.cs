@@ -73,7 +73,7 @@ namespace Due.Utils {
                     // stopIfEmptyValue is set. Parsing then stops with "Invalid"="true" and keeps
                     // the pairs read so far.
                     if(argValue == null || argValue.Trim() == "" && stopIfEmptyValue) {
-                        result.Add("Invalid", "true");
+                        AddKeyValuePair(result, "Invalid", "true");
                         return result;
                     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using log4net;
+using log4net.Appender;
 using log4net.Repository;
 using log4net.Repository.Hierarchy;
 using log4net.Core;
@@ -182,21 +183,27 @@ namespace Due.Utils
 		
 		
 		/// <summary>
-		/// Walks the current loggers of all repositories; the returned content is always empty.
+		/// Reads the file written by the first log4net file appender of the repositories, sharing it
+		/// with the appender that keeps it open.
 		/// </summary>
-		/// <returns>An empty string.</returns>
+		/// <returns>The content of the log file, or an empty string when no file appender exists.</returns>
 		public static string GetLogContent()
 		{
 			ILoggerRepository[] repositories = LogManager.GetAllRepositories();
 			foreach (var repository in repositories)
 			{
-				ILogger[] log = ((Hierarchy)((object)repository)).GetCurrentLoggers();
-				foreach (ILogger logger in log)
+				foreach (IAppender appender in repository.GetAppenders())
 				{
-					object item = logger;
+					FileAppender fileAppender = appender as FileAppender;
+					if (fileAppender != null)
+					{
+						using (var sr = new StreamReader(new FileStream(fileAppender.File, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+						{
+							return sr.ReadToEnd();
+						}
+					}
 				}
 			}
-			var root = ((Hierarchy)((object)LogManager.GetRepository())).Root;
 			
 			return string.Empty;
 		}

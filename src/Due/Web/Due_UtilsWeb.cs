@@ -79,7 +79,8 @@ namespace Due.Web {
             try {
                 // True only when a response came back. HTTP error statuses surface as WebException
                 // inside SafeGetUri, so they give false.
-                return SafeGetUri(uri, timeoutMilliseconds) != null;
+                using(System.Net.WebResponse response = SafeGetUri(uri, timeoutMilliseconds))
+                { return response != null; }
             }
             catch(Exception exc) {
                 _log.Error("IsValidUri", exc);

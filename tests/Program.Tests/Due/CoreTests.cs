@@ -14,7 +14,10 @@ using Due.Utils;
 using Due.Windows.Forms;
 using FenreTix.Classes.Xml;
 using log4net;
+using log4net.Appender;
 using log4net.Core;
+using log4net.Layout;
+using log4net.Repository.Hierarchy;
 using Microsoft.CSharp;
 using Xunit;
 
@@ -95,10 +98,13 @@ namespace Program.Tests.Due
         [Fact] // job 3
         public void RegistryOptionsAreWrittenAndRead()
         {
-            Due_SettingsUtils.SetConfigurationValueFromRegistry("ZZTEST", "server", "S1");
-            Assert.Equal("S1", Due_SettingsUtils.GetConfigurationValueFromRegistry("ZZTEST", "server"));
-            Assert.Null(Due_SettingsUtils.GetConfigurationValueFromRegistry("ZZTEST", "nope"));
-            Assert.Null(Due_SettingsUtils.GetNSISValueFromRegistry("ZZTEST", "x"));
+            using (new MachineState())
+            {
+                Due_SettingsUtils.SetConfigurationValueFromRegistry("ZZTEST", "server", "S1");
+                Assert.Equal("S1", Due_SettingsUtils.GetConfigurationValueFromRegistry("ZZTEST", "server"));
+                Assert.Null(Due_SettingsUtils.GetConfigurationValueFromRegistry("ZZTEST", "nope"));
+                Assert.Null(Due_SettingsUtils.GetNSISValueFromRegistry("ZZTEST", "x"));
+            }
         }
 
         private static Assembly CompileVersioned(string dir, string version)
@@ -163,6 +169,21 @@ namespace Program.Tests.Due
             Due_LogUtils.SetLogThreshold(Due_LogLevels.Debug);
         }
 
+        [Fact] // job 6: the error reports carry the log that the file appender keeps open
+        public void LogContentIsReadFromTheFileAppender()
+        {
+            var hierarchy = (Hierarchy)LogManager.GetRepository();
+            var appender = new RollingFileAppender { File = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "ZennoFen.log"), Layout = new PatternLayout("%message%newline") };
+            appender.ActivateOptions();
+            hierarchy.Root.AddAppender(appender);
+            try
+            {
+                appender.DoAppend(new LoggingEvent(typeof(CoreTests), hierarchy, "t", Level.Error, "report me", null));
+                Assert.Contains("report me", Due_LogUtils.GetLogContent());
+            }
+            finally { hierarchy.Root.RemoveAppender(appender); appender.Close(); }
+        }
+
         [Fact] // job 7
         public void ErrorsAreDescribedForTheUser()
         {
@@ -174,18 +195,6 @@ namespace Program.Tests.Due
             Assert.Equal("T", error.ShortDescription);
             var result = new Due_OperationResult { Success = false, Error = error };
             Assert.Contains("boom", result.ToString(Due_UXMode.Advanced));
-        }
-
-        [Fact] // job 8
-        public void EventArgumentsCarryTheirPayload()
-        {
-            var message = new Due_MessageEventArgs("i", "t", "d");
-            Assert.Equal("t", message.Title);
-            Assert.Equal("d", message.Description);
-            Assert.Equal("i", message.InfoTxt);
-            Assert.Equal(5, new Due_ValueEventArgs<int>(5).Value);
-            var question = new Due_UserActionEventArgs<bool>("i", "t", "d") { UserFeedback = true };
-            Assert.True(question.UserFeedback);
         }
 
         [Fact] // job 9

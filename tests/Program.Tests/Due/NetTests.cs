@@ -117,6 +117,13 @@ namespace Program.Tests.Due
             }
         }
 
+        [Fact] // job 11: each check gives its connection back
+        public void ValidUriIsCheckedAgainAndAgain()
+        {
+            using (var server = new LocalHttp(c => c.Response.StatusCode = 200))
+                for (int i = 0; i < 3; i++) Assert.True(Due_UtilsWeb.IsValidUri(server.Url, 5000));
+        }
+
         [Fact] // job 11: a 302 moves the caller to the new address
         public void RedirectIsFollowed()
         {

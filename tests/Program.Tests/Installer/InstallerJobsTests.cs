@@ -32,25 +32,18 @@ namespace Program.Tests.Installer
                 File.WriteAllText(Path.Combine(scripts, "00000001_A_POS_.sql"), "CREATE TABLE t_pos (id int)");
             }
             Registry.SetValue(@"HKEY_CURRENT_USER\Software\SELVARIO\DUE\NSIS", "Install_Directory", app);
-            if (!Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA")) Company("DD_ALFA");
+            if (!Due_DbUtils.CheckConnectionToDatabaseSafe(_sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA")) _sql.Company("DD_ALFA");
             _sql.PointRegistry("DD_ALFA");
-        }
-
-        private void Company(string db)
-        {
-            new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, db, SqlServerStandIn.User, SqlServerStandIn.Password);
-            _sql.Exec(db, "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
-            _sql.Exec(db, "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
-            _sql.Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
         }
 
         [Theory]
         [InlineData("/nonesiste=1")]
         [InlineData("/simulate=")]
-        public void UnknownOrEmptyArgumentPrintsTheTable(string arg)
+        [InlineData("oops", "/b=")]
+        public void UnknownOrEmptyArgumentPrintsTheTable(params string[] args)
         {
             string output;
-            Assert.Equal(2, InstallerRun.Run(out output, arg));
+            Assert.Equal(2, InstallerRun.Run(out output, args));
             Assert.Contains("/dbupdate=CONNECTIONSTRING", output);
         }
 
@@ -67,7 +60,7 @@ namespace Program.Tests.Installer
         [Fact]
         public void DbUpdateRunsAndRecordsTheScripts()
         {
-            Company("DD_UPD");
+            _sql.Company("DD_UPD");
             InstallerProgram.ApplicationContext.Answer = DialogResult.No;
             string output;
             Assert.Equal(0, InstallerRun.Run(out output, "/dbupdate=" + _sql.ConnectionString("DD_UPD"), "/dbtype=Company"));

@@ -50,7 +50,7 @@ namespace Program.Tests.InstallerJobs
                 nsis.Flush();
             }
             Registry.CurrentUser.CreateSubKey(@"Software\SELVARIO\DUE\Options\alfa").Close();
-            if (!Due_DbUtils.CheckConnectionToDatabaseSafe(sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA")) Company("DD_ALFA");
+            if (!Due_DbUtils.CheckConnectionToDatabaseSafe(sql.Server, SqlServerStandIn.User, SqlServerStandIn.Password, "DD_ALFA")) _sql.Company("DD_ALFA");
             sql.PointRegistry("DD_ALFA");
 
             // the settings that the start hands to the managers (ZennoFen.exe.config is not read here)
@@ -77,14 +77,6 @@ namespace Program.Tests.InstallerJobs
         private string InstalledVersion => FileVersionInfo.GetVersionInfo(Path.Combine(_app, "due.exe")).FileVersion;
 
         private string SetupLog => File.Exists(_setupLog) ? File.ReadAllText(_setupLog) : "";
-
-        /// <summary>A company database with the product tables that the scripts and their tracking use.</summary>
-        private void Company(string db)
-        {
-            new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, db, SqlServerStandIn.User, SqlServerStandIn.Password);
-            _sql.Exec(db, "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
-            _sql.Exec(db, "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
-        }
 
         /// <summary>Scripts of the installed version (15.0.0.0), as an earlier extraction leaves them.</summary>
         private void InstalledScripts(params string[] nameAndContent)
@@ -231,6 +223,19 @@ namespace Program.Tests.InstallerJobs
             Assert.Equal("True", Due_SettingsUtils.GetConfigurationValueFromRegistry("ApplicationInstaller", "PrerequisitesInstalled"));
         }
 
+        [Theory]
+        [InlineData(true, 0)] // the setup runs from its temporary copy, which goes after it
+        [InlineData(false, 1)] // a package that is not there: nothing to copy
+        public void LocalPrerequisitesPackageLeavesNoTemporaryCopy(bool exists, int exitCode)
+        {
+            var package = exists ? SetupPackage("prerequisites", "-1", ".prerequisites") : Path.Combine(_root, "manca.zip");
+            var before = Directory.GetDirectories(Path.GetTempPath());
+            string output;
+            Assert.True(InstallerRun.Run(out output, "/prerequisites=1", "/package=" + package) == exitCode, output);
+            Assert.Equal(exists, SetupLog.Contains("setup.prerequisites"));
+            Assert.Empty(Directory.GetDirectories(Path.GetTempPath()).Except(before));
+        }
+
         [Fact]
         public void FullSetupIsDownloadedRunAndGetsItsShortcuts()
         {
@@ -248,7 +253,7 @@ namespace Program.Tests.InstallerJobs
         public void DbUpdateStopsAtAFailingScriptRecordsItFailedAndReportsIt()
         {
             var db = NewDb("UPD_");
-            Company(db);
+            _sql.Company(db);
             InstalledScripts("00000001_A_CMP_.sql", "RAISERROR('Indice duplicato in " + db + "', 16, 1)",
                 "00000002_B_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (2, 'dopo', 'B')");
             InstallerProgram.ApplicationContext.Answer = DialogResult.No;
@@ -266,8 +271,7 @@ namespace Program.Tests.InstallerJobs
         public void DbUpdateRunsRecordedScriptsAgainOnlyForAnotherMajorVersion(string dbVersion, int runs)
         {
             var db = NewDb("UPD_");
-            Company(db);
-            _sql.Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
+            _sql.Company(db);
             using (var c = new SqlConnection(_sql.ConnectionString(db))) { c.Open(); Due_DbUtils.ExecuteNonQuery(c, "INSERT INTO due_utils.ComponentsVersions (ComponentName, Version) VALUES ('due.exe', @Version)", new Dictionary<string, object> { { "@Version", dbVersion } }, System.Data.CommandType.Text); }
             _sql.Exec(db, "INSERT INTO tabEsitiScriptsAggiornamentiDatabase (NomeFileScript, PercorsoFileScript, DataInizioEsecuzione, DataFineEsecuzione, InErrore) VALUES ('00000001_A_CMP_.sql', 'x', GETDATE(), GETDATE(), 0)");
             InstalledScripts("00000001_A_CMP_.sql", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'script', 'A')");
@@ -308,7 +312,7 @@ namespace Program.Tests.InstallerJobs
         public void ServerSqlCommandsRunInOrderAreReportedToTheServerAndStopAtAFailure()
         {
             var db = NewDb("CMD_");
-            Company(db);
+            _sql.Company(db);
             var notifications = Directory.CreateDirectory(Path.Combine(_ws.Data, "notifications")).FullName;
             foreach (var f in Directory.GetFiles(notifications, "FixingSqlCommandKnowledge-*")) File.Delete(f);
             var context = InstallerProgram.CreateContext();

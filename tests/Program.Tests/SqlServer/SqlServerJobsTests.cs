@@ -33,8 +33,8 @@ namespace Program.Tests.SqlServer
         [Fact]
         public void BackupOfCompanyDatabasesRestoreUnderANewNameAndDrop()
         {
-            foreach (var db in new[] { "DD_ALFA", "DD_BETA", "DD_DEMO_X", "ALTRO" }) Create(db);
-            _sql.Exec("DD_ALFA", "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
+            _sql.Company("DD_ALFA");
+            foreach (var db in new[] { "DD_BETA", "DD_DEMO_X", "ALTRO" }) Create(db);
             _sql.Exec("DD_ALFA", "INSERT INTO tabImpostazioni (idImpostazione, Descrizione, Valore) VALUES (1, 'chiave', 'valore')");
             var dir = Path.Combine(_sql.Data, Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
@@ -59,10 +59,9 @@ namespace Program.Tests.SqlServer
         [Fact]
         public void ScriptsRunSplitOnGoAndAreTrackedFailedOnesStayOpen()
         {
-            Create("SCRIPTS_DB");
+            _sql.Company("SCRIPTS_DB");
             _sql.UseDatabase("SCRIPTS_DB");
             var scripts = new Due_SqlScriptsManager();
-            scripts.Execute("CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
             var dir = Directory.CreateDirectory(Path.Combine(_sql.Data, Path.GetRandomFileName()));
             File.WriteAllText(Path.Combine(dir.FullName, "01_ok.sql"), "CREATE TABLE t1 (id int)\r\nGO\r\nINSERT INTO t1 (id) VALUES (1)\r\nGO\r\n");
             File.WriteAllText(Path.Combine(dir.FullName, "02_ko.sql"), "PRINT 'inizio'\r\nGO\r\nRAISERROR('Aggiornamento fallito', 16, 1)");

@@ -11,9 +11,11 @@ namespace Program.Tests.SqlServer
     /// <summary>
     /// Starts stubs/SqlServer on a free port over a temporary data folder; points the code at it. It also
     /// answers the code's fixed default instance (localhost\examplesql, login sa) through UDP 1434.
+    /// What its test classes change in the registry and the downloads folder is put back when it ends.
     /// </summary>
     public sealed class SqlServerStandIn : IDisposable
     {
+        private readonly MachineState _machine = new MachineState();
         public const string User = "due", Password = "standin";
         public readonly string Data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         public readonly string Server;
@@ -37,6 +39,15 @@ namespace Program.Tests.SqlServer
         public T Scalar<T>(string db, string sql)
         {
             using (var c = new SqlConnection(ConnectionString(db))) { c.Open(); return Due_DbUtils.ExecuteScalar(sql, c, default(T)); }
+        }
+
+        /// <summary>A company database with the product tables that the scripts, their tracking and the version check use.</summary>
+        public void Company(string db)
+        {
+            new Due_CreateNewDatabaseIfNeededCommand().Execute(Server, db, User, Password);
+            Exec(db, "CREATE TABLE tabImpostazioni (idImpostazione int, Descrizione nvarchar(100), Valore nvarchar(max))");
+            Exec(db, "CREATE TABLE tabEsitiScriptsAggiornamentiDatabase (NomeFileScript nvarchar(255), PercorsoFileScript nvarchar(max), DataInizioEsecuzione datetime, DataFineEsecuzione datetime, InErrore bit, DescrizioneErrore nvarchar(max))");
+            Exec(db, "CREATE TABLE due_utils.ComponentsVersions (ComponentName nvarchar(255), Version nvarchar(50))");
         }
 
         /// <summary>Puts a connection manager for the database in the pool, as the start does.</summary>
@@ -64,6 +75,7 @@ namespace Program.Tests.SqlServer
             _process.Kill();
             _process.WaitForExit();
             Directory.Delete(Data, true);
+            _machine.Dispose();
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using Due.ApplicationInfo;
 using Due.BootStrapper;
@@ -50,6 +51,27 @@ namespace Program.Tests.UpgradeHandler
             {
                 File.Delete(handler.DownloadedProductFullSetupFilePath);
                 if (handler.ProductFullSetupDecompressedFolder != null) Directory.Delete(handler.ProductFullSetupDecompressedFolder, true);
+                Due_ManagersPool.RemoveManager(info);
+            }
+        }
+
+        [Fact]
+        public void FailedDownloadLeavesNoFile()
+        {
+            // listed by the stand-in but not served: a link to nowhere
+            var folder = Directory.CreateDirectory(Path.Combine(_ws.Data, "packages", "fullsetup", "6")).FullName;
+            Process.Start("ln", "-s nowhere " + Path.Combine(folder, Path.GetRandomFileName() + ".zip")).WaitForExit();
+            var info = Due_ManagersPool.AddManager(new AutoDiscoveringSoftwareInfoManager("", Path.GetTempPath()), Due_ManagersPoolBehaviourOnInsert.Overwrite);
+            var handler = new Due_UpgradeHandler(new Due_UpgradeServerProxyManager(), info);
+            try
+            {
+                Assert.Throws<System.InvalidOperationException>(() => handler.DownloadProductFullSetup(6, "R", null));
+                Assert.False(File.Exists(handler.DownloadedProductFullSetupFilePath));
+                Assert.Throws<System.InvalidOperationException>(() => handler.DownloadProductFullSetup(6, "R", null));
+            }
+            finally
+            {
+                File.Delete(handler.DownloadedProductFullSetupFilePath);
                 Due_ManagersPool.RemoveManager(info);
             }
         }

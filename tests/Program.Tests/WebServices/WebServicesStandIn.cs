@@ -8,9 +8,13 @@ using Due.Windows.Forms;
 
 namespace Program.Tests.WebServices
 {
-    /// <summary>Starts stubs/WebServices on a free port over a data folder and points the settings at it.</summary>
+    /// <summary>
+    /// Starts stubs/WebServices on a free port over a data folder and points the settings at it. What its
+    /// test classes change in the registry and the downloads folder is put back when it ends.
+    /// </summary>
     public sealed class WebServicesStandIn : IDisposable
     {
+        private readonly MachineState _machine = new MachineState();
         private class NoSettings : ApplicationSettingsBase { }
 
         public readonly string Data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -56,6 +60,7 @@ namespace Program.Tests.WebServices
         public void Dispose()
         {
             _process.Kill();
+            _machine.Dispose();
         }
     }
 }

@@ -9,7 +9,8 @@ namespace Due.ApplicationInstaller.Steps
     /// <summary>
     /// Base dei passi che preparano un pacchetto di installazione locale: lo copiano in una cartella
     /// temporanea (il passo di installazione cancella il file che esegue), lo decomprimono se è uno zip
-    /// e restituiscono in <see cref="TempSetupPackageLocation"/> il programma di installazione da eseguire.
+    /// e restituiscono in <see cref="TempSetupPackageLocation"/> il programma di installazione da eseguire;
+    /// a installazione terminata il flusso ne cancella la cartella con <see cref="DeleteTempFolder"/>.
     /// </summary>
     public abstract class Due_AI_APrepareLocalSetupPackage : Due_AI_AWorkflowStep
     {
@@ -17,6 +18,7 @@ namespace Due.ApplicationInstaller.Steps
         private string _localPackagePath;
         private string _softwareName;
         private string _setupExtension;
+        private string _tempFolder;
 
         public string TempSetupPackageLocation { get; private set; }
 
@@ -38,7 +40,7 @@ namespace Due.ApplicationInstaller.Steps
         {
             try
             {
-                string tempFolder = _context.DueInfoManager.GetNewTempFolderPath();
+                string tempFolder = _tempFolder = _context.DueInfoManager.GetNewTempFolderPath();
                 Directory.CreateDirectory(tempFolder);
                 string tempPackagePath = Path.Combine(tempFolder, Path.GetFileName(_localPackagePath));
                 File.Copy(_localPackagePath, tempPackagePath);
@@ -61,9 +63,25 @@ namespace Due.ApplicationInstaller.Steps
             }
             catch (Exception ex)
             {
+                DeleteTempFolder();
                 ErrorDescriptor = new Due_ErrorDescriptor(Name,
                                               string.Format("Si è verificato un problema durante la preparazione del pacchetto di installazione di {0}.", _softwareName),
                                               null, ex, _log);
+            }
+        }
+
+        /// <summary>
+        /// Cancella la cartella temporanea con la copia del pacchetto
+        /// </summary>
+        public void DeleteTempFolder()
+        {
+            try
+            {
+                Directory.Delete(_tempFolder, true);
+            }
+            catch (Exception ex)
+            {
+                _log.Warn(string.Format("Temp folder {0} not deleted", _tempFolder), ex);
             }
         }
     }

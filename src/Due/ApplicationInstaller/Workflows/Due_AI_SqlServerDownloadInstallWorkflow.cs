@@ -206,9 +206,10 @@ namespace Due.ApplicationInstaller.Workflows
 
             // A supplied package is first prepared into a temporary location, and that location
             // replaces the original path for the installer.
+            Due_AI_PrepareLocalSqlServerSetupPackage tempPackage = null;
             if (userProvidedPackage)
             {
-                var tempPackage = new Due_AI_PrepareLocalSqlServerSetupPackage(_context, sqlServerSetupPackageLocation);
+                tempPackage = new Due_AI_PrepareLocalSqlServerSetupPackage(_context, sqlServerSetupPackageLocation);
                 tempPackage.Execute();
                 if (tempPackage.Outcome)
                 {
@@ -243,6 +244,7 @@ namespace Due.ApplicationInstaller.Workflows
             }
 
             installer.Execute();
+            tempPackage?.DeleteTempFolder();
 
             if (!installer.Outcome)
             {

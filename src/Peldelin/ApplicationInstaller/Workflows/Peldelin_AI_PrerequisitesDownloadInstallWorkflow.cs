@@ -284,11 +284,12 @@ namespace Due.ApplicationInstaller.Workflows
 
             // Reached both by the constructor path and by a manual choice. The preparation
             // replaces localPackagePath with a temporary copy, which is what gets installed.
+            Due_AI_PrepareLocalPrerequisiteSetupPackage prepareSetupPackageStep = null;
             if (useForceLocalPackage)
             {
                 #region (--- Preparazione setup ---)
 
-                var prepareSetupPackageStep = new Due_AI_PrepareLocalPrerequisiteSetupPackage(this._context, localPackagePath);
+                prepareSetupPackageStep = new Due_AI_PrepareLocalPrerequisiteSetupPackage(this._context, localPackagePath);
 
                 prepareSetupPackageStep.Execute();
 
@@ -333,6 +334,7 @@ namespace Due.ApplicationInstaller.Workflows
             }
 
             prerequisitesInstallationStep.Execute();
+            prepareSetupPackageStep?.DeleteTempFolder();
 
             if (!prerequisitesInstallationStep.Outcome)
             {

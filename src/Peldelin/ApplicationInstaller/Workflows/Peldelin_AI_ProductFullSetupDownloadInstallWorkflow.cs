@@ -288,13 +288,14 @@ namespace Due.ApplicationInstaller.Workflows
                 }
             }
 
+            Due_AI_PrepareLocalFullSoftwareSetupPackage prepareSetupPackageStep = null;
             if (useForceLocalPackage)
             {
                 #region (--- Preparazione setup ---)
 
                 // The local file is prepared into a temporary location, and installation always
                 // uses that location rather than the file the user chose.
-                var prepareSetupPackageStep = new Due_AI_PrepareLocalFullSoftwareSetupPackage(this._context, localPackagePath);
+                prepareSetupPackageStep = new Due_AI_PrepareLocalFullSoftwareSetupPackage(this._context, localPackagePath);
 
                 prepareSetupPackageStep.Execute();
 
@@ -336,6 +337,7 @@ namespace Due.ApplicationInstaller.Workflows
             }
 
             installFullStep.Execute();
+            prepareSetupPackageStep?.DeleteTempFolder();
 
             if (!installFullStep.Outcome)
             {
@@ -452,9 +454,9 @@ namespace Due.ApplicationInstaller.Workflows
         #region (--- Utils ---)
 
         /// <summary>
-        /// Returns true only if the running entry assembly sits directly in the parent of the
+        /// Returns true only if the installer's own assembly sits directly in the parent of the
         /// product executable folder, compared without regard to case. Returns false when that
-        /// folder does not exist or there is no entry assembly.
+        /// folder does not exist.
         /// </summary>
         private bool IsThisProcessExecutableInVelrovelDirectory()
         {
