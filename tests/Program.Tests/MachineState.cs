@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Due.Utils;
 using Microsoft.Win32;
 
 namespace Program.Tests
@@ -20,7 +21,7 @@ namespace Program.Tests
         public MachineState()
         {
             using (var key = Registry.CurrentUser.OpenSubKey(Key)) if (key != null) Save(key, Key);
-            if (Directory.Exists(Downloads)) Copy(Downloads, _downloads);
+            if (Directory.Exists(Downloads)) Due_FileSystemUtils.CopyDirectoryContent(Downloads, _downloads, true);
         }
 
         private void Save(RegistryKey key, string path)
@@ -28,13 +29,6 @@ namespace Program.Tests
             _keys.Add(path);
             foreach (var name in key.GetValueNames()) _values.Add(Tuple.Create(path, name, key.GetValue(name), key.GetValueKind(name)));
             foreach (var name in key.GetSubKeyNames()) using (var sub = key.OpenSubKey(name)) Save(sub, path + "\\" + name);
-        }
-
-        private static void Copy(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (var file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
-            foreach (var dir in Directory.GetDirectories(from)) Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
         }
 
         public void Dispose()
@@ -45,7 +39,7 @@ namespace Program.Tests
             if (!Directory.Exists(Downloads)) return;
             foreach (var file in Directory.GetFiles(Downloads)) File.Delete(file);
             foreach (var dir in Directory.GetDirectories(Downloads)) Directory.Delete(dir, true);
-            if (Directory.Exists(_downloads)) { Copy(_downloads, Downloads); Directory.Delete(_downloads, true); }
+            if (Directory.Exists(_downloads)) { Due_FileSystemUtils.CopyDirectoryContent(_downloads, Downloads, true); Directory.Delete(_downloads, true); }
         }
     }
 }
