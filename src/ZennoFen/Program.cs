@@ -127,6 +127,7 @@ namespace Due.ApplicationInstaller
             int errors = 0;
             context.Error += (s, e) => errors++;
             workflow(context).Execute();
+            Due_ManagersPool.GetManager<Due.Errors.Due_ErrorsManager>().WaitForPendingReports();
             return errors == 0 ? 0 : 1;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using Due.Sys;
 using Due.Utils;
 using Due_Errors.Due_ErrorsWS;
@@ -13,6 +14,7 @@ namespace Due.Errors
     public sealed class Due_ErrorsManager : Due_BaseManager
     {
         private static readonly ILog _log = LogManager.GetLogger(typeof(Due_ErrorsManager));
+        private int _pendingReports;
 
         public string ErrorsServiceUrl
         {
@@ -43,8 +45,18 @@ namespace Due.Errors
                 else
                 { _log.InfoFormat("Error report sent to {0}, recorded as {1}", service.Url, e.Result); }
                 service.Dispose();
+                lock (this) { _pendingReports--; Monitor.PulseAll(this); }
             };
             service.ReportErrorAsync(wsReport, userState);
+            lock (this) _pendingReports++; // after the call: a send that throws leaves nothing to wait for
+        }
+
+        /// <summary>
+        /// Waits until each report sent by ReportErrorAsync has been answered, sent or failed and logged.
+        /// </summary>
+        public void WaitForPendingReports()
+        {
+            lock (this) while (_pendingReports > 0) Monitor.Wait(this);
         }
     }
 }

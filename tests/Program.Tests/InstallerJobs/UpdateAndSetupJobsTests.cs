@@ -85,16 +85,11 @@ namespace Program.Tests.InstallerJobs
             for (int i = 0; i < nameAndContent.Length; i += 2) File.WriteAllText(Path.Combine(scripts, nameAndContent[i]), nameAndContent[i + 1]);
         }
 
-        /// <summary>The document of the error report that the errors service stand-in received with this text (sent asynchronously).</summary>
+        /// <summary>The document of the error report that the errors service stand-in received with this text by the time the start returned.</summary>
         private string ReportedDocument(string name, string text)
         {
-            for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(100))
-            {
-                var found = Directory.Exists(Path.Combine(_ws.Data, "reports"))
-                    ? Directory.GetFiles(Path.Combine(_ws.Data, "reports"), name, SearchOption.AllDirectories).FirstOrDefault(f => File.ReadAllText(f).Contains(text)) : null;
-                if (found != null) return found;
-            }
-            return null;
+            return Directory.Exists(Path.Combine(_ws.Data, "reports"))
+                ? Directory.GetFiles(Path.Combine(_ws.Data, "reports"), name, SearchOption.AllDirectories).FirstOrDefault(f => File.ReadAllText(f).Contains(text)) : null;
         }
 
         /// <summary>
