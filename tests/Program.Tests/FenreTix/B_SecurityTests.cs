@@ -99,11 +99,11 @@ namespace Program.Tests.FenreTix
         }
 
         // Job 9: XML-file membership provider, through the provider model's Initialize
-        static MITEBEX_XmlMembershipProvider NewProvider(string format, string file, bool uniqueEmail = true)
+        static MITEBEX_XmlMembershipProvider NewProvider(string format, string file, bool uniqueEmail = true, bool questionAndAnswer = false)
         {
             var p = new MITEBEX_XmlMembershipProvider();
             p.Initialize("xml", new NameValueCollection {
-                { "passwordFormat", format }, { "fileName", file }, { "applicationName", "/" },
+                { "passwordFormat", format }, { "fileName", file }, { "applicationName", "/" }, { "requiresQuestionAndAnswer", questionAndAnswer.ToString() },
                 { "minRequiredPasswordLength", "1" }, { "requiresUniqueEmail", uniqueEmail.ToString() } });
             return p;
         }
@@ -111,6 +111,7 @@ namespace Program.Tests.FenreTix
         [Theory]
         [InlineData("Clear")]
         [InlineData("Hashed")]
+        [InlineData("Encrypted")] // with the machine key of App.config
         public void XmlMembershipProvider_CreatesAndValidatesUsers(string format)
         {
             var file = Path.Combine(Path.GetTempPath(), "ft_users_" + Guid.NewGuid().ToString("N") + ".config");
@@ -157,15 +158,22 @@ namespace Program.Tests.FenreTix
             var file = Path.Combine(Path.GetTempPath(), "ft_users_" + Guid.NewGuid().ToString("N") + ".config");
             var root = new MITEBEX_RootService();
             root.Attach(new MITEBEX_RoleSubSystem(root, new MemoryRoleProvider("a")));
-            var ms = new MITEBEX_MembershipSubSystem(root, NewProvider("Clear", file));
+            // the provider registered in App.config, where MembershipUser.GetPassword() and ChangePassword() find it
+            File.Delete(MITEBEX_XmlProviderUtil.MapPath("~/public/config/MembershipTests.config"));
+            var ms = new MITEBEX_MembershipSubSystem(root, Membership.Providers["xml"]);
             MembershipCreateStatus st;
-            ms.CreateUser("w", "p!", "w@x.it", null, null, true, null, out st);
+            ms.CreateUser("w", "p!", "w@x.it", "q", "a", true, null, out st);
             Assert.Equal(MembershipCreateStatus.Success, st);
             Assert.Equal(1, ms.GetAllUsers().Count);
-            // what MembershipUser.GetPassword(), called by UpdateUser with a new password, asks the provider
-            Assert.Equal("p!", ms.Provider.GetPassword("w", null));
+            Assert.True(ms.UpdateUser("w", "p2!", "w@new.it", true, "c", new[] { "a" }));
+            Assert.True(ms.Provider.ValidateUser("w", "p2!"));
             Assert.True(ms.DeleteUser("w"));
             Assert.Equal(0, ms.GetAllUsers().Count);
+            // a provider that requires question and answer gives the password for the right answer alone
+            var strict = NewProvider("Encrypted", file, questionAndAnswer: true);
+            strict.CreateUser("s", "p!", "s@x.it", "q", "a", true, null, out st);
+            Assert.Equal("p!", strict.GetPassword("s", "A"));
+            Assert.Throws<MembershipPasswordException>(() => strict.GetPassword("s", "b"));
         }
     }
 

@@ -281,8 +281,8 @@ namespace FenreTix.Classes.Membership
             if (EnablePasswordRetrieval)
             {
                 MITEBEX_XmlUser user = Store.GetUserByName(username);
-                if (answer.SafeCastToString().Equals(user.PasswordAnswer.SafeCastToString(), StringComparison.OrdinalIgnoreCase))
-                    return user.Password;
+                if (!RequiresQuestionAndAnswer || answer.SafeCastToString().Equals(user.PasswordAnswer.SafeCastToString(), StringComparison.OrdinalIgnoreCase))
+                    return PasswordFormat == MembershipPasswordFormat.Encrypted ? DecryptStoredPassword(user.Password) : user.Password;
                 else
                     throw new MembershipPasswordException();
             }
@@ -450,6 +450,11 @@ namespace FenreTix.Classes.Membership
             return result;
         }
 
+        string DecryptStoredPassword(string password)
+        {
+            return System.Text.Encoding.UTF8.GetString(DecryptPassword(Convert.FromBase64String(password)));
+        }
+
         bool IsUniqueUserName(string userName, Guid excludeKey)
         {
             bool isUnique = true;
@@ -501,7 +506,8 @@ namespace FenreTix.Classes.Membership
         {
             if (user != null)
             {
-                if (string.Compare(TransformPassword(password, ref user.PasswordSalt), user.Password, StringComparison.CurrentCulture) == 0)
+                if (PasswordFormat == MembershipPasswordFormat.Encrypted ? DecryptStoredPassword(user.Password) == password
+                    : string.Compare(TransformPassword(password, ref user.PasswordSalt), user.Password, StringComparison.CurrentCulture) == 0)
                 {
                     if (user.IsApproved)
                     {
