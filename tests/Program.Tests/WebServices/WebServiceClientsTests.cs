@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Web.Services.Protocols;
 using Due.ApplicationInfo;
 using Due.DemoManagement;
@@ -53,14 +52,14 @@ namespace Program.Tests.WebServices
         [Fact]
         public void ErrorReportIsWrittenWithItsDocuments()
         {
-            new Due_ErrorsManager().ReportErrorAsync(new Due_ErrorReport
+            var errors = new Due_ErrorsManager();
+            errors.ReportErrorAsync(new Due_ErrorReport
             {
                 Id = 40000, Description = "update failed", Instance = new Due_SoftwareInstanceInfo { LicenseKey = "K1" },
                 Documents = new[] { new Due_ErrorDocument { Name = "001.sql", Content = "SELECT 1" } }
             });
-            var script = Path.Combine(_ws.Data, "reports", "1", "001.sql");
-            for (int i = 0; i < 100 && !File.Exists(script); i++) Thread.Sleep(100);
-            Assert.Equal("SELECT 1", File.ReadAllText(script));
+            errors.WaitForPendingReports();
+            Assert.Equal("SELECT 1", File.ReadAllText(Path.Combine(_ws.Data, "reports", "1", "001.sql")));
             Assert.Contains("<LicenseKey>K1</LicenseKey>", File.ReadAllText(Path.Combine(_ws.Data, "reports", "1", "report.xml")));
         }
 
