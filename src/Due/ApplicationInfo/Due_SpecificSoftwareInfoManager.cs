@@ -857,7 +857,7 @@ namespace Due.ApplicationInfo
 
 				// la registry key relativa all'attivazione di più aziende di DUE
 				RegistryKey keySoftwareDue = Registry.CurrentUser.OpenSubKey(@"Software\SELVARIO\DUE\Options");
-				string[] companyKeys = keySoftwareDue.GetSubKeyNames();
+				string[] companyKeys = keySoftwareDue != null ? keySoftwareDue.GetSubKeyNames() : new string[0];
 
 				// l'utente potrebbe aver disinstallato DUE senza rimuovere la registry key
 				// in questo caso il path di DUE potrebbe non esistere come potrebbe non esistere nemmeno
