@@ -332,7 +332,7 @@ namespace Due.ApplicationInstaller
 
                 _log.Debug("Getting connection...");
                 var conn = connectionProvider.GetNewConnection() as SqlConnection;
-                _log.Debug(string.Format("connection retrieved, connection string = {0}", conn.ConnectionString));
+                _log.Debug(string.Format("connection retrieved, server = {0}", conn.DataSource));
 
                 var connStr = string.Empty;
                 var server = string.Empty;
@@ -463,7 +463,7 @@ namespace Due.ApplicationInstaller
             if (!Due_DbUtils.CheckConnectionSafe(cp.GetNewConnection()))
             {
                 _log.Debug("Connection is broken!");
-                throw new InvalidOperationException(@"Can not connect to database. ConnectionString: " + connStr);
+                throw new InvalidOperationException(@"Can not connect to database. Server: " + server);
             }
             _log.Debug("Connection has been checked");
 
@@ -501,7 +501,7 @@ namespace Due.ApplicationInstaller
             var cp = new Due_SqlConnectionProvider(connStr);
             if (!Due_DbUtils.CheckConnectionSafe(cp.GetNewConnection()))
             {
-                throw new InvalidOperationException(@"Can not connect to database. ConnectionString: " + connStr);
+                throw new InvalidOperationException(@"Can not connect to database. Server: " + new SqlConnectionStringBuilder(connStr).DataSource);
             }
 
             ConnectionManager.SetConnectionProvider(cp);

@@ -48,6 +48,13 @@ namespace Program.Tests.Installer
         }
 
         [Fact]
+        public void ConnectToAMissingDatabaseDoesNotShowThePassword()
+        {
+            var e = Assert.Throws<InvalidOperationException>(() => InstallerProgram.CreateContext().ConnectTo(_sql.ConnectionString("NON_ESISTE")));
+            Assert.DoesNotContain(SqlServerStandIn.Password, e.Message);
+        }
+
+        [Fact]
         public void SimulateRunsTheScriptsOnClonesAndDropsThem()
         {
             string output;
