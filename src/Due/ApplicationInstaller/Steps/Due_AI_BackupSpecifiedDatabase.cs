@@ -34,7 +34,7 @@ namespace Due.ApplicationInstaller.Steps
         {
             try
             {
-                _log.Debug(string.Format("Checking connection to: '{0}'", _context.DatabaseToUpdateConnStr));
+                _log.Debug(string.Format("Checking connection to: '{0}'", _context.DatabaseToUpdateName));
                 if (!_context.CanConnectTo(_context.DatabaseToUpdateConnStr))
                 {
                     ErrorDescriptor = new Due_ErrorDescriptor("Backup del database fallito",
@@ -43,16 +43,16 @@ namespace Due.ApplicationInstaller.Steps
                     return;
                 }
 
-                _log.Debug(string.Format("Connecting to: '{0}'", _context.DatabaseToUpdateConnStr));
+                _log.Debug(string.Format("Connecting to: '{0}'", _context.DatabaseToUpdateName));
                 _context.ConnectTo(_context.DatabaseToUpdateConnStr);
 
-                _log.Info(string.Format("Backing up {0} database...", _context.DatabaseToUpdateConnStr));
+                _log.Info(string.Format("Backing up {0} database...", _context.DatabaseToUpdateName));
 
                 _context.BackupRestoreManager.ExecuteFullBackupDatabases(_context.ConnectionManager.GetNewSqlConnection(),
                                                                          _context.DatabaseToUpdateName,
                                                                          string.Empty);
 
-                _log.Info(String.Format("{0} databases has been backed up", _context.DatabaseToUpdateConnStr));
+                _log.Info(String.Format("{0} databases has been backed up", _context.DatabaseToUpdateName));
             }
 
             catch (Exception ex)
