@@ -71,6 +71,12 @@ namespace Due.ApplicationInstaller.Steps
                         
                         // Synchronous waiting of the installer end
                         installerProcess.WaitForExit();
+
+                        if (installerProcess.ExitCode != 0)
+                        {
+                            _log.ErrorFormat("Installer for '{0}' company exited with code {1}", company.CompanyName, installerProcess.ExitCode);
+                            this.Outcome = false;
+                        }
                     }
                 }               
                 
