@@ -158,6 +158,7 @@ namespace Due.ApplicationInstaller.Workflows
                     }
                     catch (Exception)
                     {
+                        demoDownloadOperation.Outcome = false;
                         if (OnUserActionRequested(87469, $"Errore durante il download della demo {(demo as Demo).Name}", $"Si è verificato un errore durante il download della demo {(demo as Demo).Name}.\n\nSi vuole ritentare?"))
                         {
                             Due_AI_DownloadDemo demoDownloadOperation2 = new Due_AI_DownloadDemo(_context, demo as Demo);
@@ -165,7 +166,15 @@ namespace Due.ApplicationInstaller.Workflows
                             {
                                 demoDownloadOperations.Add(demoDownloadOperation2);
                             }
-                            demoDownloadOperation.Execute();
+                            try
+                            {
+                                demoDownloadOperation2.Execute();
+                            }
+                            catch (Exception)
+                            {
+                                // Marked failed, so the install loop skips it.
+                                demoDownloadOperation2.Outcome = false;
+                            }
                         }
                     }
                     // A finishing thread lowers the running count. It signals the waiting loop
@@ -185,6 +194,9 @@ namespace Due.ApplicationInstaller.Workflows
                 }
             }
 			
+			// Every thread lowers the count once when it finishes, so zero means all downloads are done.
+			while (Interlocked.CompareExchange(ref currentDownloadCount, 0, 0) != 0)
+				Thread.Sleep(100);
 			OnInfo(350354, "Gestione delle demo", "Download delle demo completato.");
 			Thread.Sleep(3000);
 			OnInfo(34174, "Gestione delle demo", "Installazione demo in corso...");
