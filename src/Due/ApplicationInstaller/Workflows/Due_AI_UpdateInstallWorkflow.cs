@@ -346,9 +346,8 @@ namespace Due.ApplicationInstaller.Workflows
                 OnInfo(30013, "Installazione aggiornamento", "Chiusura software completata.");
             }
 
-            // In automatic mode DueBitExport is neither killed nor waited for. Installation then
-            // proceeds while it may still be running.
-            if (Due_ProcessUtils.IsRunning("DueBitExport.exe") && _context.IsCloseAllProcessAutomatic == false)
+            // DueBitExport is waited for in either mode, until its current run ends by itself.
+            if (Due_ProcessUtils.IsRunning("DueBitExport.exe"))
             {
                 OnInfo(30011, "Installazione aggiornamento", "DueBitExport è in esecuzione, per continuare l'installazione dell'aggiornamento verrà atteso il termine dell'elaborazione.");
                 // The spontaneous-termination step waits for the program to end by itself rather
