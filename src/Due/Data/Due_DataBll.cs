@@ -641,6 +641,10 @@ namespace Due.Data
                         for (int i = startCol; i < rec.FieldCount; i++)
                         {
                             string fieldName = rec.GetName(i);
+                            for (int n = 1; fieldName.Length > 0 && ret.Columns.Contains(fieldName); n++)
+                            {
+                                fieldName = rec.GetName(i) + n;
+                            }
                             Type fieldType = rec.GetFieldType(i);
 
                             ret.Columns.Add(new DataColumn(fieldName, fieldType));
@@ -683,7 +687,13 @@ namespace Due.Data
                     for (int i = 0; i < schemaTable.Rows.Count; i++)
                     {
                         DataRow dataRow = schemaTable.Rows[i];
-                        DataColumn dataColumn = new DataColumn((string)dataRow["ColumnName"], (Type)dataRow["DataType"]);
+                        string columnName = (string)dataRow["ColumnName"];
+                        string uniqueColumnName = columnName;
+                        for (int n = 1; uniqueColumnName.Length > 0 && dataTable.Columns.Contains(uniqueColumnName); n++)
+                        {
+                            uniqueColumnName = columnName + n;
+                        }
+                        DataColumn dataColumn = new DataColumn(uniqueColumnName, (Type)dataRow["DataType"]);
 
                         dataTable.Columns.Add(dataColumn);
                     }
