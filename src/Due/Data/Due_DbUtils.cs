@@ -825,7 +825,9 @@ namespace Due.Data
                 if (!TryParseSqlConnectionString(connection.ConnectionString, out server, out db, out uid, out pwd))
                     throw new InvalidOperationException("CheckConnection: cannot parse connection string");
                 // provo una connessione al server con i dati della stringa di connessione ma con un timeout corto
-                using (SqlConnection serverConnection = GetNewSqlConnection(server, db, uid, pwd, DEFAULT_CONNECTION_TIMEOUT_FOR_CHECK))
+                SqlConnectionStringBuilder checkBuilder = new SqlConnectionStringBuilder(connection.ConnectionString);
+                checkBuilder.ConnectTimeout = DEFAULT_CONNECTION_TIMEOUT_FOR_CHECK;
+                using (SqlConnection serverConnection = new SqlConnection(checkBuilder.ConnectionString))
                 {
                     // Open throws when the server cannot be reached, so failures normally surface
                     // as that exception rather than through isOpen.
@@ -921,7 +923,7 @@ namespace Due.Data
                     return defaultValue;
                 // Convert.ChangeType needs an IConvertible result. For example, a bigint 5 read as
                 // int gives 5, while "abc" read as int throws FormatException.
-                T retVal = (T)Convert.ChangeType(obj, typeof(T));
+                T retVal = (T)Convert.ChangeType(obj, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
                 if (object.Equals(retVal, DBNull.Value) || retVal == null)
                     return defaultValue;
                 return retVal;
@@ -955,7 +957,7 @@ namespace Due.Data
                 object obj = currentCommand.ExecuteScalar();
                 if (object.Equals(obj, DBNull.Value) || obj == null)
                     return defaultValue;
-                T retVal = (T)Convert.ChangeType(obj, typeof(T));
+                T retVal = (T)Convert.ChangeType(obj, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
                 if (object.Equals(retVal, DBNull.Value) || retVal == null)
                     return defaultValue;
                 return retVal;
@@ -1171,7 +1173,7 @@ namespace Due.Data
                 string name = GetSqlParameterName(pair.Key);
                 // The type is inferred from the runtime value, so a null value gets DbType.String.
                 DbType type = GetDbType(pair.Value);
-                object value = pair.Value;
+                object value = pair.Value ?? DBNull.Value;
                 AddParameter(cmd, name, type, ParameterDirection.Input, value);
             }
         }
