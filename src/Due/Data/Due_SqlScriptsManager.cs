@@ -64,7 +64,7 @@ namespace Due.Data
                 if (ConnectionManager == null)
                     throw new InvalidOperationException("Cannot execute the script without a valid connection manager");
 
-                // A new connection is taken for every call and it is not disposed in this method.
+                // A new connection is taken for every call and it is disposed when this method ends.
                 conn = Due_DbUtils.GetNewSqlConnection(ConnectionManager.GetNewConnection());
                 if (conn == null)
                     throw new InvalidOperationException("Cannot execute the script since the current connection is not availabel or not of type " + typeof(SqlConnection));
@@ -104,6 +104,11 @@ namespace Due.Data
                 String errorMsg = String.Format("Error during script execution on DB '{0}' with the following content:\r\n{1}", Due_DbUtils.DescribeConnection(conn), scriptContent);
                 _log.Error(errorMsg, ex);
                 throw new InvalidOperationException(errorMsg, ex);
+            }
+            finally
+            {
+                if (conn != null)
+                    conn.Dispose();
             }
 
         }
@@ -338,9 +343,17 @@ namespace Due.Data
                     if (scriptAlreadyExecutedList == null || !scriptAlreadyExecutedList.Contains(file.Name))
                     {
                         // The start row is written before running and the end time after it; when
-                        // the script fails the row stays with no end time.
+                        // the script fails the row is flagged as failed and stays with no end time.
                         StartDatabaseUpdateScriptExecution(file);
-                        Execute(file);
+                        try
+                        {
+                            Execute(file);
+                        }
+                        catch (Exception)
+                        {
+                            FailDatabaseUpdateScriptExecution(file);
+                            throw;
+                        }
                         EndDatabaseUpdateScriptExecution(file);
                     }
                 }
@@ -427,6 +440,34 @@ namespace Due.Data
                     command.CommandText = sqlStatement;
                     command.Parameters.AddWithValue("@NomeFileScript", nomeFileScript);
 
+                    command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Flags the rows still open for this file name as failed, so they are removed on the
+        /// next read and the script runs again.
+        /// </summary>
+        private void FailDatabaseUpdateScriptExecution(FileInfo file)
+        {
+            using (SqlConnection conn = ConnectionManager.GetNewSqlConnection())
+            {
+                if (conn.State == ConnectionState.Closed)
+                    conn.Open();
+
+                using (SqlCommand command = conn.CreateCommand())
+                {
+                    String sqlStatement = " IF EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = 'tabEsitiScriptsAggiornamentiDatabase') " +
+                                          "BEGIN " +
+                                          "     UPDATE tabEsitiScriptsAggiornamentiDatabase " +
+                                          "        SET InErrore = 1 " +
+                                          "     WHERE NomeFileScript = @NomeFileScript " +
+                                          "       AND DataFineEsecuzione IS NULL " +
+                                          "END";
+                    command.CommandType = CommandType.Text;
+                    command.CommandText = sqlStatement;
+                    command.Parameters.AddWithValue("@NomeFileScript", file.Name);
                     command.ExecuteNonQuery();
                 }
             }

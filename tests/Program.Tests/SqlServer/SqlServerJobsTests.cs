@@ -71,6 +71,10 @@ namespace Program.Tests.SqlServer
             Assert.Equal(1, _sql.Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM t1"));
             Assert.Equal(1, _sql.Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '01_ok.sql' AND DataFineEsecuzione IS NOT NULL"));
             Assert.Equal(1, _sql.Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM tabEsitiScriptsAggiornamentiDatabase WHERE NomeFileScript = '02_ko.sql' AND DataFineEsecuzione IS NULL"));
+            // the failed script runs again once it is mended
+            File.WriteAllText(Path.Combine(dir.FullName, "02_ko.sql"), "INSERT INTO t1 (id) VALUES (2)");
+            scripts.ExecuteWithTracking(dir);
+            Assert.Equal(2, _sql.Scalar<int>("SCRIPTS_DB", "SELECT count(*) FROM t1"));
         }
     }
 }
