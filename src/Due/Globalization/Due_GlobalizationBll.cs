@@ -227,6 +227,8 @@ namespace Due.Globalization
     {
         private System.Resources.ResourceSet _resourceSet;
 
+        private readonly object _resourceLock = new object();
+
         private static readonly ILog _log = LogManager.GetLogger(typeof (Due_ResourceFileProvider));
 
         /// <summary>
@@ -237,12 +239,17 @@ namespace Due.Globalization
         {
             try
             {
-                if(_resourceSet != null)
+                lock(_resourceLock)
                 {
-                    return _resourceSet.GetObject(key);
-                }
+                    System.Resources.ResourceSet resourceSet = GetResourceSet(CultureInfo.CurrentUICulture,true,true);
 
-                return null;
+                    if(resourceSet != null)
+                    {
+                        return resourceSet.GetObject(key);
+                    }
+
+                    return null;
+                }
             }
             catch(Exception ex)
             {
@@ -294,8 +301,11 @@ namespace Due.Globalization
         {
             // Releases cached sets before loading so the set for the new culture is read, creating
             // it if needed and falling back to parent cultures.
-            ReleaseAllResources();
-            _resourceSet = GetResourceSet(CultureInfo.CurrentUICulture,true,true);
+            lock(_resourceLock)
+            {
+                ReleaseAllResources();
+                _resourceSet = GetResourceSet(CultureInfo.CurrentUICulture,true,true);
+            }
         }
     }
 }
