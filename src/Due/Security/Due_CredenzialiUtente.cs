@@ -17,9 +17,11 @@ namespace Due.Security
             // Null or empty values are rejected before the values are compared.
             if (!uid.HasContent()) { throw new System.ArgumentException("Impossibile validare un nome utente non valido"); }
             if (!pwd.HasContent()) { throw new System.ArgumentException("Impossibile validare una password non valida"); }
-            // Any other pair throws ArgumentException. The constructor never assigns the Uid and
-            // Pwd fields, so they start null.
+            // Any other pair throws ArgumentException. The constructor assigns the Uid and
+            // Pwd fields once the pair is accepted.
             if (uid != "sa" || pwd != "YOUR_PASSWORD") { throw new System.ArgumentException("Le chiavi di autenticazione sono errate"); }
+            _uid = uid;
+            _pwd = pwd;
         }
 
         /*Recupero chiave primaria*/

@@ -184,7 +184,7 @@ namespace Program.Tests.Due
         [Fact] // job 45: the placeholder credential check
         public void CredentialsCheckAcceptsOnlyThePlaceholder()
         {
-            Assert.Null(new Due_CredenzialiUtente("sa", "YOUR_PASSWORD").Uid);
+            Assert.Equal("sa", new Due_CredenzialiUtente("sa", "YOUR_PASSWORD").Uid);
             Assert.Throws<ArgumentException>(() => new Due_CredenzialiUtente("sa", "x"));
         }
     }
