@@ -39,9 +39,8 @@ namespace Due.Sys {
                             Due_ManagersPool.RemoveManager(managerInstance);
                             return Due_ManagersPool.AddManager(managerInstance);
                         case Due_ManagersPoolBehaviourOnInsert.IgnoreAndDontAdd:
-                            // Lookup is by exact type, so this may return a different manager than
-                            // the one holding the key, or default when the types differ.
-                            return Due_ManagersPool.GetManager<T>();
+                            // Returns the manager holding the key, or default when it is not a T.
+                            return (alreadyInPoolManager is T) ? (T)alreadyInPoolManager : default(T);
                         case Due_ManagersPoolBehaviourOnInsert.Error:
                             throw new ArgumentException(string.Format("Cannot add the  manager '{0}' with the key '{1}', since the manager '{2}' has already been mapped with the same key", managerInstance, managerInstance.Key, alreadyInPoolManager), "managerInstance");
                         default:
