@@ -38,9 +38,9 @@ namespace Due.Sys {
                     // When no work has been counted since the start the total time is unknown, and
                     // MaxValue stands for that.
                     if (ProcessedMinusOffset.IsSimilar(0)) { return TimeSpan.MaxValue; }
-                    // Scales the time per unit by Total, not by the remaining work, so the offset
-                    // makes the rate come only from work done in this run.
-                    return TimeSpan.FromSeconds((ElapsedTime.TotalSeconds / ProcessedMinusOffset) * Total);
+                    // Scales the time per unit by the work of this run, Total minus the offset, so
+                    // the rate comes only from work done in this run.
+                    return TimeSpan.FromSeconds((ElapsedTime.TotalSeconds / ProcessedMinusOffset) * (Total - ProcessedOffset));
                 }  catch (Exception ex) {
                     _log.Error("ExpectedTotalTime", ex);
                     return TimeSpan.MaxValue;
