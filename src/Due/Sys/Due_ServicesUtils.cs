@@ -46,10 +46,12 @@ namespace Due.Sys
             foreach (var service in services) {
                 foreach (var name in names) {
                     if (service.ServiceName.Equals(name, StringComparison.CurrentCulture)) {
-                        // Start is called regardless of the current state and does not wait for
+                        // Start is called only for stopped services and does not wait for
                         // Running.
-                        service.Start();
-                        result++;
+                        if (service.Status == ServiceControllerStatus.Stopped) {
+                            service.Start();
+                            result++;
+                        }
                     }
                 }
             }
