@@ -142,7 +142,7 @@ namespace Due.Utils {
                 throw new ArgumentNullException("configurationData","Cannot initialize using a null configuration data string");
             }
             // es. MONDAY=203.0.113.10;
-            string[] sortedListMappings = configurationData.Trim().Split(';');
+            string[] sortedListMappings = configurationData.Trim().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
             for(int i = 0; i < sortedListMappings.Length; i++) {
                 string keyValuePair = sortedListMappings[i];
