@@ -35,9 +35,9 @@ namespace Due.Utils
 
             string[] stylePairs = cssStyle.Split(new char[] {';'}, StringSplitOptions.RemoveEmptyEntries);
             for(int stylePairIndex = 0; stylePairIndex < stylePairs.Length; stylePairIndex++) {
-                // Splits on every colon, so only the text between the first and second colon is
-                // kept. "a:b:c" sets a to b. Pairs without a colon are skipped.
-                string[] properties = stylePairs[stylePairIndex].Split(new char[] {':'});
+                // Splits on the first colon only, so the value keeps any further colons.
+                // "a:b:c" sets a to b:c. Pairs without a colon are skipped.
+                string[] properties = stylePairs[stylePairIndex].Split(new char[] {':'}, 2);
                 if(properties.Length < 2) { continue; }
                 string propertyName = properties[0].Trim();
                 string propertyValue = properties[1].Trim();
