@@ -345,10 +345,10 @@ namespace Due.Utils
 				{
 					return def;
 				}
-				// A dot is read as the decimal separator with en-US rules, so "1.5" is 1.5
-				// whatever the current culture. Without a dot the current culture decides, so
+				// A dot after the last comma is read as the decimal separator with en-US rules, so
+				// "1.5" is 1.5 whatever the current culture. Otherwise the current culture decides, so
 				// "1,5" is 1.5 in Italian but 15 in en-US.
-				if (text.ToString().Contains("."))
+				if (text.ToString().Contains(".") && text.ToString().LastIndexOf('.') > text.ToString().LastIndexOf(','))
 				{
 					return Convert.ToDouble(text, new System.Globalization.CultureInfo("en-US"));
 				}
@@ -389,7 +389,7 @@ namespace Due.Utils
 					return def;
 				}
 				
-				if (text.ToString().Contains("."))
+				if (text.ToString().Contains(".") && text.ToString().LastIndexOf('.') > text.ToString().LastIndexOf(','))
 				{
 					return Convert.ToDouble(text, new System.Globalization.CultureInfo("en-US"));
 				}
