@@ -524,7 +524,7 @@ namespace Due.Utils
 					// would throw.
 					foreach (Exception eloop in rtloadexc.LoaderExceptions)
 						s += Due_StringUtils.ReturnNewLine + "> LoaderExceptions: "
-							+ Due_StringUtils.ReturnNewLine + eloop.ToString()
+							+ Due_StringUtils.ReturnNewLine + (eloop != null ? eloop.ToString() : string.Empty)
 							+ Due_StringUtils.ReturnNewLine;
 
 					s += Due_StringUtils.ReturnNewLine + "--------------------------------------------";
