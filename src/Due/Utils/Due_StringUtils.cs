@@ -149,12 +149,11 @@ namespace Due.Utils
                 return null;
             }
             List<T> tmpList = new List<T>();
-            // Each argument is cast to an array, so passing a non-array sequence such as a List
-            // throws InvalidCastException rather than being skipped. Null or empty arrays are
+            // Any sequence type is accepted. Null or empty sequences are
             // skipped, and a null or empty args list returns null rather than an empty array.
-            foreach (T[] currList in args)
+            foreach (IEnumerable<T> currList in args)
             {
-                if (currList == null || currList.Length == 0) { continue; }
+                if (currList == null) { continue; }
                 foreach (T item in currList)
                 {
                     tmpList.Add(item);
