@@ -7,16 +7,24 @@ namespace Due.Utils
     public static class Due_ThreadExecutor
     {
         /// <summary>
-        /// The caller waits on are to learn completion. It is set only if originalDelegate returns
-        /// normally. An exception ends the thread without signalling, and the waiter can block
-        /// forever.
+        /// The caller waits on are to learn completion. It is set when originalDelegate finishes,
+        /// whether it returns normally or throws. An exception is not passed on to the caller.
         /// </summary>
         public static void RunCodeAsSTA(AutoResetEvent are, ThreadStart originalDelegate)
         {
             Thread thread = new Thread(delegate()
             {
-                originalDelegate();
-                are.Set();
+                try
+                {
+                    originalDelegate();
+                }
+                catch (System.Exception)
+                {
+                }
+                finally
+                {
+                    are.Set();
+                }
             });
             // The apartment state must be set before Start, or SetApartmentState throws. STA is
             // what Windows Forms and COM dialogs require.
