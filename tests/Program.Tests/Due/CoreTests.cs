@@ -95,6 +95,29 @@ namespace Program.Tests.Due
             finally { Due_SettingsHandler.CurrentSettings.Reset(); } // the import saved the user settings
         }
 
+        public class SpanSettings : System.Configuration.ApplicationSettingsBase
+        {
+            [System.Configuration.UserScopedSetting, System.Configuration.DefaultSettingValue("00:00:05")]
+            public TimeSpan Span { get { return (TimeSpan)this["Span"]; } set { this["Span"] = value; } }
+        }
+
+        [Fact]
+        public void SettingThatIsNotConvertibleIsImportedFromAConfigFile()
+        {
+            var settings = new SpanSettings();
+            Due_SettingsHandler.Initialize(settings);
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "<configuration><userSettings><S>" +
+                "<setting name=\"Span\" serializeAs=\"String\"><value>00:03:00</value></setting>" +
+                "</S></userSettings></configuration>");
+            try
+            {
+                Due_SettingsHandler.LoadSettingsFromFile(file, false);
+                Assert.Equal(TimeSpan.FromMinutes(3), settings.Span);
+            }
+            finally { settings.Reset(); Due_SettingsHandler.Initialize(new DueTestSettings()); }
+        }
+
         [Fact] // job 3
         public void RegistryOptionsAreWrittenAndRead()
         {

@@ -348,7 +348,7 @@ namespace Due.Windows.Forms {
           // Se il nodo non esiste devo crearlo
           XmlElement valueElement = document.CreateElement("value");
 
-          // A new scalar setting is written as a CDATA String value. The DynamicSettings bag is
+          // A new scalar setting is written as a CDATA String value, an Xml-serialized one as its XML. The DynamicSettings bag is
           // written as Xml, wrapped in an element named after the bag type, which is the shape
           // ImportSettingProperty expects.
           var serializeAsValue = "String";
@@ -365,6 +365,12 @@ namespace Due.Windows.Forms {
 
             propertyBagRootNode.AppendChild(document.ImportNode(propertyBagXml, true));
 
+            serializeAsValue = "Xml";
+          }
+          else if (theSetting.SerializeAs == SettingsSerializeAs.Xml && currentValue != null) {
+            var serializedDocument = new XmlDocument();
+            serializedDocument.LoadXml((string) CurrentSettings.PropertyValues[theSetting.Name].SerializedValue);
+            valueElement.AppendChild(document.ImportNode(serializedDocument.DocumentElement, true));
             serializeAsValue = "Xml";
           }
           else {
@@ -401,6 +407,12 @@ namespace Due.Windows.Forms {
             nodeToEdit.AppendChild(propertyBagRootNode);
 
             propertyBagRootNode.AppendChild(document.ImportNode(propertyBagXml, true));
+          }
+          else if (theSetting.SerializeAs == SettingsSerializeAs.Xml && currentValue != null) {
+            var serializedDocument = new XmlDocument();
+            serializedDocument.LoadXml((string) CurrentSettings.PropertyValues[theSetting.Name].SerializedValue);
+            nodeToEdit.RemoveAll();
+            nodeToEdit.AppendChild(document.ImportNode(serializedDocument.DocumentElement, true));
           }
           else {
             nodeToEdit.InnerText = Due_StringUtils.ToString(currentValue, string.Empty);
@@ -515,10 +527,15 @@ namespace Due.Windows.Forms {
             CurrentSettings[property.Name] = propertyBag;
           }
         }
-        else {
+        else if (typeof (IConvertible).IsAssignableFrom(property.PropertyType)) {
           // Convert.ChangeType uses the current culture, so numbers and dates written under
           // another culture can fail to parse.
           CurrentSettings[property.Name] = Convert.ChangeType(nodeToImport.InnerText, property.PropertyType);
+        }
+        else {
+          var importedValue = new SettingsPropertyValue(property);
+          importedValue.SerializedValue = property.SerializeAs == SettingsSerializeAs.Xml ? nodeToImport.InnerXml : nodeToImport.InnerText;
+          CurrentSettings[property.Name] = importedValue.PropertyValue;
         }
       }
     }
