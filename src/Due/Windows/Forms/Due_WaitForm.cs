@@ -14,6 +14,9 @@ namespace Due.Windows.Forms
     //Qui conservo il thread che mostra lo splash screen
     private static Due_WaitForm _splashForm = null;
 
+    //Segnalato quando la finestra dello splash ha il suo handle
+    private static readonly ManualResetEvent _formReady = new ManualResetEvent(false);
+
     //Log
     private static readonly ILog _log = LogManager.GetLogger(typeof(Due_WaitForm));
 
@@ -43,7 +46,9 @@ namespace Due.Windows.Forms
       var splashThread = new Thread(ShowForm);
       splashThread.IsBackground = true;
       splashThread.SetApartmentState(ApartmentState.STA);
+      _formReady.Reset();
       splashThread.Start();
+      _formReady.WaitOne();
     }
 
     /// <summary>
@@ -51,9 +56,10 @@ namespace Due.Windows.Forms
     /// </summary>
     private static void ShowForm() {
       _log.Info("ShowForm");
-      // _splashForm is set on the new thread, so calling CloseForm right after ShowSplashScreen
-      // can still find it null, and the window then stays open.
+      // _splashForm is set on the new thread; ShowSplashScreen waits until its window handle exists,
+      // so CloseForm called afterwards finds it ready.
       _splashForm = new Due_WaitForm();
+      _splashForm.HandleCreated += (sender, e) => _formReady.Set();
       Application.Run(_splashForm);
     }
 
