@@ -331,7 +331,7 @@ ELSE BEGIN
 		DECLARE @lastBackupPath VARCHAR(MAX)
 		SET @lastBackupPath = NULL
 
-		SELECT @lastBackupPath = physical_device_name
+		SELECT TOP 1 @lastBackupPath = physical_device_name
 		FROM msdb.dbo.backupset AS a
 		INNER JOIN msdb.dbo.backupmediafamily AS b
 				ON a.media_set_id = b.media_set_id
