@@ -99,7 +99,7 @@ namespace FenreTix.Classes.DB
 
             ConnectionString = SerializationProcessor.FromParentXmlNode_String(nodo, "connectionString", string.Empty);
 
-            _log.Info("ConnectionString = " + ConnectionString);
+            _log.Info("ConnectionString present = " + ConnectionString.HasReadableContent());
 
             if (!ConnectionString.HasReadableContent())
                 throw new MITEBEX_InvalidOperationException(239967979797, "Cannot load a '" + Name + "' service without a valid connection string");
