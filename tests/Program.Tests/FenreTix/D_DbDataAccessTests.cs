@@ -88,6 +88,13 @@ namespace Program.Tests.FenreTix
             dal.DeleteData(k, SA);
             Assert.False(File.Exists(dal.GetFileFullPathForItemKey(k)));
             Assert.False(dal.CheckDataExistence(k, SA));
+
+            // a key kept only in the files is deleted there even when loading from the files is off
+            b.IsDataSavingToDbEnabled = false;
+            dal.SaveData(Xml("<a>fs</a>"), k, MITEBEX_DataSourceSaveMode.AllowOverwrite, SA);
+            b.Reset(); b.IsDataLoadingFromFsEnabled = false;
+            dal.DeleteData(k, SA);
+            Assert.False(File.Exists(dal.GetFileFullPathForItemKey(k)));
         }
     }
 }

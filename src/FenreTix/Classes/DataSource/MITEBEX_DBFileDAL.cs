@@ -401,9 +401,9 @@ namespace FenreTix.Classes.DataSource
                         _dbDAL.DeleteData(key, identity);
                     }
 
-                    // This is the public existence check, not the database-only one used for the
-                    // other store.
-                    if (_behaviour.IsDataDeletingToFsEnabled && CheckDataExistence(key, identity))
+                    // This is the file store's own existence check, not the public one that
+                    // consults both stores.
+                    if (_behaviour.IsDataDeletingToFsEnabled && base.ExecuteCheckDataExistence(key, identity))
                     {
                         base.ExecuteDeleteData(key, identity);
                     }
@@ -411,7 +411,7 @@ namespace FenreTix.Classes.DataSource
                     break;
                 case MITEBEX_DbFsPrecedence.FsHasPrecedenceOverDb:
 
-                    if (_behaviour.IsDataDeletingToFsEnabled && CheckDataExistence(key, identity))
+                    if (_behaviour.IsDataDeletingToFsEnabled && base.ExecuteCheckDataExistence(key, identity))
                     {
                         base.ExecuteDeleteData(key, identity);
                     }
