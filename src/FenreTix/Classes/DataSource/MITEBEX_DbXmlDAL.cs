@@ -434,6 +434,7 @@ namespace FenreTix.Classes.DataSource
 			try
 			{
 				IDbCommand command = MITEBEX_UtilsDB.CreateCommand(connection, GetAllResourcesCodesCommand);
+				MITEBEX_UtilsDB.AddParameter(command, "@PK", DbType.String, ParameterDirection.Input, itemCode.Value);
 				connection.Open();
 				IDataReader reader = command.ExecuteReader();
 				while (reader.Read())
@@ -606,6 +607,7 @@ namespace FenreTix.Classes.DataSource
 		public override object ExecuteScript(string script, string scriptType, string scriptMode, IDictionary<string, object> parameters, MITEBEX_IIdentityProfile identity)
 		{
 			IDbConnection connection = GetNewConnection();
+			bool readerOwnsConnection = false;
 			try
 			{
 				IDbCommand command = MITEBEX_UtilsDB.CreateCommand(connection, script);
@@ -626,7 +628,9 @@ namespace FenreTix.Classes.DataSource
 						case "ExecuteNonQuery":
 							return command.ExecuteNonQuery();
 						case "ExecuteReader":
-							return command.ExecuteReader();
+							IDataReader scriptReader = command.ExecuteReader(CommandBehavior.CloseConnection);
+							readerOwnsConnection = true;
+							return scriptReader;
 						case "ExecuteScalar":
 							return command.ExecuteScalar();
 						default:
@@ -640,7 +644,7 @@ namespace FenreTix.Classes.DataSource
 			}
 			finally
 			{
-				if (connection.State != ConnectionState.Closed)
+				if (!readerOwnsConnection && connection.State != ConnectionState.Closed)
 					connection.Close();
 			}
 		}
