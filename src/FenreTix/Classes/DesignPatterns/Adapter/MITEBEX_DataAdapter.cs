@@ -101,7 +101,10 @@ namespace FenreTix.Classes.DesignPatterns.Adapter
                     dataTable.Columns.Add(GetFullColumnName(keysTable, column), column.DataType);
 
                 foreach (DataColumn column in valuesTable.Columns)
-                    dataTable.Columns.Add(GetFullColumnName(valuesTable, column), column.DataType);
+                {
+                    var name = GetFullColumnName(valuesTable, column);
+                    dataTable.Columns.Add(dataTable.Columns.Contains(name) ? "value_" + name : name, column.DataType);
+                }
             }
 
             // Keys and Values come from the same Dictionary, so both tables have the same row
