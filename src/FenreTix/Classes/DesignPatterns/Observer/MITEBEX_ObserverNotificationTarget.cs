@@ -134,7 +134,7 @@ namespace FenreTix.Classes.DesignPatterns.Observer
 
             // Equality depends on the code alone and never on the target value, so two targets
             // with equal keys but different values compare equal.
-            return (l1.Code == l2.Code);
+            return object.Equals(l1.Code, l2.Code);
         }
 
         #endregion
@@ -147,7 +147,7 @@ namespace FenreTix.Classes.DesignPatterns.Observer
             MITEBEX_ObserverNotificationTarget temp = obj as MITEBEX_ObserverNotificationTarget;
 
             if (temp != null)
-                return (Code == temp.Code);
+                return object.Equals(Code, temp.Code);
             else
                 return false;
         }
