@@ -211,6 +211,8 @@ namespace Program.Tests.FenreTix
             var p = new MITEBEX_Provider(factory);
             var h = p.GetItem(new MITEBEX_StringCode("n1"), SA);
             Assert.Equal("hello", ((Note)h.DynamicReference).Text);
+            h.Flush();
+            Assert.Equal("hello", ((Note)h.DynamicReference).Text);
             Assert.True(p.IsItemInCache(new MITEBEX_StringCode("n1")));
             Assert.Equal(1, p.ClearCache());
             Assert.False(p.IsItemInCache(new MITEBEX_StringCode("n1")));

@@ -81,9 +81,9 @@ namespace FenreTix.Classes.DesignPatterns.Provider {
 				// Every read of DynamicReference counts as a request, which updates the time the
 				// evaluator may base its decision on.
 				this.LastRequestDateTime = DateTime.Now;
-				// Renewal happens only when the evaluator allows a flush and no instance is held;
+				// Renewal happens whenever no instance is held;
 				// a deleted handler is never renewed.
-				if (Evaluator.CanBeFlushed(this)) {
+				if (CanBeRenewed) {
 					if (CanBeRenewed) {
 						AllocationDateTime = DateTime.Now;
 						// The new instance is fetched by Code, so after a flush the code kept in
