@@ -49,7 +49,7 @@ namespace FenreTix.Classes.DesignPatterns.Provider
         /// <summary>
         /// Cache containers.
         /// </summary>
-        private SortedList<MITEBEX_ICode, MITEBEX_IItemHandler> _cache =
+        private readonly SortedList<MITEBEX_ICode, MITEBEX_IItemHandler> _cache =
             new SortedList<MITEBEX_ICode, MITEBEX_IItemHandler>();
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace FenreTix.Classes.DesignPatterns.Provider
             w.WorkerReportsProgress = true;
             w.WorkerSupportsCancellation = true;
             w.DoWork += new DoWorkEventHandler(GetItemAsync_DoWork);
-            w.RunWorkerCompleted += new RunWorkerCompletedEventHandler(GetItemAsync_RunWorkerCompleted);
+            w.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs ev) { GetItemAsync_RunWorkerCompleted(wrapper, ev); };
             w.RunWorkerAsync(wrapper);
 
             // When the item is not cached, the caller always gets null here; the loaded item
@@ -202,10 +202,10 @@ namespace FenreTix.Classes.DesignPatterns.Provider
         /// <param name="e">Completation data</param>
         private void GetItemAsync_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // The worker put the wrapper into Result, so the same wrapper carries the code,
+            // The wrapper is passed as sender, so the same wrapper carries the code,
             // delegate and identity back to the completion handler. RetrievedItem stays null if
             // GetItem threw on the worker thread.
-            MITEBEX_ProviderGetItemAsyncFeedbackWrapper wrapper = ((MITEBEX_ProviderGetItemAsyncFeedbackWrapper)e.Result);
+            MITEBEX_ProviderGetItemAsyncFeedbackWrapper wrapper = ((MITEBEX_ProviderGetItemAsyncFeedbackWrapper)sender);
             // The delegate gets the loaded item together with any exception from the worker, so a
             // caller can tell a failed load apart from a missing item.
             if (wrapper.FeedbackDelegate != null)
@@ -378,8 +378,9 @@ namespace FenreTix.Classes.DesignPatterns.Provider
 
             // A cache hit returns the stored handler as it is. The requested cache behaviour and
             // evaluator are then ignored, because they apply only to newly loaded items.
-            if (IsItemInCache(key))
-                return _cache[key];
+            lock (_cache)
+                if (IsItemInCache(key))
+                    return _cache[key];
 
             // Throws when no factory accepts the key. The identity passed here is used only for
             // this load and is not stored with the handler.
@@ -425,7 +426,7 @@ namespace FenreTix.Classes.DesignPatterns.Provider
             if (match == null)
                 throw new MITEBEX_ArgumentNullException(1206, "match", "Cannot execute a search inside '" + this + "' with a null predicate");
 
-            foreach (KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler> entry in _cache)
+            foreach (KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler> entry in GetCacheSnapshot())
             {
                 MITEBEX_IItemHandler current = entry.Value;
                 // SafeCheck filters out unusable handlers before the predicate sees them, so the
@@ -480,7 +481,7 @@ namespace FenreTix.Classes.DesignPatterns.Provider
         {
             List<MITEBEX_IItemHandler> found = new List<MITEBEX_IItemHandler>();
 
-            foreach (KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler> entry in _cache)
+            foreach (KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler> entry in GetCacheSnapshot())
             {
                 MITEBEX_IItemHandler current = entry.Value;
                 if (MITEBEX_ItemHandler.SafeCheck(current) && match(current))
@@ -542,7 +543,7 @@ namespace FenreTix.Classes.DesignPatterns.Provider
         {
             List<MITEBEX_IItemHandler> found = new List<MITEBEX_IItemHandler>();
 
-            foreach (KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler> entry in _cache)
+            foreach (KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler> entry in GetCacheSnapshot())
             {
                 if (MITEBEX_ItemHandler.SafeCheck(entry.Value))
                     found.Add(entry.Value);
@@ -695,9 +696,12 @@ namespace FenreTix.Classes.DesignPatterns.Provider
         {
             // The count is read before Clear, so it reports how many handlers were dropped.
             // Dropping them does not save them.
-            int count = _cache.Count;
-            _cache.Clear();
-            return count;
+            lock (_cache)
+            {
+                int count = _cache.Count;
+                _cache.Clear();
+                return count;
+            }
         }
 
         /// <summary>
@@ -713,7 +717,8 @@ namespace FenreTix.Classes.DesignPatterns.Provider
             {
                 // ContainsKey on a SortedList uses the comparer of MITEBEX_ICode. A comparer that
                 // throws lands in the catch below.
-                return _cache.ContainsKey(key);
+                lock (_cache)
+                    return _cache.ContainsKey(key);
 
             }
             catch (Exception ex)
@@ -722,10 +727,11 @@ namespace FenreTix.Classes.DesignPatterns.Provider
                 try
                 {
                     _log.Info("Dumping and reallocating cache after inexpected error in  MITEBEX_Provider.IsItemInCache -> _cache.ContainsKey(key);");
-                    // The cache is replaced with an empty list rather than repaired. Every cached
+                    // The cache is emptied rather than repaired. Every cached
                     // handler is dropped and loaded again on demand, and the method reports the
                     // key as not cached.
-                    _cache = new SortedList<MITEBEX_ICode, MITEBEX_IItemHandler>();
+                    lock (_cache)
+                        _cache.Clear();
                     _log.Info("Dumped and reallocated cache after inexpected error in  MITEBEX_Provider.IsItemInCache -> _cache.ContainsKey(key);");
 
                 }
@@ -755,10 +761,23 @@ namespace FenreTix.Classes.DesignPatterns.Provider
 
             // The check picks between Add, which throws on a duplicate key, and the indexer, which
             // overwrites, so re-caching a code replaces the older handler.
-            if (!_cache.ContainsKey(itemHandler.Code))
-                _cache.Add(itemHandler.Code, itemHandler);
-            else
-                _cache[itemHandler.Code] = itemHandler;
+            lock (_cache)
+            {
+                if (!_cache.ContainsKey(itemHandler.Code))
+                    _cache.Add(itemHandler.Code, itemHandler);
+                else
+                    _cache[itemHandler.Code] = itemHandler;
+            }
+        }
+
+        /// <summary>
+        /// Copies the cache entries under its lock, so callers can enumerate them while the
+        /// cache changes.
+        /// </summary>
+        private List<KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler>> GetCacheSnapshot()
+        {
+            lock (_cache)
+                return new List<KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler>>(_cache);
         }
 
         /// <summary>
@@ -876,9 +895,9 @@ namespace FenreTix.Classes.DesignPatterns.Provider
         public int SaveAllCachedItems(MITEBEX_IIdentityProfile identity)
         {
             int count = 0;
-            // Saving happens while the cache is enumerated. If SaveData causes an item to be added
-            // or removed, the enumeration throws.
-            foreach (KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler> kvp in _cache)
+            // Saving runs over a copy of the cache taken under its lock, so items added or removed
+            // meanwhile are not visited.
+            foreach (KeyValuePair<MITEBEX_ICode, MITEBEX_IItemHandler> kvp in GetCacheSnapshot())
             {
                 MITEBEX_IItemHandler it = kvp.Value;
                 if (it.DynamicReference != null)
@@ -968,7 +987,11 @@ namespace FenreTix.Classes.DesignPatterns.Provider
             {
                 Type itemType = null;
                 foreach (MITEBEX_IAbstractFactory fact in Factories)
+                {
                     itemType = fact.GetRequestedObjectTypeFromKey(code);
+                    if (itemType != null)
+                        break;
+                }
 
                 if (itemType == null)
                     return null;
