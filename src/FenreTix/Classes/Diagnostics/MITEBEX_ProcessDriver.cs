@@ -1361,13 +1361,13 @@ namespace FenreTix.Classes.Diagnostics
             try
             {
                 // Process.Start can return null when the shell hands the file to an already
-                // running program. Dereferencing that null on the next line then ends in the catch
-                // block below.
+                // running program. In that case no handler is attached and null is returned.
                 _currentProcess = Process.Start(_pSInfo);
                 // The handler is attached after the process has been launched. The Exited event is
                 // raised only once EnableRaisingEvents has been set to true through the property
                 // on this driver.
-                _currentProcess.Exited += new EventHandler(_currentProcess_Exited);
+                if (_currentProcess != null)
+                    _currentProcess.Exited += new EventHandler(_currentProcess_Exited);
                 return _currentProcess;
             }
             catch (Exception ex)
