@@ -109,7 +109,10 @@ namespace FenreTix.Classes.Diagnostics
                 MITEBEX_ProcessDriver pd = new MITEBEX_ProcessDriver();
                 pd = ((MITEBEX_IXmlDeserializer)SerializationProcessor).FromXmlNode<MITEBEX_ProcessDriver>(child, pd);
                 // Drivers read here go straight into the list without passing through Add, so
-                // their Exited event is not forwarded to ProcessDriverExited.
+                // their Exited event is subscribed here to be forwarded to ProcessDriverExited.
+                if (pd != null) {
+                    pd.Exited += new EventHandler(item_Exited);
+                }
                 _processDrivers.Add(pd);
             }
         }
