@@ -46,7 +46,7 @@ namespace FenreTix.Classes.Drawing
 
             // Generate an empty bitmap thumb
             var thumb = new Bitmap(newSize.Width, newSize.Height);
-            // This Graphics object is never disposed.
+            // This Graphics object is disposed once drawing is done.
             var thumbGrp = Graphics.FromImage(thumb);
 
             // Prepare the background brush
@@ -62,6 +62,7 @@ namespace FenreTix.Classes.Drawing
             // Draw image
             thumbGrp.DrawImage(sourceImg, System.Math.Abs(newSize.Width - sizeAdapted.Width) / 2, System.Math.Abs(newSize.Height - sizeAdapted.Height) / 2,
                 sizeAdapted.Width, sizeAdapted.Height);
+            thumbGrp.Dispose();
 
             // The fitted image is centred, and the remaining border is filled with backColor.
             return thumb;
