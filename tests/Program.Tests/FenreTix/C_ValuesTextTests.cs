@@ -60,6 +60,9 @@ namespace Program.Tests.FenreTix
             Assert.Equal(7.5.ToString("0.00") + " EUR", p.ToString());
             Assert.Equal(3.0, (new MITEBEX_Price(1, "EUR") + new MITEBEX_Price(2, "EUR")).Value);
             Assert.Throws<MITEBEX_InvalidOperationException>(() => new MITEBEX_Price(1, "EUR") + new MITEBEX_Price(1, "USD"));
+            var free = (MITEBEX_Price)null + new MITEBEX_Price(1, "EUR");
+            free.Value = 5;
+            Assert.Equal(0, ((MITEBEX_Price)null + new MITEBEX_Price(1, "EUR")).Value);
 
             var m = new MITEBEX_CurrencyManager(new global::FenreTix.Classes.Services.MITEBEX_RootService());
             m.Currencies.Add(new MITEBEX_CurrencyDescriptor { ISOSymbol = "EUR", Symbol = "E", Exchange = 2.0 });

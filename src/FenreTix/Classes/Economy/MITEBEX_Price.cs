@@ -20,7 +20,7 @@ namespace FenreTix.Classes.Economy
         /// <summary>
         /// A free price
         /// </summary>
-        public static MITEBEX_Price Free = new MITEBEX_Price();
+        public static MITEBEX_Price Free { get { return new MITEBEX_Price(); } }
 
         #endregion
 
@@ -143,7 +143,7 @@ namespace FenreTix.Classes.Economy
                 throw new MITEBEX_InvalidOperationException(3245093344,
                     "Cannot sum prices with different currencies: '" + l1 + "' + '" + l2 + "'");
 
-            // Either side being null yields the shared Free instance rather than a null. An empty
+            // Either side being null yields a new Free price rather than a null. An empty
             // symbol on either side skips the currency check, and the result takes the left
             // operand's symbol.
             return new MITEBEX_Price(l1.Value + l2.Value, l1.CurrencySymbol);
