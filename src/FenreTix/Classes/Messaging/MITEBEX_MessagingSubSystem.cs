@@ -56,16 +56,16 @@ namespace FenreTix.Classes.Messaging
         public event EventHandler<MITEBEX_EventArgs<Exception>> SpoolerStartError;
 
         /// <summary>
-        /// Static, so every instance shares one timer: while any instance's spooler runs,
-        /// StartSpooler on another instance returns early and that instance's queue waits until its
-        /// own call finds the timer null.
+        /// One timer per instance, so each instance's queue is drained by its own spooler.
         /// </summary>
-        private static System.Threading.Timer _spooler;
+        private System.Threading.Timer _spooler;
 
         /// <summary>
-        /// Read and written from the caller's thread and from timer callbacks with no lock.
+        /// Read and written from the caller's thread and from timer callbacks under _spoolerLock.
         /// </summary>
         private readonly Queue<MITEBEX_Event> _queue = new Queue<MITEBEX_Event>();
+
+        private readonly object _spoolerLock = new object();
 
         protected MITEBEX_IDAL _repositoryDataSource;
 
@@ -214,7 +214,7 @@ namespace FenreTix.Classes.Messaging
             // handler still leaves the count raised.
             _totalMessagesQueued++;
             OnMessageEnqueuing(evt);
-            _queue.Enqueue(evt);
+            lock (_spoolerLock) _queue.Enqueue(evt);
             OnMessageEnqueued(evt);
             // Starting after the enqueue ensures the first tick finds at least one item.
             StartSpooler();
@@ -222,47 +222,55 @@ namespace FenreTix.Classes.Messaging
 
         public void ClearQueue()
         {
-            _queue.Clear();
-            // Stopping after clearing keeps the next tick from running on an empty queue; if the
-            // timer is shared, another instance's spooler stops too.
-            StopSpooler();
+            lock (_spoolerLock)
+            {
+                _queue.Clear();
+                // Stopping after clearing keeps the next tick from running on an empty queue.
+                StopSpooler();
+            }
         }
 
         public void StartSpooler()
         {
-            if (_spooler != null) return;
-            try
+            lock (_spoolerLock)
             {
-                // Due time and period are equal, so the first send happens one full interval after
-                // start and then one per interval.
-                _spooler = new System.Threading.Timer(SpoolerLoop, null, _spoolerWaitTimeMilliSeconds, _spoolerWaitTimeMilliSeconds);
-                _spoolerLastStartTime = DateTime.Now;
-                OnSpoolerStarted();
-            }
-            catch (Exception e)
-            {
-                // On failure the timer reference is reset so a later StartSpooler can retry.
-                StopSpooler();
-                OnSpoolerStartError(e);
+                if (_spooler != null) return;
+                try
+                {
+                    // Due time and period are equal, so the first send happens one full interval after
+                    // start and then one per interval.
+                    _spooler = new System.Threading.Timer(SpoolerLoop, null, _spoolerWaitTimeMilliSeconds, _spoolerWaitTimeMilliSeconds);
+                    _spoolerLastStartTime = DateTime.Now;
+                    OnSpoolerStarted();
+                }
+                catch (Exception e)
+                {
+                    // On failure the timer reference is reset so a later StartSpooler can retry.
+                    StopSpooler();
+                    OnSpoolerStartError(e);
+                }
             }
         }
 
         public void StopSpooler()
         {
-            if (_spooler == null) return;
-            try
+            lock (_spoolerLock)
             {
-                // Disables further ticks; a tick already running can still finish.
-                _spooler.Change(-1, -1);
-                _spooler = null;
-                _spoolerLastStopTime = DateTime.Now;
-                OnSpoolerStopped();
-            }
-            catch (Exception e)
-            {
-                // The reference is dropped even if Change fails, so SpoolerEnabled reports false.
-                _spooler = null;
-                _log.Error("Unable to stop the spooler", e);
+                if (_spooler == null) return;
+                try
+                {
+                    // Disables further ticks; a tick already running can still finish.
+                    _spooler.Change(-1, -1);
+                    _spooler = null;
+                    _spoolerLastStopTime = DateTime.Now;
+                    OnSpoolerStopped();
+                }
+                catch (Exception e)
+                {
+                    // The reference is dropped even if Change fails, so SpoolerEnabled reports false.
+                    _spooler = null;
+                    _log.Error("Unable to stop the spooler", e);
+                }
             }
         }
 
@@ -270,10 +278,13 @@ namespace FenreTix.Classes.Messaging
         {
             // An empty queue ends the spooler, so it only runs while there is work; EnqueueMessage
             // restarts it.
-            if (_queue.Count == 0)
+            lock (_spoolerLock)
             {
-                StopSpooler();
-                return;
+                if (_queue.Count == 0)
+                {
+                    StopSpooler();
+                    return;
+                }
             }
 
             // When CanSend is false the message stays queued and is retried on the next tick; the
@@ -285,7 +296,11 @@ namespace FenreTix.Classes.Messaging
                 {
                     // Dequeued before sending, so a failed message is dropped rather than retried;
                     // evt may still be null inside the catch if Dequeue threw.
-                    evt = _queue.Dequeue();
+                    lock (_spoolerLock)
+                    {
+                        if (_queue.Count == 0) return;
+                        evt = _queue.Dequeue();
+                    }
                     _log.Info("Sending email with CodeString = " + evt.Code);
                     OnMessageSending(evt);
                     SendMessageItemAsync(evt);
