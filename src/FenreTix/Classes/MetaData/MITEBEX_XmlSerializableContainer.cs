@@ -84,7 +84,14 @@ namespace FenreTix.Classes.MetaData
             }
 
             // Get updated xml string from object serialization
-            return ((FenreTix.Classes.Xml.MITEBEX_IXmlSerializable)_objectInstance).ToXmlNode()
+            FenreTix.Classes.Xml.MITEBEX_IXmlSerializable xmlSerializable = _objectInstance as FenreTix.Classes.Xml.MITEBEX_IXmlSerializable;
+            if (xmlSerializable == null)
+            {
+                XmlNode n = new XmlDocument().CreateNode(XmlNodeType.Element, this.XmlNodeTagName, string.Empty);
+                SerializationProcessor.SerializeIntoXmlNode(n, _objectInstance, instXmlTagName, FenreTix.Classes.Xml.MITEBEX_TypeSerializationMode.DontSerialize);
+                return SerializationProcessor.FromParentXmlNode<string>(n, string.Empty, instXmlTagName, string.Empty);
+            }
+            return xmlSerializable.ToXmlNode()
               .OuterXml;
         }
 
