@@ -33,6 +33,7 @@ namespace FenreTix.Classes.Reflection
 			// Null when the search fails; only the simple Name is compared, so the first match
 			// wins when two namespaces or assemblies hold a type with the same name.
 			Type [] lista = GetTypesFromAssemblyAndItsReferenced(a, ns);
+			if (lista == null) { return null; }
 			int i = 0;
 			for (; i < lista.Length; i++)
 			{
