@@ -164,15 +164,15 @@ namespace FenreTix.Classes.Reflection
 		public static string GetAssemblyFolderName (Assembly a)
 		{
 			if (a == null) { return string.Empty; }
-			// CodeBase is a URI here, not turned into a local path, before being handed to the
+			// CodeBase is a URI here; LocalPath turns it into a local path before it is handed to the
 			// Path methods.
-			return Path.GetFullPath(Path.GetDirectoryName(a.GetName().CodeBase));
+			return Path.GetFullPath(Path.GetDirectoryName(new Uri(a.GetName().CodeBase).LocalPath));
 		}
 
 		public static string GetAssemblyFolderName (AssemblyName n)
 		{
 			if (n == null) { return string.Empty; }
-			return Path.GetFullPath(Path.GetDirectoryName(n.CodeBase));
+			return Path.GetFullPath(Path.GetDirectoryName(new Uri(n.CodeBase).LocalPath));
 		}
 		
 		#endregion
