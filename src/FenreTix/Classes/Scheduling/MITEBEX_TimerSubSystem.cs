@@ -68,7 +68,10 @@ namespace FenreTix.Classes.Scheduling
 
 			//--- Attach callback
 			if (_log.IsDebugEnabled) { _log.Debug("Adding callback '" + key + "' to " + callback); }
-			this._callbacks.Add(new MITEBEX_CallbackItem(callback, key));
+			lock (this)
+			{
+				this._callbacks.Add(new MITEBEX_CallbackItem(callback, key));
+			}
 		}
 
 		/// <summary>
