@@ -52,7 +52,7 @@ namespace FenreTix.Classes.Security
 			String iv = encryptionKey[MITEBEX_RijndaelKeys.ParameterKey_IV];
 			if (String.IsNullOrEmpty(iv))
 			{
-				throw new MITEBEX_Exception(727, "Cannot initialize the Rijndael encryption handler without a valid base 64 IV String. The given crypto-key xml is: " + encryptionKey.ToXmlDom().OuterXml);
+				throw new MITEBEX_Exception(727, "Cannot initialize the Rijndael encryption handler without a valid base 64 IV String.");
 			}
 			// The IV is taken from the key itself, so every handler built from the same key uses
 			// the same IV.
