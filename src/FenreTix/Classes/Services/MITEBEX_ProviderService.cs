@@ -421,9 +421,9 @@ namespace FenreTix.Classes.Services
                                             "Cannot return the key of a null instance");
       }
 
-      // A tracking handler is handed to the ItemHandler overload through a cast, which throws
-      // InvalidCastException if the object is not an MITEBEX_ItemHandler.
-      if (o is MITEBEX_TrackingHandler)
+      // An item handler is handed to the ItemHandler overload, which reads the key from the
+      // object the handler refers to.
+      if (o is MITEBEX_ItemHandler)
       {
         return GetItemKey((MITEBEX_ItemHandler)o);
       }
