@@ -60,6 +60,7 @@ namespace FenreTix.Classes.Services
                 throw new MITEBEX_ArgumentNullException(659, "nodo", "Unable to deserialize because the given xml node is null");
             try
             {
+                base.FromXmlNode(nodo);
                 // The current method name is passed in as the existing value, so a node without a
                 // methodName element leaves it unchanged.
                 _methodName = ((MITEBEX_IXmlDeserializer)SerializationProcessor).FromParentXmlNode<string>(nodo, _methodName, _methodNameTagName);
