@@ -93,7 +93,7 @@ namespace FenreTix.Classes.Text
         private bool IsMatch(T s)
         {
             // An empty word list matches nothing, whatever the operator, including NOT.
-            if (_words.Length == 0)
+            if (_words == null || _words.Length == 0)
             {
                 return false;
             }
