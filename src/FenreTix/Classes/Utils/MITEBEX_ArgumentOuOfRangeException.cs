@@ -17,7 +17,7 @@ namespace FenreTix.Classes.Utils
         }
 
 
-        public MITEBEX_ArgumentOuOfRangeException(long code, string message) : base(message)
+        public MITEBEX_ArgumentOuOfRangeException(long code, string message) : base(null, message)
         {
             _code = code;
         }
