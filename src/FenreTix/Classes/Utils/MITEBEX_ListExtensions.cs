@@ -26,9 +26,9 @@ namespace FenreTix.Classes.Utils
             // The target index is clamped to the list bounds, so moving the first item up or the
             // last item down leaves it in place.
             int newIndex = MITEBEX_Utils.SafeCastToInt32(index + step, 0, list.Count - 1);
-            // Remove drops the first equal item, so with duplicates an earlier copy may move
-            // instead of the one at index.
-            list.Remove(selectedItem);
+            // RemoveAt drops the item by position, so with duplicates the one at index moves
+            // and no earlier copy.
+            list.RemoveAt(index);
             list.Insert(newIndex, selectedItem);
             return newIndex;
         }
