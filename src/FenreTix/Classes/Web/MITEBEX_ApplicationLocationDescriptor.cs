@@ -149,12 +149,14 @@ namespace FenreTix.Classes.Web
         }
 
         /// <summary>
-        /// Only the two location fields are read here; any failure is wrapped with code 1258.
+        /// Reads the base part first, then both strings; any failure is wrapped with code 1258.
         /// </summary>
         public override void FromXmlNode(XmlNode nodo)
         {
             try
             {
+                base.FromXmlNode(nodo);
+
                 //applicationUri
                 _applicationUri = ((MITEBEX_IXmlDeserializer)SerializationProcessor).FromParentXmlNode<string>(nodo, _applicationUri, _applicationUriTagName);
 
