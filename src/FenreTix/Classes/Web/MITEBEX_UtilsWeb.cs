@@ -120,7 +120,7 @@ namespace FenreTix.Classes.Web
             // Example: base "C:\site", file "C:\site\img\a.png" and baseUrl "/app/" give
             // "/app/img/a.png". baseUrl must end with a slash, since nothing is inserted between
             // it and the sub-directory.
-            string subDir = fileInfo.DirectoryName.Replace(baseDirectory.FullName + "\\", string.Empty).Replace("\\", "/") + "/";
+            string subDir = (fileInfo.DirectoryName + "\\").Replace(baseDirectory.FullName + "\\", string.Empty).Replace("\\", "/");
             return (baseUrl + subDir + fileInfo.Name);
         }
 
@@ -160,7 +160,7 @@ namespace FenreTix.Classes.Web
             // A link runs up to the next space and ends at its last letter or digit, so trailing
             // punctuation such as a full stop stays outside the anchor.
             body = Regex.Replace(body, @"(http://[^ ]*[a-zA-Z0-9])", @"<a href=""$1"" target=""_blank"">$1</a>");
-            body = Regex.Replace(body, @"(www.[^ ]*[a-zA-Z0-9])", @"<a href=""http://$1"" target=""_blank"">$1</a>");
+            body = Regex.Replace(body, @"(?<!http://)(www.[^ ]*[a-zA-Z0-9])", @"<a href=""http://$1"" target=""_blank"">$1</a>");
             return body;
         }
 
@@ -235,7 +235,7 @@ namespace FenreTix.Classes.Web
 
             using (WebResponse webResponse = asposeRequet.GetResponse())
             {
-                return Image.FromStream(webResponse.GetResponseStream());
+                return Image.FromStream(new MemoryStream(ReadFully(webResponse.GetResponseStream())));
             }
         }
 
@@ -397,10 +397,10 @@ namespace FenreTix.Classes.Web
 
                 if (cookie != null)
                 {
-                    // The cookie is scoped to the authority (host and port) of the current
+                    // The cookie is scoped to the host of the current
                     // request. When the browser sent no session cookie, the request goes out
                     // without any cookie container.
-                    Cookie authenticationCookie = new Cookie(cookieName, cookie.Value, cookie.Path, context.Request.Url.Authority);
+                    Cookie authenticationCookie = new Cookie(cookieName, cookie.Value, cookie.Path, context.Request.Url.Host);
 
                     request.CookieContainer = new CookieContainer();
                     request.CookieContainer.Add(authenticationCookie);
