@@ -245,9 +245,9 @@ namespace FenreTix.Classes.Web
             string[] arr = query.Split('&');
             for (int i = 0; i < arr.Length; i++)
             {
-                // Values are not unescaped, and only the text up to a second '=' is kept: "x=a=b"
-                // gives x="a".
-                string[] arr2 = arr[i].Split('=');
+                // Values are not unescaped, and only the first '=' separates key and value: "x=a=b"
+                // gives x="a=b".
+                string[] arr2 = arr[i].Split(new char[] { '=' }, 2);
                 QueryString[arr2[0]] = arr2.Length > 1 ? arr2[1] : string.Empty;
             }
         }
@@ -384,7 +384,7 @@ namespace FenreTix.Classes.Web
         {
             MITEBEX_UrlBuilder builder = new MITEBEX_UrlBuilder("http://validator.w3.org/check");
 
-            builder["uri"] = Url;
+            builder["uri"] = Uri.EscapeDataString(Url);
             // Asks for the SOAP 1.2 form that the table positions in Validate rely on.
             builder["output"] = "soap12";
 
