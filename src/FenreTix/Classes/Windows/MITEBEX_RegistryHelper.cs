@@ -368,7 +368,7 @@ namespace FenreTix.Classes.Windows {
 		/// <param name="keySubPath">The Key subpath</param>
 		/// <param name="entryName">The entry name </param>
 		static public object GetLocalMachineEntryValue(String keySubPath, String entryName) {
-			RegistryKey localMachineKey = Registry.LocalMachine.OpenSubKey(keySubPath, true);
+			RegistryKey localMachineKey = Registry.LocalMachine.OpenSubKey(keySubPath, false);
 			if (localMachineKey == null) {
 				return null;
 			}
