@@ -37,7 +37,7 @@ namespace FenreTix.Classes.Xml
                 transform.Transform(root.CreateNavigator(), null, memStream);
                 // The output bytes are read back as UTF-8, so a stylesheet that declares another
                 // output encoding will come back garbled.
-                string result = Encoding.UTF8.GetString(memStream.ToArray());
+                string result = Encoding.UTF8.GetString(memStream.ToArray()).TrimStart('\uFEFF');
                 return result;
             }
             catch (Exception ex)
