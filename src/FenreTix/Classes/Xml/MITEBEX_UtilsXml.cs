@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Text;
+using System.Globalization;
 using System.Xml.Serialization;
 using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
@@ -265,6 +266,7 @@ namespace FenreTix.Classes.Xml
         /// <para>Prepara la stringa a essere contenuta all'interno di un attributo.<br />
         /// Esegue i seguenti replace:
         /// <list type="bullet">
+        /// <item>converte &amp; e &lt; nelle rispettive entità</item>
         /// <item>converte l'apice doppio in apice singolo</item>
         /// </list>
         /// </para>
@@ -273,8 +275,8 @@ namespace FenreTix.Classes.Xml
         public static string getStringaPerAttributo(string str)
         {
             // Double quotes become single quotes so that the value can sit inside a double-quoted
-            // attribute. The characters & and < are left as they are.
-            string val = MITEBEX_Utils.SafeCastToString(str).Replace("\"", "'");
+            // attribute. The characters & and < are replaced by their entities.
+            string val = MITEBEX_Utils.SafeCastToString(str).Replace("&", "&amp;").Replace("<", "&lt;").Replace("\"", "'");
 
             return val;
         } // getStringaPerAttributo
@@ -333,9 +335,9 @@ namespace FenreTix.Classes.Xml
                 return String.Empty;
             } // if (String.IsNullOrEmpty(nomeAttributo))
 
-            // double.ToString() follows the current culture, so the decimal separator may be a
-            // comma.
-            return nomeAttributo + "=\"" + getStringaPerAttributo(valore.ToString()) + "\"" + (spazio ? " " : String.Empty);
+            // The value is written with the invariant culture, so the decimal separator is always
+            // a dot.
+            return nomeAttributo + "=\"" + getStringaPerAttributo(valore.ToString(CultureInfo.InvariantCulture)) + "\"" + (spazio ? " " : String.Empty);
         } // getXmlPerAttributo
 
         /// <summary>
@@ -352,7 +354,7 @@ namespace FenreTix.Classes.Xml
                 return String.Empty;
             } // if (String.IsNullOrEmpty(nomeAttributo))
 
-            return nomeAttributo + "=\"" + getStringaPerAttributo(valore.ToString()) + "\"" + (spazio ? " " : String.Empty);
+            return nomeAttributo + "=\"" + getStringaPerAttributo(valore.ToString(CultureInfo.InvariantCulture)) + "\"" + (spazio ? " " : String.Empty);
         } // getXmlPerAttributo
 
         #endregion [getXmlPerAttributo]
@@ -740,7 +742,6 @@ namespace FenreTix.Classes.Xml
         /// In caso di elenco attributi <c>null</c> o vuoto lo ignora.</returns>
         public static string getXmlPerNodoNumerico(string nometag, double numero, string elencoAttributi)
         {
-            // A double may be written with a comma decimal separator under some cultures.
             if (String.IsNullOrEmpty(nometag))
             {
                 return String.Empty;
@@ -749,11 +750,11 @@ namespace FenreTix.Classes.Xml
             if (!String.IsNullOrEmpty(elencoAttributi))
             {
                 return
-                    "<" + nometag + " " + elencoAttributi + ">" + numero + "</" + nometag + ">"
+                    "<" + nometag + " " + elencoAttributi + ">" + numero.ToString(CultureInfo.InvariantCulture) + "</" + nometag + ">"
                 ; // return
             } // if (!String.IsNullOrEmpty(elencoAttributi))
 
-            return "<" + nometag + ">" + numero + "</" + nometag + ">";
+            return "<" + nometag + ">" + numero.ToString(CultureInfo.InvariantCulture) + "</" + nometag + ">";
         } // getXmlPerNodoNumerico
 
         /// <summary>
@@ -794,11 +795,11 @@ namespace FenreTix.Classes.Xml
             if (!String.IsNullOrEmpty(elencoAttributi))
             {
                 return
-                    "<" + nometag + " " + elencoAttributi + ">" + numero + "</" + nometag + ">"
+                    "<" + nometag + " " + elencoAttributi + ">" + numero.ToString(CultureInfo.InvariantCulture) + "</" + nometag + ">"
                 ; // return
             } // if (!String.IsNullOrEmpty(elencoAttributi))
 
-            return "<" + nometag + ">" + numero + "</" + nometag + ">";
+            return "<" + nometag + ">" + numero.ToString(CultureInfo.InvariantCulture) + "</" + nometag + ">";
         } // getXmlPerNodoNumerico
 
         /// <summary>
@@ -1275,8 +1276,8 @@ namespace FenreTix.Classes.Xml
         #region [GetXPath, CreateXPath]
 
         /// <summary>
-        /// Builds a positional path from the root down. Each step uses the parent's name and the
-        /// node's 1-based position among all child nodes, including text.
+        /// Builds a positional path from the root down. Each step uses the node's own name and its
+        /// 1-based position among same-named sibling elements (node() for non-element nodes).
         /// </summary>
         public static string GetNodeXPath(XmlNode node)
         {
@@ -1297,21 +1298,28 @@ namespace FenreTix.Classes.Xml
             } // if (node.ParentNode == null)
 
             return String.Format("{0}/{1}[{2}]", GetNodeXPath(node.ParentNode), 
-                (node.ParentNode != null ? node.ParentNode.Name : "node()"), GetNodePosition(node));
+                (node.NodeType == XmlNodeType.Element ? node.Name : "node()"), GetNodePosition(node));
         } // GetNodeXPath
 
         /// <summary>
-        /// The position is counted among all child node types, not only elements with the same name
-        /// as XPath counts them, so the result may not select the same node.
+        /// For an element the position is counted among sibling elements with the same name, as
+        /// XPath counts them; for other nodes it is counted among all child nodes.
         /// </summary>
         private static int GetNodePosition(XmlNode child)
         {
+            int pos = 0;
             for (int i = 0; i < child.ParentNode.ChildNodes.Count; i++)
             {
-                if (child.ParentNode.ChildNodes[i] == child)
+                XmlNode sibling = child.ParentNode.ChildNodes[i];
+                if (child.NodeType != XmlNodeType.Element || (sibling.NodeType == XmlNodeType.Element && sibling.Name == child.Name))
                 {
-                    return i + 1;
-                } // if (child.ParentNode.ChildNodes[i] == child)
+                    pos++;
+                }
+
+                if (sibling == child)
+                {
+                    return pos;
+                } // if (sibling == child)
             } // for
 
             throw new System.InvalidOperationException("Child node somehow not found in its parent's ChildNodes property.");
