@@ -30,16 +30,16 @@ namespace FenreTix.Classes.Xml
 
             public MITEBEX_XmlSerializableDeserializableSmartDate(bool ebx, bool ebm, long ticks):this(ebx, ebm)
             {
-             // Goes through the Date setter, so it throws when ebm is false; a
-             // read-only-by-set-methods date cannot be built with an initial value this way.
-             Date = new DateTime(ticks);
+             // Writes the field directly, so a date can be built with an initial
+             // value even when ebm is false.
+             this._dt = new DateTime(ticks);
             }
         
             public MITEBEX_XmlSerializableDeserializableSmartDate(bool ebx, bool ebm, DateTime d):this(ebx, ebm)
             {
-             // Same as above: with ebm false this assignment throws
-             // MITEBEX_InvalidOperationException.
-             Date = d; 
+             // Writes the field directly, so a date can be built with an initial
+             // value even when ebm is false.
+             this._dt = d; 
             }
 
             public MITEBEX_XmlSerializableDeserializableSmartDate(DateTime d):this(true, true)
