@@ -93,6 +93,18 @@ namespace Program.Tests.FenreTix
 
         // Job 4: XML / XSLT utilities
         [Fact]
+        public void Serializer_ReadsShortAndUnsignedIntegers()
+        {
+            var d = new XmlDocument();
+            d.LoadXml("<v>3000000000</v>");
+            var s = MITEBEX_XmlSerializerDeserializer.Instance;
+            Assert.Equal(3000000000U, s.FromXmlNode(d.DocumentElement, 0U));
+            Assert.Equal(3000000000UL, s.FromXmlNode(d.DocumentElement, 0UL));
+            d.LoadXml("<v>7</v>");
+            Assert.Equal((short)7, s.FromXmlNode(d.DocumentElement, (short)0));
+        }
+
+        [Fact]
         public void UtilsXml_CreateXPathAndCdataEscape()
         {
             var d = new XmlDocument();

@@ -438,11 +438,11 @@ namespace FenreTix.Classes.Xml
 			// Only reached for ulong, because the line above already returns for long; ulong is
 			// read through the Int64 parser.
 			if (type == typeof(long) || type == typeof(ulong))
-				return (T)(object)MITEBEX_Utils.SafeCastToLong(nodo, 0L);
+				return (T)(object)(ulong)MITEBEX_Utils.SafeCastToLong(nodo, 0L);
 			// The long and ulong tests here never match, since both types return above; short,
-			// ushort, int and uint are all read as Int32 and boxed as int.
+			// ushort and int are read as Int32, uint as Int64, and converted to the target type.
 			if (type == typeof(short) || type == typeof(ushort) || type == typeof(int) || type == typeof(uint) || type == typeof(long) || type == typeof(ulong))
-				return (T)(object)FromXmlNode_Int32(nodo);
+				return (T)Convert.ChangeType(type == typeof(uint) ? FromXmlNode_Int64(nodo) : FromXmlNode_Int32(nodo), type);
 			if (type == typeof(string))
 				return (T)(object)FromXmlNode_String(nodo);
 			if (type == typeof(DateTime))
@@ -567,9 +567,12 @@ namespace FenreTix.Classes.Xml
 		public Color FromParentXmlNode_Color(XmlNode parentNode, string tagName, Color defVal)
 		{
 			CheckParameters(parentNode, tagName);
-			// defVal is not used; a missing element gives SafeCastToInt32's fallback of 0, which
-			// is transparent black.
-			return Color.FromArgb(MITEBEX_Utils.SafeCastToInt32(parentNode[tagName], 0));
+			// A missing element gives defVal; otherwise unreadable text gives SafeCastToInt32's
+			// fallback of 0, which is transparent black.
+			XmlNode node = parentNode[tagName];
+			if (node == null)
+				return defVal;
+			return Color.FromArgb(MITEBEX_Utils.SafeCastToInt32(node, 0));
 		}
 
 		public Uri FromParentXmlNode_Uri(XmlNode parentNode, string tagName, Uri defVal)
@@ -704,7 +707,7 @@ namespace FenreTix.Classes.Xml
 			CheckParameters(parentNode, tagName);
 			XmlNode node = parentNode[tagName];
 			if (node == null)
-				return null;
+				return defVal;
 			MITEBEX_XmlSerializableStringList list = new MITEBEX_XmlSerializableStringList();
 			list.FromXmlNode(node);
 			return list.ToList();
