@@ -683,9 +683,9 @@ namespace FenreTix.Classes.Xml
             // and step 4 gives 7, clamped to 4.
             int newIndex = (index + step).SafeCastToInt32(0, Count - 1);
 
-            // Remove takes out the first equal item, so when duplicates are allowed it can remove
-            // an earlier copy instead of the one at index.
-            internalList.Remove(toBeMoved);
+            // The item is removed by position, so with duplicates allowed only the copy at index
+            // is moved.
+            internalList.RemoveAt(index);
             // The move goes straight to internalList, so no Inserted, Removed or Changed event is
             // raised.
             internalList.Insert(newIndex, toBeMoved);
@@ -874,13 +874,22 @@ namespace FenreTix.Classes.Xml
         /// </summary>
         protected void CheckAllItems()
         {
-            // Runs the per-item rules on items that are already in the list, so the duplicate
-            // check finds each item in itself and always throws whenever duplicates are disallowed
-            // and the list is not empty.
-            foreach (var t in this)
+            // Runs the per-item rules on items that are already in the list; each item is taken
+            // out of the list while it is checked, so the duplicate check only finds other equal
+            // items.
+            for (int i = 0; i < internalList.Count; i++)
             {
-                // Checks the item value
-                CheckItemValue(t);
+                var t = internalList[i];
+                internalList.RemoveAt(i);
+                try
+                {
+                    // Checks the item value
+                    CheckItemValue(t);
+                }
+                finally
+                {
+                    internalList.Insert(i, t);
+                }
             }
         }
 
