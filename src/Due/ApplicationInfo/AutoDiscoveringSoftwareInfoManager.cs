@@ -1124,7 +1124,7 @@ namespace Due.ApplicationInfo
 
                 RegistryKey hkcuKey = Registry.CurrentUser;
                 RegistryKey key = hkcuKey.OpenSubKey(@"Software\SELVARIO\DUE\Options");
-                string[] subkeys = key.GetSubKeyNames();
+                string[] subkeys = key != null ? key.GetSubKeyNames() : new string[0];
                 string currentInstallationPath = this.ProductExecutableFolderPath;
                 foreach (string subkey in subkeys)
                 {
