@@ -39,7 +39,7 @@ namespace Due.ApplicationInstaller.Steps
             {
                 _log.Info("Updating database...");
 
-                _log.Debug(string.Format("Checking connection to: '{0}'", _context.DatabaseToUpdateConnStr));
+                _log.Debug(string.Format("Checking connection to: '{0}'", _context.DatabaseToUpdateName));
                 if (!_context.CanConnectTo(_context.DatabaseToUpdateConnStr))
                 {
                     ErrorDescriptor = new Due_ErrorDescriptor("Aggiornamento del database fallito",
@@ -48,7 +48,7 @@ namespace Due.ApplicationInstaller.Steps
                     return;
                 }
 
-                _log.Debug(string.Format("Connecting to: '{0}'", _context.DatabaseToUpdateConnStr));
+                _log.Debug(string.Format("Connecting to: '{0}'", _context.DatabaseToUpdateName));
                 _context.ConnectTo(_context.DatabaseToUpdateConnStr);
 
                 if (_context.ShouldExecuteAllScriptsForUpdate())
