@@ -20,6 +20,7 @@ namespace FenreTix.Classes.Windows {
 		/// clears it.
 		/// </summary>
 		private static MITEBEX_WaitForm _splashForm;
+		private static readonly ManualResetEvent _formReady = new ManualResetEvent(false);
 
 		private System.Windows.Forms.Timer timer1;
 		private IContainer components;
@@ -53,7 +54,9 @@ namespace FenreTix.Classes.Windows {
 					// Windows Forms needs a single-threaded apartment. As a background thread, it
 					// does not keep the process alive after the main thread ends.
 					formThread.SetApartmentState(ApartmentState.STA);
+					_formReady.Reset();
 					formThread.Start();
+					_formReady.WaitOne();
 				}
 
 			} catch (Exception ex) {
@@ -67,10 +70,12 @@ namespace FenreTix.Classes.Windows {
 				_log.Info("ShowForm");
 
 				_splashForm = new MITEBEX_WaitForm();
+				_splashForm.HandleCreated += (sender, e) => _formReady.Set();
 				// Runs this thread's message loop until the form closes.
 				System.Windows.Forms.Application.Run(_splashForm);
 
 			} catch (Exception ex) {
+				_formReady.Set();
 				if (_log != null) {
 					_log.Error("ShowForm", ex);
 				}
@@ -82,7 +87,7 @@ namespace FenreTix.Classes.Windows {
 				_log.Info("CloseForm");
 
 				CloseDelegate closeMethod = new CloseDelegate(CloseFormInternal);
-				// Invoke runs the close on the form's own thread. If ShowForm has not yet created
+				// Invoke runs the close on the form's own thread. If ShowForm failed to create
 				// the form, the call throws and the failure is only logged.
 				_splashForm.Invoke(closeMethod);
 				_splashForm = null;
