@@ -35,7 +35,12 @@ namespace FenreTix.Classes.DB
 			for (int i = 0; i < dt.Rows.Count; i++)
 			{
 				DataRow row = dt.Rows[i];
-				DataColumn col = new DataColumn(row[ "ColumnName"] as string, row[ "DataType"] as Type);
+				string name = row["ColumnName"] as string;
+				for (int n = 1; !string.IsNullOrEmpty(name) && newTable.Columns.Contains(name); n++)
+				{
+					name = (row["ColumnName"] as string) + n;
+				}
+				DataColumn col = new DataColumn(name, row[ "DataType"] as Type);
 				newTable.Columns.Add(col);
 			}
             
@@ -266,7 +271,7 @@ namespace FenreTix.Classes.DB
                 // Names get an "@" prefix when it is missing: "Id" becomes "@Id", and "@Id" stays
                 // as it is.
                 string parName = (item.Key.StartsWith("@") ? item.Key : "@" + item.Key);
-                AddParameter(cmd, parName, dbType, ParameterDirection.Input, item.Value);
+                AddParameter(cmd, parName, dbType, ParameterDirection.Input, item.Value ?? DBNull.Value);
             }
         }
         
