@@ -336,15 +336,14 @@ namespace FenreTix.Classes.DataSource {
                     if (_behaviour.IsDataDeletingToDbEnabled && _dbDAL.CheckDataExistence(key, identity)) {
                         _dbDAL.DeleteData(key, identity);
                     }
-                    // This goes through the overridable CheckDataExistence, which uses the loading
-                    // flags and precedence and also asks the database. So after a database delete,
-                    // a record still in the database can pass this check for the file system.
-                    if (_behaviour.IsDataDeletingToFsEnabled && CheckDataExistence(key, identity)) {
+                    // This is the file store's own existence check, not the public one that
+                    // consults both stores.
+                    if (_behaviour.IsDataDeletingToFsEnabled && base.ExecuteCheckDataExistence(key, identity)) {
                         base.ExecuteDeleteData(key, identity);
                     }
                     break;
                 case MITEBEX_DbFsPrecedence.FsHasPrecedenceOverDb:
-                    if (_behaviour.IsDataDeletingToFsEnabled && CheckDataExistence(key, identity)) {
+                    if (_behaviour.IsDataDeletingToFsEnabled && base.ExecuteCheckDataExistence(key, identity)) {
                         base.ExecuteDeleteData(key, identity);
                     }
                     if (_behaviour.IsDataDeletingToDbEnabled && _dbDAL.CheckDataExistence(key, identity)) {
