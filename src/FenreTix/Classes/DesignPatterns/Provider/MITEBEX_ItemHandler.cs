@@ -372,9 +372,7 @@ namespace FenreTix.Classes.DesignPatterns.Provider {
                 }
                 return false;
             }
-            if (MITEBEX_UtilsReflection.IsInstanceDerivedFromType(o, typeof(MITEBEX_TrackingHandler))) {
-                // Anything deriving from MITEBEX_TrackingHandler is cast to MITEBEX_ItemHandler, so any
-                // other subtype throws an InvalidCastException.
+            if (MITEBEX_UtilsReflection.IsInstanceDerivedFromType(o, typeof(MITEBEX_ItemHandler))) {
                 var handler = ((MITEBEX_ItemHandler)o);
                 if (!handler.IsInstanceDeleted) {
                     handler.NotifyDeletion();
