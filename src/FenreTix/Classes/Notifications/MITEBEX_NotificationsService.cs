@@ -239,7 +239,7 @@ namespace FenreTix.Classes.Notifications
 
             try
             {
-
+                base.FromXmlNode(nodo);
                 _rules = SerializationProcessor.FromParentXmlNode<MITEBEX_ObserverNotificationRulesList>(nodo, _rules, _rulesTagName);
                 _sourceTargetsProviderKey = SerializationProcessor.FromParentXmlNode<string>(nodo, _sourceTargetsProviderKey, _sourceTargetsProviderKeyTagName, string.Empty);
                 _destinationTargetsProviderKey = SerializationProcessor.FromParentXmlNode<string>(nodo, _destinationTargetsProviderKey, _destinationTargetsProviderKeyTagName, string.Empty);
