@@ -26,7 +26,7 @@ namespace Due.Net
         {
             // Signalled by the completion handler through UserState, so Download stays
             // synchronous.
-            var eventWaximMresetChecked = new ManualResetEvent(false);
+            var downloadCompleted = new ManualResetEvent(false);
 
             using (var wClient = new WebClient())
             {
@@ -50,11 +50,11 @@ namespace Due.Net
                 _log.Info(string.Format("Downloading product full setup package from {0}", sourceUrl));
                 // The destination file is overwritten. A malformed sourceUrl throws
                 // UriFormatException here.
-                wClient.DownloadFileAsync(new Uri(sourceUrl), destinationPath, eventWaximMresetChecked);
+                wClient.DownloadFileAsync(new Uri(sourceUrl), destinationPath, downloadCompleted);
 
                 //block until the thread is signal
-                eventWaximMresetChecked.WaitOne();
-                eventWaximMresetChecked.Close();
+                downloadCompleted.WaitOne();
+                downloadCompleted.Close();
             }
         }
         /// <summary>

@@ -55,9 +55,7 @@ namespace Due.Sys
             {
                 _log.Error("IsAntivirusInstalled on path '" + wmipathstr + "'", e);
                 // Failures are logged and reported as "unknown" instead of being thrown.
-                bool? haz = null;
-                haz = default(bool?);
-                return haz;
+                return null;
             }
         }
     }

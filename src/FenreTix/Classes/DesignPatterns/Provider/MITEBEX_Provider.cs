@@ -349,12 +349,12 @@ namespace FenreTix.Classes.DesignPatterns.Provider
         /// </summary>
         /// <returns>The item.</returns>
         /// <param name="key">Key.</param>
-        /// <param name="nib">Nib.</param>
+        /// <param name="cacheBehaviour">Cache behaviour.</param>
         /// <param exception caption="MITEBEX_ArgumentNullException"><paramref name="key"/> is <see langword="null"/>.</param>
         /// <param exception caption="MITEBEX_ArgumentException">There is no factory able to generate an item with the given key.</param>
-        public MITEBEX_IItemHandler GetItem(MITEBEX_ICode key, MITEBEX_CacheBehaviour nib, MITEBEX_IIdentityProfile identity)
+        public MITEBEX_IItemHandler GetItem(MITEBEX_ICode key, MITEBEX_CacheBehaviour cacheBehaviour, MITEBEX_IIdentityProfile identity)
         {
-            return GetItem(key, nib, DefaultItemEvaluator, identity);
+            return GetItem(key, cacheBehaviour, DefaultItemEvaluator, identity);
         }
 
         /// <summary>
