@@ -23,7 +23,7 @@ using Xunit;
 
 namespace Program.Tests.Due
 {
-    /// <summary>Jobs 1-9, 13, 29, 30, 43: managers, settings, registry, diagnostics, logs, errors, events, localisation.</summary>
+    /// <summary>Managers, settings, registry, diagnostics, logs, errors, events, localisation.</summary>
     [Collection("Due process-wide state")]
     public class CoreTests
     {
@@ -38,7 +38,7 @@ namespace Program.Tests.Due
         public class Foo { }
         public class FooFactory : Due_SimpleFactory<object> { public FooFactory() { SupportedTypes.Add(typeof(Foo)); } }
 
-        [Fact] // job 1
+        [Fact]
         public void ManagersAreRegisteredAndLookedUp()
         {
             var m = Due_ManagersPool.AddManager(new PoolTestManager());
@@ -55,7 +55,7 @@ namespace Program.Tests.Due
             finally { Due_ManagersPool.RemoveManager(m); }
         }
 
-        [Fact] // jobs 2 and 13
+        [Fact]
         public void ManagerSettingsComeFromApplicationSettings()
         {
             Due_SettingsHandler.Initialize(new DueTestSettings());
@@ -68,7 +68,7 @@ namespace Program.Tests.Due
             Assert.Equal("1", ((MITEBEX_XmlSerializablePropertyBag)Due_SettingsHandler.CurrentSettings["DynamicSettings"])["X"]);
         }
 
-        [Fact] // job 13: no key falls back to the placeholder
+        [Fact] // no key falls back to the placeholder
         public void MapsUrlFallsBackToThePlaceholderKey()
         {
             Due_SettingsHandler.Initialize(new DueTestSettings { Due_Integration_Due_GoogleMapsApiManager_ApiKey = "" });
@@ -77,7 +77,7 @@ namespace Program.Tests.Due
             Assert.Equal("http://www.google.com/jsapi?key=YOUR_GOOGLE_MAPS_API_KEY", maps.ApiSafeUrl);
         }
 
-        [Fact] // job 2: import of an app.config's user settings
+        [Fact] // import of an app.config's user settings
         public void SettingsAreImportedFromAConfigFile()
         {
             Due_SettingsHandler.Initialize(new DueTestSettings());
@@ -118,7 +118,7 @@ namespace Program.Tests.Due
             finally { settings.Reset(); Due_SettingsHandler.Initialize(new DueTestSettings()); }
         }
 
-        [Fact] // job 3
+        [Fact]
         public void RegistryOptionsAreWrittenAndRead()
         {
             using (new MachineState())
@@ -140,7 +140,7 @@ namespace Program.Tests.Due
             return Assembly.LoadFile(options.OutputAssembly);
         }
 
-        [Fact] // job 4
+        [Fact]
         public void ExecutedVersionsAreRemembered()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -160,7 +160,7 @@ namespace Program.Tests.Due
             Assert.False(new Due_ConfigurationManager().IsNeededApplicationSettingsImport(b));
         }
 
-        [Fact] // job 5
+        [Fact]
         public void DiagnosticsReportChecksAndWriteFiles()
         {
             var failed = new Due_DiagnosysDescriptor(null, "T", "d", (s, e) => { throw new Exception("x"); });
@@ -177,7 +177,7 @@ namespace Program.Tests.Due
             Assert.Contains("<AssemblyTitle>", File.ReadAllText(xml.FullName));
         }
 
-        [Fact] // job 6
+        [Fact]
         public void StartupIsLoggedAndThresholdSet()
         {
             var log = Due_LogUtils.GetLastStartupLogLocation();
@@ -192,7 +192,7 @@ namespace Program.Tests.Due
             Due_LogUtils.SetLogThreshold(Due_LogLevels.Debug);
         }
 
-        [Fact] // job 6: the error reports carry the log that the file appender keeps open
+        [Fact] // the error reports carry the log that the file appender keeps open
         public void LogContentIsReadFromTheFileAppender()
         {
             var hierarchy = (Hierarchy)LogManager.GetRepository();
@@ -207,7 +207,7 @@ namespace Program.Tests.Due
             finally { hierarchy.Root.RemoveAppender(appender); appender.Close(); }
         }
 
-        [Fact] // job 7
+        [Fact]
         public void ErrorsAreDescribedForTheUser()
         {
             var error = new Due_ErrorDescriptor("T", "M", null, new Exception("boom"));
@@ -220,7 +220,7 @@ namespace Program.Tests.Due
             Assert.Contains("boom", result.ToString(Due_UXMode.Advanced));
         }
 
-        [Fact] // job 9
+        [Fact]
         public void StringsFollowTheCulture()
         {
             var asm = typeof(CoreTests).Assembly;
@@ -243,7 +243,7 @@ namespace Program.Tests.Due
             }
         }
 
-        [Fact] // job 29
+        [Fact]
         public void MemoryIsTracedWhenEnabled()
         {
             DueTestSettings.EnsureInitialized();
@@ -260,7 +260,7 @@ namespace Program.Tests.Due
             finally { m.Enabled = false; Due_ManagersPool.RemoveManager(m); }
         }
 
-        [Fact] // job 30
+        [Fact]
         public void DataIsKeptInMemoryAndFile()
         {
             var first = new Storage();
@@ -273,7 +273,7 @@ namespace Program.Tests.Due
             Assert.Null(new Storage().Sync("k"));
         }
 
-        [Fact] // job 43
+        [Fact]
         public void FactoryAndUxManagerScaffolding()
         {
             var factory = new FooFactory();

@@ -11,7 +11,7 @@ using Xunit;
 namespace Program.Tests.Due
 {
     /// <summary>
-    /// Jobs 17-23 against the SQL Server stand-in. Backup/restore/drop, database creation, connection checks
+    /// Against the SQL Server stand-in. Backup/restore/drop, database creation, connection checks
     /// and tracked script folders are in SqlServer/SqlServerJobsTests; these cover the rest.
     /// </summary>
     [Collection("Due process-wide state")]
@@ -21,7 +21,7 @@ namespace Program.Tests.Due
 
         public DataTests(SqlServerStandIn sql) { _sql = sql; }
 
-        [Fact] // job 17
+        [Fact]
         public void SqlServerInstanceIsDescribed()
         {
             var info = new Due_SqlServerInfoManager(new Due_SqlConnectionProvider(_sql.ConnectionString("master")), null);
@@ -35,7 +35,7 @@ namespace Program.Tests.Due
             Assert.Null(info.LoadInstanceFromConnectionProvider(new Due_SqlConnectionProvider(Due_DbUtils.GetNewSqlConnectionString("127.0.0.1," + LocalHttp.FreePort(), "master", "sa", "x"))));
         }
 
-        [Fact] // job 18
+        [Fact]
         public void ConnectionsComeFromProviderSettingsAndRegistry()
         {
             DueTestSettings.EnsureInitialized();
@@ -65,7 +65,7 @@ namespace Program.Tests.Due
             }
         }
 
-        [Fact] // job 19
+        [Fact]
         public void ConnectionStringsAndFiltersAreBuilt()
         {
             var cs = Due_DbUtils.GetNewSqlConnectionString("s", "d", "u", "p", 3);
@@ -77,7 +77,7 @@ namespace Program.Tests.Due
             Assert.Equal("lower(a) like '%'+lower(@p)+'%'", Due_DbUtils.GetFuzzyLikeFilter(new[] { "a" }, "@p"));
         }
 
-        [Fact] // job 20
+        [Fact]
         public void ScriptsReturnEveryResultSetAndNameTheFailingFragment()
         {
             new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, "DUE_SCRIPTS", SqlServerStandIn.User, SqlServerStandIn.Password);
@@ -97,13 +97,13 @@ namespace Program.Tests.Due
             }
         }
 
-        [Fact] // job 22: the arguments are checked before connecting
+        [Fact] // the arguments are checked before connecting
         public void CreateDatabaseRefusesAnEmptyName()
         {
             Assert.Throws<InvalidOperationException>(() => new Due_CreateNewDatabaseIfNeededCommand().Execute(_sql.Server, "", "u", "p"));
         }
 
-        [Fact] // job 23
+        [Fact]
         public void ReaderBecomesTableAndDataSetBecomesXml()
         {
             var source = new DataTable("T");

@@ -51,7 +51,7 @@ namespace Program.Tests.Due
         public void Dispose() { _listener.Close(); }
     }
 
-    /// <summary>Jobs 10-12 and 14: probes, web helpers, download, upgrade server proxy manager.</summary>
+    /// <summary>Probes, web helpers, download, upgrade server proxy manager.</summary>
     public class NetTests
     {
         private static Due_ProbeResult FirstResult(Due_TimerBaseProbe probe)
@@ -68,7 +68,7 @@ namespace Program.Tests.Due
             finally { probe.Stop(); }
         }
 
-        [Fact] // job 10
+        [Fact]
         public void ProbesReportOnTheirTimer()
         {
             var nic = FirstResult(new Due_NetworkInterfaceAvailableProbe("n", null, TimeSpan.FromMilliseconds(200)));
@@ -79,7 +79,7 @@ namespace Program.Tests.Due
             Assert.IsType<WebException>(closed.Value);
         }
 
-        [Fact] // job 10: every tick asks the server again
+        [Fact] // every tick asks the server again
         public void HttpProbeSeesTheServerGoDown()
         {
             var server = new LocalHttp(c => c.Response.StatusCode = 200);
@@ -100,7 +100,7 @@ namespace Program.Tests.Due
             finally { probe.Stop(); server.Dispose(); }
         }
 
-        [Fact] // job 11
+        [Fact]
         public void WebHelpersComposeAndSend()
         {
             Assert.Equal("http://h:8080/Modules/x.asmx", Due_UtilsWeb.UriCombine("http://h:8080", "Modules/x.asmx"));
@@ -117,14 +117,14 @@ namespace Program.Tests.Due
             }
         }
 
-        [Fact] // job 11: each check gives its connection back
+        [Fact] // each check gives its connection back
         public void ValidUriIsCheckedAgainAndAgain()
         {
             using (var server = new LocalHttp(c => c.Response.StatusCode = 200))
                 for (int i = 0; i < 3; i++) Assert.True(Due_UtilsWeb.IsValidUri(server.Url, 5000));
         }
 
-        [Fact] // job 11: a 302 moves the caller to the new address
+        [Fact] // a 302 moves the caller to the new address
         public void RedirectIsFollowed()
         {
             using (var server = new LocalHttp(c => { c.Response.StatusCode = 302; c.Response.RedirectLocation = "/moved/here"; }))
@@ -141,7 +141,7 @@ namespace Program.Tests.Due
             }
         }
 
-        [Fact] // job 12
+        [Fact]
         public void FileIsDownloadedWithProgress()
         {
             var payload = new byte[1 << 20];
@@ -169,7 +169,7 @@ namespace Program.Tests.Due
         }
     }
 
-    /// <summary>Job 14 against the web-services stand-in.</summary>
+    /// <summary>The upgrade server proxy manager against the web-services stand-in.</summary>
     [Collection("Due process-wide state")]
     public class UpgradeServerProxyTests : IClassFixture<WebServicesStandIn>
     {
@@ -177,7 +177,7 @@ namespace Program.Tests.Due
 
         public UpgradeServerProxyTests(WebServicesStandIn ws) { _ws = ws; }
 
-        [Fact] // job 14
+        [Fact]
         public void UpgradeServerIsFoundOnline()
         {
             _ws.Configure();

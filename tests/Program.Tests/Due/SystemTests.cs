@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Program.Tests.Due
 {
-    /// <summary>Jobs 15, 16, 24-26 and 42: installed product, demos, files, shortcuts, processes, wait form.</summary>
+    /// <summary>Installed product, demos, files, shortcuts, processes, wait form.</summary>
     [Collection("Due process-wide state")]
     public class SystemTests
     {
@@ -23,7 +23,7 @@ namespace Program.Tests.Due
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
         }
 
-        [Fact] // job 15
+        [Fact]
         public void InstalledProductIsDiscovered()
         {
             var install = NewDir();
@@ -40,7 +40,7 @@ namespace Program.Tests.Due
             Assert.Equal("Due", new Due_SpecificSoftwareInfoManager(1, "selvario", "DUE", "Due").PublicName);
         }
 
-        [Fact] // job 16 (the demo list itself is served in WebServices/WebServiceClientsTests)
+        [Fact] // the demo list itself is served in WebServices/WebServiceClientsTests
         public void DemoIsNamedFromItsPackageAndFoundInstalled()
         {
             var demo = new Demo(new DemoInstallationPackage(1, "Demo_Bar.zip", 10));
@@ -60,7 +60,7 @@ namespace Program.Tests.Due
             finally { Due_ManagersPool.RemoveManager(info); }
         }
 
-        [Fact] // job 24
+        [Fact]
         public void FilesAreSearchedCopiedAndEmptied()
         {
             var a = NewDir();
@@ -84,7 +84,7 @@ namespace Program.Tests.Due
             Assert.False(File.Exists(Path.Combine(b.FullName, "x.txt")));
         }
 
-        [Fact] // job 25 (through the Shell32/WSH interop stand-in)
+        [Fact] // through the Shell32/WSH interop stand-in
         public void ShortcutIsCreatedAndRetargeted()
         {
             var dir = NewDir();
@@ -96,7 +96,7 @@ namespace Program.Tests.Due
             Assert.False(Due_FileSystemUtils.ExistShortcut("T.lnk", dir.FullName));
         }
 
-        [Fact] // job 26
+        [Fact]
         public void ProcessesAreFoundAndKilled()
         {
             var self = Process.GetCurrentProcess();
@@ -118,7 +118,7 @@ namespace Program.Tests.Due
             finally { if (!child.HasExited) child.Kill(); }
         }
 
-        [Fact] // job 42
+        [Fact]
         public void WaitFormShowsAndClosesAndCodeRunsAsSta()
         {
             Due_WaitForm.ShowSplashScreen();

@@ -18,13 +18,13 @@ using Xunit;
 
 namespace Program.Tests.Due
 {
-    /// <summary>Jobs 31-41, 44, 45: the in-memory utilities.</summary>
+    /// <summary>The in-memory utilities.</summary>
     public class UtilsTests
     {
         public enum Letter { [Description("Alpha")] A, B }
         public class IntHolder { public int N { get; set; } }
 
-        [Fact] // job 31
+        [Fact]
         public void VersionedItemIsEditedPartByPart()
         {
             var item = new Due_VersionedItem { VersionString = "1.2" };
@@ -34,7 +34,7 @@ namespace Program.Tests.Due
             Assert.Equal(new Version(0, 0, 0, 0), Due_ReflectionUtils.To4Version("1.2.3.4.5"));
         }
 
-        [Fact] // job 32
+        [Fact]
         public void ArgumentsAreParsedAndFormatted()
         {
             var args = Due_ApplicationArgumentsUtils.Parse(new[] { "/mode=full", "-p=\"a b\"", "/x=y=z" });
@@ -44,7 +44,7 @@ namespace Program.Tests.Due
             Assert.Equal("/k=\"v'q\"", Due_ApplicationArgumentsUtils.GetArgumentsString(new Hashtable { { "k", "v\"q" } }).Trim());
         }
 
-        [Fact] // job 32: an empty value stops the parse, a bare token is marked invalid but parsing goes on
+        [Fact] // an empty value stops the parse, a bare token is marked invalid but parsing goes on
         public void BadArgumentsAreMarkedInvalid()
         {
             var empty = Due_ApplicationArgumentsUtils.Parse(new[] { "/a=1", "/b=", "/c=3" });
@@ -56,7 +56,7 @@ namespace Program.Tests.Due
             Assert.Equal("true", bare["?"]);
         }
 
-        [Fact] // job 33
+        [Fact]
         public void StringHelpersShapeText()
         {
             Assert.Equal("**ab*", Due_StringUtils.PadCenter("ab", 5, "*"));
@@ -66,7 +66,7 @@ namespace Program.Tests.Due
             Assert.False(((string)null).HasContent());
         }
 
-        [Fact] // job 34
+        [Fact]
         public void DatesGoToAndFromCompactForm()
         {
             var d = new DateTime(2024, 3, 5, 14, 7, 9);
@@ -75,7 +75,7 @@ namespace Program.Tests.Due
             Assert.Equal(new DateTime(2024, 3, 5, 23, 59, 59), Due_DateUtils.GetDateUpperLimit(d));
         }
 
-        [Fact] // job 35
+        [Fact]
         public void CascadedDiscountsAndConversions()
         {
             Assert.True(Due_MathUtils.IsSimilar(30.24, Due_MathUtils.GetImponibileScontato(100, 10, 20, 30, 40), 1e-9));
@@ -84,7 +84,7 @@ namespace Program.Tests.Due
             Assert.True((0.1 + 0.2).IsSimilar(0.3, 1e-9));
         }
 
-        [Fact] // job 36
+        [Fact]
         public void CsvAndHashtableHelpers()
         {
             Assert.Equal(new[] { 1, 2 }, Due_CollectionUtils.ToListFromCsv<int>("1;;2;"));
@@ -92,7 +92,7 @@ namespace Program.Tests.Due
             Assert.Equal("a bc", Due_CollectionUtils.ToCsvFieldValue("a;b\r\nc"));
         }
 
-        [Fact] // job 37
+        [Fact]
         public void ReflectionHelpersConvertAndCopy()
         {
             Assert.Equal("Alpha", Due_ReflectionUtils.GetDescription(Letter.A));
@@ -103,7 +103,7 @@ namespace Program.Tests.Due
             Assert.True(Due_ReflectionUtils.ExecuteConvert<bool>("Vero", false));
         }
 
-        [Fact] // job 38
+        [Fact]
         public void XmlIsReadAndObjectsSerializedWhole()
         {
             var doc = new XmlDocument();
@@ -115,7 +115,7 @@ namespace Program.Tests.Due
             new XmlDocument().LoadXml(xml); // the whole document, closed
         }
 
-        [Fact] // job 39
+        [Fact]
         public void BitmapsAreFittedAndCropped()
         {
             Assert.Equal(new Size(400, 200), Due_2DGraphicsUtils.ExpandToBound(new Size(200, 100), new Size(400, 400)));
@@ -131,14 +131,14 @@ namespace Program.Tests.Due
             }
         }
 
-        [Fact] // job 40
+        [Fact]
         public void SimilarityFailureIsDescribed()
         {
             var c = new Due_SimilarityComparision { Result = false, Target = "Size", OldValue = 1, NewValue = 2, Epsilon = 0.1 };
             Assert.Equal("Comparision failed on Size.\r\n - Old value = 1\r\n - New value = 2\r\n - Tolerance = 0.1", c.ToString());
         }
 
-        [Fact] // job 41
+        [Fact]
         public void ProgressIsMeasuredAndStatusListSorted()
         {
             var stats = new Due_ProgressionStats { Total = 100, Processed = 50, StartTime = DateTime.Now.AddSeconds(-10) };
@@ -151,7 +151,7 @@ namespace Program.Tests.Due
             Assert.Equal("a - y" + Environment.NewLine + "b - x" + Environment.NewLine, list.ToString());
         }
 
-        [Fact] // job 44
+        [Fact]
         public void WebFormsStyleAndPostedParameters()
         {
             var style = new CssStyleCollectionHost().Style;
@@ -167,7 +167,7 @@ namespace Program.Tests.Due
         {
         }
 
-        [Fact] // job 45: the zip compression manager behind Due_ICompressionManager
+        [Fact] // the zip compression manager behind Due_ICompressionManager
         public void FolderIsCompressedWhole()
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
@@ -181,7 +181,7 @@ namespace Program.Tests.Due
                 Assert.Equal(new[] { "a.txt", "sub/b.txt" }, z.Entries.Where(e => !e.IsDirectory).Select(e => e.FileName).OrderBy(n => n));
         }
 
-        [Fact] // job 45: the placeholder credential check
+        [Fact] // the placeholder credential check
         public void CredentialsCheckAcceptsOnlyThePlaceholder()
         {
             Assert.Equal("sa", new Due_CredenzialiUtente("sa", "YOUR_PASSWORD").Uid);

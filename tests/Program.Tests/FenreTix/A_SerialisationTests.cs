@@ -17,7 +17,7 @@ namespace Program.Tests.FenreTix
             return d;
         }
 
-        // Job 1: object <-> XML string and file (plain, zipped, AES-zipped)
+        // object <-> XML string and file (plain, zipped, AES-zipped)
         [Theory]
         [InlineData(MITEBEX_XmlDataFileType.PlainText)]
         [InlineData(MITEBEX_XmlDataFileType.Compressed)]
@@ -49,7 +49,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<Exception>(() => new MITEBEX_Price().FromXmlFile(file, MITEBEX_XmlDataFileType.Encrypted, "bad"));
         }
 
-        // Job 2: typed list: reorder and XML round trip
+        // typed list: reorder and XML round trip
         [Fact]
         public void StringList_MoveDownAndRoundTrip()
         {
@@ -70,7 +70,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(3, l.GetAllDataSet().Tables[0].Rows.Count);
         }
 
-        // Job 3: property bag: object flattening, native XML, safe mode
+        // property bag: object flattening, native XML, safe mode
         [Fact]
         public void PropertyBag_FlattensObjectAndWritesNativeXml()
         {
@@ -91,7 +91,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal("h", b3["u.Host"]);
         }
 
-        // Job 4: XML / XSLT utilities
+        // XML / XSLT utilities
         [Fact]
         public void Serializer_ReadsShortAndUnsignedIntegers()
         {

@@ -15,7 +15,7 @@ namespace Program.Tests.FenreTix
 {
     public class B_SecurityTests
     {
-        // Job 5: XML encryption with Rijndael and RSA keys
+        // XML encryption with Rijndael and RSA keys
         [Theory]
         [InlineData(typeof(MITEBEX_RijndaelEncryptionProvider))]
         [InlineData(typeof(MITEBEX_RSAEncryptionProvider))]
@@ -41,7 +41,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<Exception>(() => p.GetDecryptedDom(e, p.GetNewRandomKeyPair().GetDecryptionKey()));
         }
 
-        // Job 6: MD5 hash service
+        // MD5 hash service
         [Fact]
         public void HashServiceMD5_HashesTextBytesAndFiles()
         {
@@ -56,7 +56,7 @@ namespace Program.Tests.FenreTix
             Assert.Null(h.GetFileHash("/nope/missing"));
         }
 
-        // Job 7: authorisation sets and mappings
+        // authorisation sets and mappings
         [Fact]
         public void AuthorizationSet_RoleThenUserRulesDecide()
         {
@@ -83,7 +83,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<ArgumentException>(() => m.EvaluateAuthorization("write", new MITEBEX_IdentityProfile("gus")));
         }
 
-        // Job 8: web.config <authorization> rules
+        // web.config <authorization> rules
         [Fact]
         public void SecurityUtils_WritesAuthorizationRules()
         {
@@ -98,7 +98,7 @@ namespace Program.Tests.FenreTix
             Assert.NotNull(dom.SelectSingleNode("/configuration/system.web/authorization/deny[@roles='x']"));
         }
 
-        // Job 9: XML-file membership provider, through the provider model's Initialize
+        // XML-file membership provider, through the provider model's Initialize
         static MITEBEX_XmlMembershipProvider NewProvider(string format, string file, bool uniqueEmail = true, bool questionAndAnswer = false)
         {
             var p = new MITEBEX_XmlMembershipProvider();
@@ -140,7 +140,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<ArgumentException>(() => new MITEBEX_XmlMembershipProvider().Initialize("x", new NameValueCollection()));
         }
 
-        // Job 10: role subsystem over a caller's RoleProvider
+        // role subsystem over a caller's RoleProvider
         [Fact]
         public void RoleSubSystem_UpdateUserRolesReplacesRoles()
         {

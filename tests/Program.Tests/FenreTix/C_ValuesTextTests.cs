@@ -27,7 +27,7 @@ namespace Program.Tests.FenreTix
 
     public class C_ValuesTextTests
     {
-        // Job 11: string, time and backup codes
+        // string, time and backup codes
         [Fact]
         public void Codes_ParseAndGenerate()
         {
@@ -50,7 +50,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<Exception>(() => new OrdCode(value));
         }
 
-        // Job 12: price, currency and rounding
+        // price, currency and rounding
         [Fact]
         public void Price_CurrencyAndRounding()
         {
@@ -81,7 +81,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(expected, MITEBEX_Rounding.GetNewRoundingAt5Cent_HalfwayRoundedUp().Apply(input), 6);
         }
 
-        // Job 13: coordinates
+        // coordinates
         [Fact]
         public void Geo_DecimalToDms()
         {
@@ -95,7 +95,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(151.25, g2.Longitude);
         }
 
-        // Job 14: wiki paragraphs
+        // wiki paragraphs
         [Fact]
         public void WikiParser_ParsesAndWikifies()
         {
@@ -121,7 +121,7 @@ namespace Program.Tests.FenreTix
             Assert.Throws<MITEBEX_ParserException>(() => new MITEBEX_WikiParser().GetParagraphs(src));
         }
 
-        // Job 15: substitution rules
+        // substitution rules
         [Fact]
         public void SubstitutionRules_ApplyInOrder()
         {
@@ -135,7 +135,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<Exception>(() => new MITEBEX_SubstitutionRulesList().Initialize("a=b=c", ";", "="));
         }
 
-        // Job 16: keyword match predicate
+        // keyword match predicate
         [Theory]
         [InlineData(MITEBEX_MatchOperator.OR, "Red car", true)]
         [InlineData(MITEBEX_MatchOperator.AND, "Red car", false)]

@@ -129,7 +129,7 @@ namespace Program.Tests.FenreTix
             return dal;
         }
 
-        // Job 17: file and folder DALs: save modes, load, keys, backups
+        // file and folder DALs: save modes, load, keys, backups
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -176,7 +176,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(new[] { "doc" }, dal.GetAllKeys().Select(c => c.Value));
         }
 
-        // Job 18: database proxy over a connection type chosen at run time; the proxy sends
+        // database proxy over a connection type chosen at run time; the proxy sends
         // stored-procedure calls, so the caller's provider here answers two procedures.
         [Fact]
         public void DatabaseProxy_RunsProceduresThroughAnyConnectionType()
@@ -198,7 +198,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(typeof(System.Data.SqlClient.SqlConnection), svc2.ConnectionType);
         }
 
-        // Job 19: cached provider over a caller's factory and a file DAL
+        // cached provider over a caller's factory and a file DAL
         [Fact]
         public void Provider_LoadsCachesAndClears()
         {
@@ -223,7 +223,7 @@ namespace Program.Tests.FenreTix
             Assert.True(dal.CheckDataExistence(new MITEBEX_StringCode("n2"), SA));
         }
 
-        // Job 20: buffered writer
+        // buffered writer
         [Fact]
         public void BufferedWriter_FlushesItemsToFile()
         {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Program.Tests.FenreTix
 {
-    /// <summary>Job 17: the database-backed DALs against the SQL Server stand-in (stored procedures using @PK, an xml column).</summary>
+    /// <summary>The database-backed DALs against the SQL Server stand-in (stored procedures using @PK, an xml column).</summary>
     public class D_DbDataAccessTests : IClassFixture<SqlServerStandIn>
     {
         static readonly MITEBEX_IdentityProfile SA = MITEBEX_IdentityProfile.CreateSuperAdministrator();

@@ -70,7 +70,7 @@ namespace Program.Tests.FenreTix
             return core;
         }
 
-        // Job 21: service tree
+        // service tree
         [Fact]
         public void ServiceTree_AttachFindDetach()
         {
@@ -84,7 +84,7 @@ namespace Program.Tests.FenreTix
             Assert.Null(root.FindService("timers"));
         }
 
-        // Job 22: system core loads the plugins named in its config
+        // system core loads the plugins named in its config
         [Fact]
         public void SystemCore_LoadsConfiguredPlugins()
         {
@@ -100,7 +100,7 @@ namespace Program.Tests.FenreTix
             Assert.Throws<MITEBEX_ServiceException>(() => NewCore(typeof(void)));
         }
 
-        // Job 23: plugins connect their subsystem to the host
+        // plugins connect their subsystem to the host
         [Fact]
         public void Plugin_ConnectAttachesSubsystem()
         {
@@ -111,7 +111,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(1174, e.Code);
         }
 
-        // Job 24: timers
+        // timers
         [Fact]
         public void TimerSubSystem_RunsCallbacks()
         {
@@ -130,7 +130,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<Exception>(() => t.AddTimer("k", TimeSpan.Zero, TimeSpan.FromSeconds(1)));
         }
 
-        // Job 25: shared repository
+        // shared repository
         [Fact]
         public void SharedRepository_PushPopOnce()
         {
@@ -144,7 +144,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<Exception>(() => r.Push("b", null));
         }
 
-        // Job 26: XML scripting
+        // XML scripting
         [Fact]
         public void Scripting_RunsBoundCommandsAndLogs()
         {

@@ -86,7 +86,7 @@ namespace Program.Tests.FenreTix
             return new MITEBEX_ObserverNotificationRule(new MITEBEX_StringCode(src), new MITEBEX_StringCode(dst), filter);
         }
 
-        // Job 28: a notification from an observed object reaches the dispatchers once per matching rule
+        // a notification from an observed object reaches the dispatchers once per matching rule
         [Fact]
         public void Notifications_RouteMatchingEventsToDispatchers()
         {
@@ -197,7 +197,7 @@ namespace Program.Tests.FenreTix
             return new RecordingMessenger(store, templates, styles);
         }
 
-        // Job 29: a stored template renders the body, the subclass sends it, the send is recorded
+        // a stored template renders the body, the subclass sends it, the send is recorded
         [Fact]
         public void Messaging_RendersTemplateSendsAndRecords()
         {
@@ -276,7 +276,7 @@ namespace Program.Tests.FenreTix
             return Assembly.LoadFrom(Path.Combine(dir, name + ".dll"));
         }
 
-        // Job 30: strings come from the assembly's AppRes.local resources
+        // strings come from the assembly's AppRes.local resources
         [Fact]
         public void LocaleManager_ReadsEmbeddedStrings()
         {

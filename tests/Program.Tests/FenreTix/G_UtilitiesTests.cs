@@ -33,7 +33,7 @@ namespace Program.Tests.FenreTix
 
     public class G_UtilitiesTests
     {
-        // Job 27: event records round-trip through XML
+        // event records round-trip through XML
         [Fact]
         public void Event_RoundTripsThroughXml()
         {
@@ -47,7 +47,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(e.Code.Value, e2.Code.Value);
         }
 
-        // Job 31: process driver
+        // process driver
         [Fact]
         public void ProcessDriver_StartsAndReportsExit()
         {
@@ -86,7 +86,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(System.Text.Encoding.UTF8.WebName, copy.StandardOutput.CurrentEncoding.WebName);
         }
 
-        // Job 32: registry helper (Mono keeps HKCU under ~/.mono/registry)
+        // registry helper (Mono keeps HKCU under ~/.mono/registry)
         [Fact]
         public void RegistryHelper_AddReadRemoveCurrentUser()
         {
@@ -98,7 +98,7 @@ namespace Program.Tests.FenreTix
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(key);
         }
 
-        // Job 35: reflection, enum flags, namespaces, assembly cache
+        // reflection, enum flags, namespaces, assembly cache
         [Fact]
         public void Reflection_Helpers()
         {
@@ -117,7 +117,7 @@ namespace Program.Tests.FenreTix
             Assert.True(MITEBEX_UtilsReflection.FindImplementorClassInAssembly(typeof(MITEBEX_DAL).Assembly, typeof(MITEBEX_DAL)).IsSubclassOf(typeof(MITEBEX_DAL)));
         }
 
-        // Job 36: object-to-DataSet adapter
+        // object-to-DataSet adapter
         [Fact]
         public void DataAdapter_BuildsTables()
         {
@@ -128,7 +128,7 @@ namespace Program.Tests.FenreTix
             Assert.False(t.Columns.Contains("Hidden"));
         }
 
-        // Job 37: LRU cache
+        // LRU cache
         [Fact]
         public void Cache_EvictsLeastRecentlyUsed()
         {
@@ -143,7 +143,7 @@ namespace Program.Tests.FenreTix
             Assert.True(c.IsFull);
         }
 
-        // Job 38: name=value arguments
+        // name=value arguments
         [Fact]
         public void Arguments_ParsedTyped()
         {
@@ -155,7 +155,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<Exception>(() => new MITEBEX_ApplicationArgumentsProcessor(new[] { "a=1", "a=2" }));
         }
 
-        // Job 39: sequence processor
+        // sequence processor
         [Fact]
         public void SequenceProcessor_RunsFunctionWithEvents()
         {
@@ -171,7 +171,7 @@ namespace Program.Tests.FenreTix
             Assert.ThrowsAny<Exception>(() => new MITEBEX_SequenceProcessor_Double().ProcessSequence(new double[0], (a, b, i) => 0));
         }
 
-        // Job 40: letterboxed resampling and image bytes
+        // letterboxed resampling and image bytes
         [Fact]
         public void HelperDrawing_FitsAndLetterboxes()
         {
@@ -187,7 +187,7 @@ namespace Program.Tests.FenreTix
             }
         }
 
-        // Job 41: URL, e-mail and IP helpers; URL builder
+        // URL, e-mail and IP helpers; URL builder
         [Fact]
         public void WebStrings_AndUrlBuilder()
         {
@@ -203,7 +203,7 @@ namespace Program.Tests.FenreTix
             Assert.Contains("?x=1", u.ToString());
         }
 
-        // Job 42: fetch and status against a local listener; wake-on-LAN packet
+        // fetch and status against a local listener; wake-on-LAN packet
         [Fact]
         public void WebFetch_LocalListenerAndMagicPacket()
         {
@@ -238,7 +238,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(lanUp, MITEBEX_InternetCS.verificaConnessioneInternet());
         }
 
-        // Job 43: coded exceptions
+        // coded exceptions
         [Fact]
         public void Exceptions_CarryCode()
         {
@@ -247,7 +247,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(5, e.Code);
         }
 
-        // Job 44: parametric command round trip
+        // parametric command round trip
         [Fact]
         public void ParametricCommand_RoundTrips()
         {
