@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Program.Tests.FenreTix
 {
-    public class A_SerialisationTests
+    public class SerialisationTests
     {
         static string TempDir()
         {

@@ -31,7 +31,7 @@ namespace Program.Tests.FenreTix
         public int Hidden { get; set; }
     }
 
-    public class G_UtilitiesTests
+    public class UtilitiesTests
     {
         // event records round-trip through XML
         [Fact]

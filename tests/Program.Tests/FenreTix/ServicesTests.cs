@@ -37,7 +37,7 @@ namespace Program.Tests.FenreTix
         protected override void ExecuteConnect(MITEBEX_IIdentityProfile identity) { throw new InvalidOperationException("boom"); }
     }
 
-    public class E_ServicesTests
+    public class ServicesTests
     {
         internal static readonly MITEBEX_IdentityProfile SA = MITEBEX_IdentityProfile.CreateSuperAdministrator();
 
@@ -53,7 +53,7 @@ namespace Program.Tests.FenreTix
         internal static MITEBEX_ClientSystemCore NewCore(params Type[] plugins)
         {
             var dal = NewDal();
-            var cfg = new MITEBEX_ClientSystemCore(typeof(E_ServicesTests).Assembly).ToXmlNode();
+            var cfg = new MITEBEX_ClientSystemCore(typeof(ServicesTests).Assembly).ToXmlNode();
             cfg.SelectSingleNode("productName").InnerText = "Demo";
             var list = cfg.SelectSingleNode("plugins");
             foreach (var p in plugins)
@@ -65,7 +65,7 @@ namespace Program.Tests.FenreTix
             // the subsystems that plugins attach keep their config in the core's DAL too
             dal.SaveData(new MITEBEX_SharedRepositoryService(new MITEBEX_RootService()).ToXmlNode(), new MITEBEX_StringCode("MITEBEX_SharedRepositoryService"), MITEBEX_DataSourceSaveMode.AllowOverwrite, SA);
             dal.SaveData(cfg, new MITEBEX_StringCode("core"), MITEBEX_DataSourceSaveMode.AllowOverwrite, SA);
-            var core = new MITEBEX_ClientSystemCore(typeof(E_ServicesTests).Assembly);
+            var core = new MITEBEX_ClientSystemCore(typeof(ServicesTests).Assembly);
             core.Initialize(new MITEBEX_StringCode("core"), dal, SA);
             return core;
         }

@@ -107,7 +107,7 @@ namespace Program.Tests.FenreTix
         protected override System.Data.Common.DbDataReader ExecuteDbDataReader(CommandBehavior b) { return Run().CreateDataReader(); }
     }
 
-    public class D_DataAccessTests
+    public class DataAccessTests
     {
         static readonly MITEBEX_IdentityProfile SA = MITEBEX_IdentityProfile.CreateSuperAdministrator();
         static string TempDir()

@@ -13,11 +13,11 @@ using Xunit;
 namespace Program.Tests.FenreTix
 {
     /// <summary>The database-backed DALs against the SQL Server stand-in (stored procedures using @PK, an xml column).</summary>
-    public class D_DbDataAccessTests : IClassFixture<SqlServerStandIn>
+    public class DbDataAccessTests : IClassFixture<SqlServerStandIn>
     {
         static readonly MITEBEX_IdentityProfile SA = MITEBEX_IdentityProfile.CreateSuperAdministrator();
         readonly SqlServerStandIn _sql;
-        public D_DbDataAccessTests(SqlServerStandIn sql) { _sql = sql; }
+        public DbDataAccessTests(SqlServerStandIn sql) { _sql = sql; }
 
         static XmlNode Xml(string s) { var d = new XmlDocument(); d.LoadXml(s); return d.DocumentElement; }
 

@@ -77,9 +77,9 @@ namespace Program.Tests.FenreTix
         protected override void SendMessageItemSync(MITEBEX_Event m) { Sent.Add(m); }
     }
 
-    public class F_LocalisationAndNotificationsTests
+    public class LocalisationAndNotificationsTests
     {
-        static readonly MITEBEX_IdentityProfile SA = E_ServicesTests.SA;
+        static readonly MITEBEX_IdentityProfile SA = ServicesTests.SA;
 
         static MITEBEX_ObserverNotificationRule Rule(string src, string dst, string filter)
         {
@@ -188,9 +188,9 @@ namespace Program.Tests.FenreTix
 
         static RecordingMessenger NewMessenger(out MITEBEX_FileDAL store)
         {
-            store = E_ServicesTests.NewDal();
-            var templates = E_ServicesTests.NewDal();
-            var styles = E_ServicesTests.NewDal();
+            store = ServicesTests.NewDal();
+            var templates = ServicesTests.NewDal();
+            var styles = ServicesTests.NewDal();
             var tpl = new MITEBEX_MessageTemplate("welcome", "Welcome!", "welcome.xsl", styles);
             tpl.SetStyleSheet(Xsl, SA);
             templates.SaveData(tpl.ToXmlNode(), new MITEBEX_StringCode("welcome"), MITEBEX_DataSourceSaveMode.AllowOverwrite, SA);
@@ -285,8 +285,8 @@ namespace Program.Tests.FenreTix
             Assert.Equal("Ciao", lm.GetLocalizedString("Hello"));
             Assert.Null(lm.GetLocalizedString("Nope", "def"));
             Assert.Equal(asm.GetName().Name + ".AppRes.local", MITEBEX_LocaleManager.GetAssemblyBaseName(asm));
-            Assert.False(MITEBEX_LocaleManager.CanUseAssembly(typeof(F_LocalisationAndNotificationsTests).Assembly, System.Globalization.CultureInfo.InvariantCulture));
-            Assert.Throws<MITEBEX_LocaleManagerException>(() => new MITEBEX_LocaleManager(typeof(F_LocalisationAndNotificationsTests).Assembly));
+            Assert.False(MITEBEX_LocaleManager.CanUseAssembly(typeof(LocalisationAndNotificationsTests).Assembly, System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Throws<MITEBEX_LocaleManagerException>(() => new MITEBEX_LocaleManager(typeof(LocalisationAndNotificationsTests).Assembly));
         }
 
         [Fact]
@@ -300,7 +300,7 @@ namespace Program.Tests.FenreTix
             Assert.Equal(AddResourcesAssemblyResult.NewlyCached, drm.AddResourcesAssembly(lib));
             Assert.Equal(AddResourcesAssemblyResult.AlreadyCached, drm.AddResourcesAssembly(lib));
             Assert.Equal(1, cached);
-            Assert.Throws<MITEBEX_DynamicResourcesManagerException>(() => drm.AddResourcesAssembly(typeof(F_LocalisationAndNotificationsTests).Assembly));
+            Assert.Throws<MITEBEX_DynamicResourcesManagerException>(() => drm.AddResourcesAssembly(typeof(LocalisationAndNotificationsTests).Assembly));
             Assert.Equal(new object[] { "app", "lib" }, drm.GetLocalizedObject("Both", false, false).Select(r => r.ResourceObject));
             Assert.Equal(new object[] { "lib" }, drm.GetLocalizedObject("Both", true, false).Select(r => r.ResourceObject));
             Assert.Equal("x", drm.GetLocalizedString("OnlyLib"));

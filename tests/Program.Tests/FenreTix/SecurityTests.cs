@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Program.Tests.FenreTix
 {
-    public class B_SecurityTests
+    public class SecurityTests
     {
         // XML encryption with Rijndael and RSA keys
         [Theory]

@@ -25,7 +25,7 @@ namespace Program.Tests.FenreTix
         public override string GetStringContentFromTargetObject(string s) { return s; }
     }
 
-    public class C_ValuesTextTests
+    public class ValuesTextTests
     {
         // string, time and backup codes
         [Fact]
