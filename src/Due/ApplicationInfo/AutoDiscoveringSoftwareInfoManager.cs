@@ -687,7 +687,7 @@ namespace Due.ApplicationInfo
 			IDbDataParameter datiParameter = command.CreateParameter();
 			datiParameter.Value = availableUpgrade.DatiLicenzaKey ?? string.Empty;
 			command.Parameters.Add(datiParameter);
-			command.CommandTimeout = 3600;
+			command.CommandTimeout = Due_DbUtils.DEFAULT_COMMAND_TIMEOUT;
 			try
 			{
 				_log.Debug("Opening local license database...");
@@ -754,7 +754,7 @@ namespace Due.ApplicationInfo
 			IDbCommand command = conn.CreateCommand();
 			// Deletes every row, which makes IsLicensed return false afterwards.
 			command.CommandText = "delete from Licenze";
-			command.CommandTimeout = 3600;
+			command.CommandTimeout = Due_DbUtils.DEFAULT_COMMAND_TIMEOUT;
 			try
 			{
 				_log.Debug("Opening local license database...");
@@ -902,7 +902,7 @@ namespace Due.ApplicationInfo
 				using (IDbCommand command = connection.CreateCommand())
 				{
 					command.CommandText = "select * from Licenze";
-					command.CommandTimeout = 3600;
+					command.CommandTimeout = Due_DbUtils.DEFAULT_COMMAND_TIMEOUT;
 	                try
 	                {
 	                    _log.Debug("Opening local license database...");
@@ -936,7 +936,7 @@ namespace Due.ApplicationInfo
 			IDbConnection connection = Due_DbUtils.GetNewConnection(connectionString, Due_DbConnectionTypeAliases.OleDB);
 			IDbCommand command = connection.CreateCommand();
 			command.CommandText = "select * from Licenze";
-			command.CommandTimeout = 3600;
+			command.CommandTimeout = Due_DbUtils.DEFAULT_COMMAND_TIMEOUT;
 			try
 			{
 				_log.Debug("Opening local license database...");

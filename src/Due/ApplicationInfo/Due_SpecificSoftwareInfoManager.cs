@@ -394,7 +394,7 @@ namespace Due.ApplicationInfo
 				IDbConnection configConnection = Due_DbUtils.GetNewConnection(connectionString, Due_DbConnectionTypeAliases.OleDB);
 				IDbCommand configCommand = configConnection.CreateCommand();
 				configCommand.CommandText = "select * from Licenze";
-				configCommand.CommandTimeout = 3600;
+				configCommand.CommandTimeout = Due_DbUtils.DEFAULT_COMMAND_TIMEOUT;
 				try
 				{
 					_log.Debug("Opening local license database...");
@@ -496,7 +496,7 @@ namespace Due.ApplicationInfo
 			IDbCommand configCommand = configConnection.CreateCommand();
 			// Removes every row, so after this call IsLicensed returns false for this database.
 			configCommand.CommandText = "delete from Licenze";
-			configCommand.CommandTimeout = 3600;
+			configCommand.CommandTimeout = Due_DbUtils.DEFAULT_COMMAND_TIMEOUT;
 			try
 			{
 				_log.Debug("Opening local license database...");
@@ -595,7 +595,7 @@ namespace Due.ApplicationInfo
 			datiParameter.Value = availableUpgrade.DatiLicenzaKey ?? string.Empty;
 			configCommand.Parameters.Add(datiParameter);
 			// The update has no WHERE clause, so every row in Licenze receives the same values.
-			configCommand.CommandTimeout = 3600;
+			configCommand.CommandTimeout = Due_DbUtils.DEFAULT_COMMAND_TIMEOUT;
 			try
 			{
 				_log.Debug("Opening local license database...");
@@ -631,7 +631,7 @@ namespace Due.ApplicationInfo
 			IDbConnection configConnection = Due_DbUtils.GetNewConnection(connectionString, Due_DbConnectionTypeAliases.OleDB);
 			IDbCommand configCommand = configConnection.CreateCommand();
 			configCommand.CommandText = "select * from Licenze";
-			configCommand.CommandTimeout = 3600;
+			configCommand.CommandTimeout = Due_DbUtils.DEFAULT_COMMAND_TIMEOUT;
 			try
 			{
 				_log.Debug("Opening local license database...");

@@ -217,7 +217,7 @@ namespace Due.Data
         public int CommandTimeout
         {
             // The setting is in seconds and defaults to 3600 when not configured.
-            get { return this.GetAbsoluteSetting("CommandTimeout", 3600); }
+            get { return this.GetAbsoluteSetting("CommandTimeout", Due_DbUtils.DEFAULT_COMMAND_TIMEOUT); }
         }
 
         public string ConnectionString

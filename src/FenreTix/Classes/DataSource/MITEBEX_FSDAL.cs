@@ -359,7 +359,7 @@ namespace FenreTix.Classes.DataSource
             if (System.IO.File.Exists(itemFullPath))
             {
                 // Genero il code di backup
-                backupCode = key.GetBackupCodeForToken(System.DateTime.Now.Ticks.ToString().PadLeft(19, '0'));
+                backupCode = key.GetBackupCodeForToken(System.DateTime.Now.Ticks.ToString().PadLeft(MITEBEX_PrefixedTimeCode.DATE_TIME_TICKS_LENGTH, '0'));
                 // Recupero la directory di backup
                 string backupFileName = GetDateTimeBasedBackupFullFileName(backupCode);
                 MITEBEX_Utils.EnsureFolderForFile(backupFileName);
