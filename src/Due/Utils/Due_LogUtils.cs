@@ -154,16 +154,16 @@ namespace Due.Utils
 				repository.Threshold = repository.LevelMap[level];
 
 				// The cast throws if a repository is not a log4net Hierarchy.
-				Hierarchy hier = (Hierarchy)((object)repository);
+				Hierarchy hier = (Hierarchy)repository;
 				ILogger[] loggers = hier.GetCurrentLoggers();
 				
 				for (int j = 0; j < loggers.Length; ++j)
 				{
-					((Logger)((object)loggers[j])).Level = hier.LevelMap[level];
+					((Logger)loggers[j]).Level = hier.LevelMap[level];
 				}
 			}
 			
-			Hierarchy root = (Hierarchy)((object)LogManager.GetRepository());
+			Hierarchy root = (Hierarchy)LogManager.GetRepository();
 			
 			root.Root.Level = root.LevelMap[level];
 		}

@@ -132,7 +132,7 @@ namespace FenreTix.Classes.Membership
 
             // The provider is cast to MITEBEX_XmlMembershipProvider because only that type exposes
             // GetUserInternal. Any other MembershipProvider makes this throw InvalidCastException.
-            MITEBEX_XmlMembershipProvider mp = (MITEBEX_XmlMembershipProvider)(object)Provider;
+            MITEBEX_XmlMembershipProvider mp = (MITEBEX_XmlMembershipProvider)Provider;
 
             foreach (MembershipUser u in c)
             {

@@ -193,9 +193,7 @@ namespace FenreTix.Classes.Xml
 
             public object Clone()
             {
-                MITEBEX_XmlSerializableDeserializableSmartDate ds = 
-                    new MITEBEX_XmlSerializableDeserializableSmartDate(this.EditableByXML, this.EditableBySetMethods, this.Date);
-                return (object)ds;
+                return new MITEBEX_XmlSerializableDeserializableSmartDate(this.EditableByXML, this.EditableBySetMethods, this.Date);
             }
 
             #region Gestione degli operatori di aritmetica

@@ -66,8 +66,7 @@ namespace FenreTix.Classes.DesignPatterns.Provider {
 		public TimeSpan GetExpirationRemainingTime(MITEBEX_TrackingHandler handler) {
 			// With no expiry, this is the span from now to DateTime.MaxValue; it turns negative
 			// once the expiry date has passed.
-			var ret = this.GetExpirationDateTime(handler) - DateTime.Now;
-			return ret;
+			return this.GetExpirationDateTime(handler) - DateTime.Now;
 		}
 
 		/// <summary>

@@ -49,8 +49,7 @@ namespace FenreTix.Classes.Diagrams.Player {
                 Builder.Start(null);
                 //En charge du construteur a partir de la methode specialisee
                 DriveBuilder(item, identity);
-				var retValue = Builder.End();
-				return retValue;
+				return Builder.End();
 			} catch (Exception ex) {
 				// End is called again on failure only to close the builder; its result is dropped
 				// and the original exception is rethrown.
