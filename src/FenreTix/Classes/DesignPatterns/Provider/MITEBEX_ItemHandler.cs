@@ -84,22 +84,20 @@ namespace FenreTix.Classes.DesignPatterns.Provider {
 				// Renewal happens whenever no instance is held;
 				// a deleted handler is never renewed.
 				if (CanBeRenewed) {
-					if (CanBeRenewed) {
-						AllocationDateTime = DateTime.Now;
-						// The new instance is fetched by Code, so after a flush the code kept in
-						// _initialCodeString is the key that recreates the object.
-						var fgo = this.CreatorProvider.GetNewItemInstanceFromKey(Code, _identity);
-                        if (fgo == null){
-							throw new MITEBEX_ArgumentNullException(901, "fgo", "Cannot assign a null reference to the object instance");
-                        }
-						this._objectInstance = fgo;
+					AllocationDateTime = DateTime.Now;
+					// The new instance is fetched by Code, so after a flush the code kept in
+					// _initialCodeString is the key that recreates the object.
+					var fgo = this.CreatorProvider.GetNewItemInstanceFromKey(Code, _identity);
+                    if (fgo == null){
+						throw new MITEBEX_ArgumentNullException(901, "fgo", "Cannot assign a null reference to the object instance");
+                    }
+					this._objectInstance = fgo;
 
-                        //Check the object instance
-                        Check(this);
-						this.LastAssignmentDateTime = DateTime.Now;
-						this.LastRenewDateTime = this.LastAssignmentDateTime;
+                    //Check the object instance
+                    Check(this);
+					this.LastAssignmentDateTime = DateTime.Now;
+					this.LastRenewDateTime = this.LastAssignmentDateTime;
 
-					}
 				}
 				return _objectInstance;
 			}
