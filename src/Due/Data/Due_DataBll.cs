@@ -9,6 +9,7 @@ using System.Data.SqlTypes;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Xml;
+using FenreTix.Classes.DB;
 
 using log4net;
 
@@ -640,11 +641,7 @@ namespace Due.Data
                         // null and throws.
                         for (int i = startCol; i < rec.FieldCount; i++)
                         {
-                            string fieldName = rec.GetName(i);
-                            for (int n = 1; fieldName.Length > 0 && ret.Columns.Contains(fieldName); n++)
-                            {
-                                fieldName = rec.GetName(i) + n;
-                            }
+                            string fieldName = MITEBEX_UtilsDB.GetUniqueColumnName(ret, rec.GetName(i));
                             Type fieldType = rec.GetFieldType(i);
 
                             ret.Columns.Add(new DataColumn(fieldName, fieldType));
@@ -687,13 +684,7 @@ namespace Due.Data
                     for (int i = 0; i < schemaTable.Rows.Count; i++)
                     {
                         DataRow dataRow = schemaTable.Rows[i];
-                        string columnName = (string)dataRow["ColumnName"];
-                        string uniqueColumnName = columnName;
-                        for (int n = 1; uniqueColumnName.Length > 0 && dataTable.Columns.Contains(uniqueColumnName); n++)
-                        {
-                            uniqueColumnName = columnName + n;
-                        }
-                        DataColumn dataColumn = new DataColumn(uniqueColumnName, (Type)dataRow["DataType"]);
+                        DataColumn dataColumn = new DataColumn(MITEBEX_UtilsDB.GetUniqueColumnName(dataTable, (string)dataRow["ColumnName"]), (Type)dataRow["DataType"]);
 
                         dataTable.Columns.Add(dataColumn);
                     }

@@ -22,6 +22,20 @@ namespace FenreTix.Classes.DB
 		private static readonly ILog _log = LogManager.GetLogger(typeof(MITEBEX_UtilsDB));
 
 		/// <summary>
+		/// Returns the name, or the name followed by 1, 2, ... when the table already has a
+		/// column of that name, so a result with two columns of one name keeps both.
+		/// </summary>
+		public static string GetUniqueColumnName(DataTable table, string name)
+		{
+			string uniqueName = name;
+			for (int n = 1; !string.IsNullOrEmpty(uniqueName) && table.Columns.Contains(uniqueName); n++)
+			{
+				uniqueName = name + n;
+			}
+			return uniqueName;
+		}
+
+		/// <summary>
 		/// Copies all remaining rows into one table of a new DataSet. Columns come from the schema
 		/// table in ordinal order, so row[i] matches reader field i. An empty result gives a table
 		/// with columns and no rows.
@@ -35,12 +49,7 @@ namespace FenreTix.Classes.DB
 			for (int i = 0; i < dt.Rows.Count; i++)
 			{
 				DataRow row = dt.Rows[i];
-				string name = row["ColumnName"] as string;
-				for (int n = 1; !string.IsNullOrEmpty(name) && newTable.Columns.Contains(name); n++)
-				{
-					name = (row["ColumnName"] as string) + n;
-				}
-				DataColumn col = new DataColumn(name, row[ "DataType"] as Type);
+				DataColumn col = new DataColumn(GetUniqueColumnName(newTable, row[ "ColumnName"] as string), row[ "DataType"] as Type);
 				newTable.Columns.Add(col);
 			}
             
