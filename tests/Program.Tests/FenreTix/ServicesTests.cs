@@ -80,6 +80,9 @@ namespace Program.Tests.FenreTix
             Assert.Same(t, root.FindService<MITEBEX_TimerSubSystem>());
             Assert.Same(t, root.FindService("timers"));
             Assert.Same(t, root.FindService(typeof(MITEBEX_TimerSubSystem)));
+            // a method descriptor needs the method too, not the identifier alone
+            var byMethod = new MITEBEX_ServiceSubSystemMethodDescriptor { ServiceIdentifierType = MITEBEX_ServiceSubSystemIdentifierType.CodeValue, ServiceIdentifier = "timers", MethodName = "NoSuchMethod" };
+            Assert.False(byMethod.Match(t));
             root.Detach(t);
             Assert.Null(root.FindService("timers"));
         }

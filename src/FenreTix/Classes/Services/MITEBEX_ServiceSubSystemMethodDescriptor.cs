@@ -102,12 +102,12 @@ namespace FenreTix.Classes.Services
 
         /// <summary>
         /// A service matches on its base identifier first; the method lookup runs only when that
-        /// fails.
+        /// succeeds, and both must match.
         /// </summary>
         protected override bool IsMatch(MITEBEX_IService s)
         {
-            if (base.IsMatch(s))
-                return true;
+            if (!base.IsMatch(s))
+                return false;
 
             return FindMethodInfoInType(s.GetType()) != null;
         }
