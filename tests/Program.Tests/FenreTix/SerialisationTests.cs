@@ -115,12 +115,12 @@ namespace Program.Tests.FenreTix
         }
 
         [Fact]
-        public void UtilsXsl_TransformsAndSwallowsErrors()
+        public void UtilsXsl_TransformsAndReportsErrors()
         {
             var xsl = Path.Combine(TempDir(), "t.xsl");
             File.WriteAllText(xsl, "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:output method='text'/><xsl:template match='a'>Hi <xsl:value-of select='.'/></xsl:template></xsl:stylesheet>");
             Assert.Equal("Hi x", MITEBEX_UtilsXSL.GetXslTransformation("<a>x</a>", xsl).TrimStart('\uFEFF'));
-            Assert.Equal("", MITEBEX_UtilsXSL.GetXslTransformation("<a>x</a>", xsl + ".missing"));
+            Assert.ThrowsAny<Exception>(() => MITEBEX_UtilsXSL.GetXslTransformation("<a>x</a>", xsl + ".missing"));
             var t = new MITEBEX_CompositeXslCompiledTransform(xsl, null);
             var sw = new StringWriter();
             t.CompiledTransform.Transform(new XmlDocument { InnerXml = "<a>y</a>" }, null, sw);

@@ -44,9 +44,9 @@ namespace FenreTix.Classes.Xml
             {
 
                 // Any failure, whether a parse, stylesheet load or transform error, is written to
-                // the console, and the caller gets back an empty string instead of an exception.
+                // the console and rethrown, so it is never taken for an empty result.
                 Console.Write(ex.Message);
-                return string.Empty;
+                throw;
             }
             
         }
