@@ -165,9 +165,9 @@ namespace FenreTix.Classes.DesignPatterns.Adapter
             var currentType = typeof(T);
             var table = new DataTable(GetDataTableName(currentType));
 
-            // Enums, strings, Int32, Int64, float and Boolean become a one-column table. Every
-            // other type, including double and decimal, goes through the marked-property mapping.
-            if (currentType.IsEnum || currentType == typeof(String) || currentType == typeof(Int32) || currentType == typeof(Int64) || currentType == typeof(float) || currentType == typeof(Int64) || currentType == typeof(Boolean))
+            // Enums, strings, Int32, Int64, float, double, decimal and Boolean become a one-column
+            // table. Every other type goes through the marked-property mapping.
+            if (currentType.IsEnum || currentType == typeof(String) || currentType == typeof(Int32) || currentType == typeof(Int64) || currentType == typeof(float) || currentType == typeof(Double) || currentType == typeof(Decimal) || currentType == typeof(Boolean))
             {
                 FillDataTable_SimpleType(items, currentType, table);
                 return table;
