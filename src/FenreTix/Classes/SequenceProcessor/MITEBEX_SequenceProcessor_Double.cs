@@ -53,9 +53,11 @@ namespace FenreTix.Classes.SequenceProcessor
         }
         public List<double> ProcessSequence(List<Double> src, MITEBEX_SequenceProcessorDelegate<Double> oPF)
         {
-            // The function is kept after the call and used by later parameterless calls too.
+            // The function is used for this call only; the previous one is put back afterwards.
+            var previousFunction = OuterProcessingFunction;
             OuterProcessingFunction = oPF;
-            return ProcessSequence(src);
+            try { return ProcessSequence(src); }
+            finally { OuterProcessingFunction = previousFunction; }
         }
 
         public List<double> ProcessSequence(Double[] src)
@@ -74,8 +76,10 @@ namespace FenreTix.Classes.SequenceProcessor
         }
         public List<double> ProcessSequence(Double[] src, MITEBEX_SequenceProcessorDelegate<Double> oPF)
         {
+            var previousFunction = OuterProcessingFunction;
             OuterProcessingFunction = oPF;
-            return ProcessSequence(src);
+            try { return ProcessSequence(src); }
+            finally { OuterProcessingFunction = previousFunction; }
         }
 
         bool isWorking = false;
