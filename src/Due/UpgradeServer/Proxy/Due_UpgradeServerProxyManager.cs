@@ -423,6 +423,8 @@ namespace Due.UpgradeServer.Proxy
 				if( downloadProgressChangedEventHandler != null )
 				{ downloader.DownloadProgressChanged -= downloadProgressChangedEventHandler; }
 
+				if( downloader.Error != null )
+				{ throw downloader.Error; }
 
 				_log.InfoFormat( "Remote file downloaded from '{0}' and saved to destination file {1}", sip_WithProxy.AlternativeContentUri, destinationFile.FullName );
 			}
