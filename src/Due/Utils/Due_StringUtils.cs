@@ -346,9 +346,8 @@ namespace Due.Utils
         /// <returns></returns>
         public static string EncodeTo64(string toEncode)
         {
-            // ASCII encoding turns every non-ASCII character into '?' before encoding, so such
-            // text cannot be recovered by decoding.
-            return System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(toEncode));
+            // UTF-8 keeps non-ASCII characters, and gives the same bytes as ASCII for ASCII text.
+            return System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(toEncode));
         }
 
         /// <summary>

@@ -64,6 +64,7 @@ namespace Program.Tests.Due
             Assert.Equal("x", Due_StringUtils.Unwrap("\"x\"", "\""));
             Assert.Equal("a", Due_StringUtils.GetFirstNotEmptyAndNotNullString(null, "", "a"));
             Assert.False(((string)null).HasContent());
+            Assert.Equal("caff\u00e8", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(Due_StringUtils.EncodeTo64("caff\u00e8"))));
         }
 
         [Fact]
