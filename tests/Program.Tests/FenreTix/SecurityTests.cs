@@ -128,6 +128,12 @@ namespace Program.Tests.FenreTix
             q.CreateUser("u", "p!", "u@x.it", null, null, true, null, out st);
             q.CreateUser("v", "p!", "u@x.it", null, null, true, null, out st);
             Assert.Equal(MembershipCreateStatus.Success, st);
+            // a ValidatingPassword handler that cancels refuses the new user's password
+            MembershipValidatePasswordEventHandler refuse = (s, e) => e.Cancel = true;
+            p.ValidatingPassword += refuse;
+            p.CreateUser("w", "p!", "w@x.it", null, null, true, null, out st);
+            Assert.Equal(MembershipCreateStatus.InvalidPassword, st);
+            p.ValidatingPassword -= refuse;
             Assert.True(p.ChangePassword("u", "p!", "q!"));
             Assert.True(p.ValidateUser("u", "q!"));
             Assert.True(p.DeleteUser("u", true));

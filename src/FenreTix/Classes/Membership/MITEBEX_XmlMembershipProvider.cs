@@ -180,9 +180,10 @@ namespace FenreTix.Classes.Membership
                 return null;
             }
 
-            OnValidatingPassword(new ValidatePasswordEventArgs(username, password, true));
+            ValidatePasswordEventArgs args = new ValidatePasswordEventArgs(username, password, true);
+            OnValidatingPassword(args);
 
-            if (!ValidatePassword(password))
+            if (args.Cancel || !ValidatePassword(password))
             {
                 status = MembershipCreateStatus.InvalidPassword;
                 return null;
