@@ -114,6 +114,12 @@ namespace Program.Tests.FenreTix
             cache.AssemblyCached += (s, e) => fired++;
             cache.CacheAssembly(typeof(MITEBEX_DAL).Assembly.Location);
             Assert.Equal(1, fired);
+            // an assembly whose types can't be read is skipped, and the search goes on in the next one
+            var broken = AppDomain.CurrentDomain.DefineDynamicAssembly(new System.Reflection.AssemblyName("Broken"), System.Reflection.Emit.AssemblyBuilderAccess.Run);
+            broken.DefineDynamicModule("Broken").DefineType("Broken.T");
+            cache.CacheAssembly(broken);
+            cache.CacheAssembly(typeof(UtilitiesTests).Assembly);
+            Assert.Equal(typeof(UtilitiesTests), cache.GetTypeFromCachedAssemblies(typeof(UtilitiesTests).FullName, false));
             Assert.True(MITEBEX_UtilsReflection.FindImplementorClassInAssembly(typeof(MITEBEX_DAL).Assembly, typeof(MITEBEX_DAL)).IsSubclassOf(typeof(MITEBEX_DAL)));
         }
 
@@ -126,6 +132,7 @@ namespace Program.Tests.FenreTix
             var t = a.GetDataTable(new[] { new GridRow { Name = "n", Hidden = 1 } });
             Assert.Equal("n", t.Rows[0]["Name"]);
             Assert.False(t.Columns.Contains("Hidden"));
+            Assert.Equal(1.5, a.GetDataTable(new[] { 1.5 }).Rows[0][0]);
         }
 
         // LRU cache
@@ -168,6 +175,8 @@ namespace Program.Tests.FenreTix
             Assert.Equal(new[] { 2.0, 4, 6 }, r);
             Assert.Equal(new[] { 1, 3, 1 }, new[] { started, items, finished });
             Assert.False(sp.IsWorking);
+            // the function passed to one call is not kept for the calls without one
+            Assert.Null(sp.OuterProcessingFunction);
             Assert.ThrowsAny<Exception>(() => new MITEBEX_SequenceProcessor_Double().ProcessSequence(new double[0], (a, b, i) => 0));
         }
 

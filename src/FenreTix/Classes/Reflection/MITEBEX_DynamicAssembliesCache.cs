@@ -167,9 +167,9 @@ namespace FenreTix.Classes.Reflection
 					availableTypes = GetTypesFromAssembly (iAss, namespaceDaTrovare);
 				}
 				
-				// One assembly whose types cannot be read ends the whole search with null, even if
-				// later assemblies would match.
-				if (availableTypes == null) { return null; }
+				// An assembly whose types cannot be read is skipped, so later assemblies are still
+				// searched.
+				if (availableTypes == null) { continue; }
 
 				// ricevuta lista dei tipi li controlla ...
 				for (int i = 0; i < availableTypes.Length; i++)
