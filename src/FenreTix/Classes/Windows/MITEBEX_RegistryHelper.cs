@@ -135,8 +135,9 @@ namespace FenreTix.Classes.Windows {
 		/// <param name="EntryName">The entry name as string</param>
 		/// <param name="entryValue">The entry value as string</param>
 		static public void AddStartupEntry_RunOnceEx(MITEBEX_LocalCurrent LocalCurrent, String EntryName, String entryValue) {
-			// The value is written as a plain string, the same as for the Run and RunOnce modes.
-			AddEntry(LocalCurrent, Path.Combine(windowsCurrentVersionPath, MITEBEX_StartupMode.RunOnceEx.ToString()), EntryName, entryValue);
+			// RunOnceEx runs only the values of its numbered section subkeys, so the value goes
+			// into section "0001".
+			AddEntry(LocalCurrent, Path.Combine(windowsCurrentVersionPath, MITEBEX_StartupMode.RunOnceEx.ToString(), "0001"), EntryName, entryValue);
 		}
 
 		/// <summary> Adding an entry in the Run subkey </summary>
